@@ -1,0 +1,35 @@
+using System;
+using System.Web;
+
+namespace ASP
+{
+    public class global_asax : HttpApplication
+    {
+        private void Application_Start(object sender, EventArgs e)
+        {
+        }
+
+        private void Application_End(object sender, EventArgs e)
+        {
+            Response.Redirect("~/Registo.aspx?ctrl=~/Ctls/Autenticacao/Home.ascx");
+        }
+
+        private void Application_Error(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Runs on each new session's first request, so whatever page a new visitor asks for, they
+        /// land on the registration page's sign-in home control.
+        /// </summary>
+        private void Session_Start(object sender, EventArgs e)
+        {
+            Response.Redirect("~/Registo.aspx?ctrl=~/Ctls/Autenticacao/Home.ascx");
+        }
+
+        private void Session_End(object sender, EventArgs e)
+        {
+            Response.Redirect("~/Registo.aspx?ctrl=~/Ctls/Autenticacao/Home.ascx");
+        }
+    }
+}

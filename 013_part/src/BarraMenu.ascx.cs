@@ -1,0 +1,27 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+public class Ctls_BarraMenu : System.Web.UI.UserControl
+{
+    public static ButtonMenu[] bm;
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        // A BarraMenu already held in the session is reused as is.
+        BarraMenu bmenu = (BarraMenu)HttpContext.Current.Session["BarraMenu"];
+
+        if (bmenu == null)
+        {
+            // Without one, a new menu is built and loaded for this request.
+            bmenu = new BarraMenu();
+            bmenu.LoadBarraMenu();
+        }
+
+        bm = bmenu.Menus;
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Data;
+
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+using System.Data.Common;
+
+using VELRIVEXUtils;
+
+namespace PriraTec.DAO
+{
+    /// <summary>
+    /// Searches parties in the offence module, using the session connection.
+    /// </summary>
+    public class InfraccoesFactory
+    {
+        /// <summary>
+        /// Filters are skipped by comparing with DBNull.Value, not with null. A C# null is not
+        /// DBNull, so passing null still adds the parameter. Pass DBNull.Value to leave a filter
+        /// out.
+        /// </summary>
+        public static DataTable PesquisaEntidades(object nome, object tipoDoc, object nDocDI, object nContribuinte, object nCarta)
+        {
+            try
+            {
+                ((DbConnection)HttpContext.Current.Session["conn"]).Open();
+                // The connection is opened just above and closed in finally, even when the search
+                // throws.
+                DbCommand dbCom = UtilsDB.GetCommand((DbConnection)HttpContext.Current.Session["conn"], "INF_PesquisaEntidades");
+
+                if (nome != DBNull.Value)
+                {
+                    dbCom.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@nome", nome));
+                }
+                if (tipoDoc != DBNull.Value)
+                {
+                    dbCom.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@tipoDoc", tipoDoc));
+                }
+                if (nDocDI != DBNull.Value)
+                {
+                    dbCom.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@nDocDI", nDocDI));
+                }
+                if (nContribuinte != DBNull.Value)
+                {
+                    dbCom.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@nContribuinte", nContribuinte));
+                }
+                if (nCarta != DBNull.Value)
+                {
+                    dbCom.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@nCarta", nCarta));
+                }
+
+                // With every filter left out, the procedure receives no parameters.
+                return UtilsDB.GetDataTable(dbCom);
+            }
+            finally 
+            {
+                ((DbConnection)HttpContext.Current.Session["conn"]).Close();
+            }
+        }
+
+        public static DataTable PesquisaAutos()
+        {
+            DataTable DT = new DataTable();
+
+            DT.Columns.Add("IDProcesso", typeof(long));
+            DT.Columns.Add("NProcesso", typeof(string));
+            DT.Columns.Add("dtOcorrencia", typeof(string));
+            DT.Columns.Add("concelho", typeof(string));
+            DT.Columns.Add("tipoInfraccao", typeof(string));
+            DT.Columns.Add("tipoProcesso", typeof(string));
+            DT.Columns.Add("situacao", typeof(string));
+            DT.Columns.Add("dtSituacao", typeof(string));
+
+            for (int i = 0; i < 6; i++)
+            {
+                DataRow row = DT.NewRow();
+                row["IDProcesso"] = "123456" + i;
+                row["NProcesso"] = "987654" + i;
+                row["dtOcorrencia"] = "20/05/200" + i;
+                row["concelho"] = "Setúbal" + i;
+                row["tipoInfraccao"] = "Matar pássaros" + i;
+                row["tipoProcesso"] = "crime" + i;
+                row["situacao"] = "por Resolver " + i;
+                row["dtSituacao"] = "04/06/200" + i;
+
+                DT.Rows.Add(row);
+            }
+
+            return DT;
+        }
+
+    }
+}

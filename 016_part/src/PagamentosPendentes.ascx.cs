@@ -1,0 +1,65 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using PriraTec;
+using System.Data.Common;
+using PriraTec.API;
+using PriraTec.API.Billing;
+using PriraTec.BLL;
+using PriraTec.DAO;
+using PriraTec.DAO.Billing;
+using PriraTec.DAO.Common;
+using PriraTec.Utils;
+using System.Data.SqlClient;
+using System.Net.Mail;
+using PriraTec.Utils.ExcelMapper;
+
+public partial class Ctls_PagamentosPendentes : System.Web.UI.UserControl
+{
+    
+    #region Propriedades
+    
+    protected System.Web.Profile.DefaultProfile Profile
+    {
+        get { return ((System.Web.Profile.DefaultProfile)(this.Context.Profile)); }
+    }
+
+    protected new ASP.global_asax ApplicationInstance
+    {
+        get { return ((ASP.global_asax)(this.Context.ApplicationInstance)); }
+    }
+    #endregion
+
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        // No postback check, so pending payments are reloaded and rebound on every request.
+        try
+        {
+            // A missing or non-integer IDEntidade session value throws here and lands in the
+            // catch, leaving the grid unbound.
+            DataTable result = InscricoesFactory.GetPagamentosPendentes(Convert.ToInt32(Session["IDEntidade"].ToString()));
+
+            gvPagamentosPendentes.DataSource = result;
+            gvPagamentosPendentes.DataBind();
+        }
+        catch (Exception ex)
+        {
+            // Only the log keeps the exception details; the user sees a generic message.
+            Utils.LogError(ex, HttpContext.Current);
+            Message.ShowMessageGeral("A carrear informação. Tente mais tarde", -1);
+        }
+
+    }
+
+    public void SetTitles()
+    {
+        Utils.ControlTitle = "Pagamentos Pendentes";
+        Utils.ControlSubTitle = "Ecrã para Lista de Pagamentos Pendentes.";
+    }
+}
