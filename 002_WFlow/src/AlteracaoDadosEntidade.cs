@@ -1,4 +1,3 @@
-using Entidade;
 using VELRIVEXUtils;
 using System;
 using System.Data;

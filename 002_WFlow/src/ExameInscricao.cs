@@ -1,4 +1,3 @@
-using Entidade;
 using PriraTec.DAO;
 using System;
 using System.Data.Common;
@@ -66,7 +65,7 @@ public class ExameInscricao
         return sw.ToString();
     }
 
-    public static long InsertInscricaoWithFiles( long idEntidade, long idPlanoExame, Inscricao inscricao, ListObjectSaveFile ListFiles, int IdDistrito)
+    public static long InsertInscricaoWithFiles( long idEntidade, long idPlanoExame, Entidade.Inscricao inscricao, ListObjectSaveFile ListFiles, int IdDistrito)
     {
         try
         {

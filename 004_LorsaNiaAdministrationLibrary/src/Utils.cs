@@ -16,11 +16,11 @@ namespace LorsaNia.Administration.Library
 		/// </summary>
 		public static void InicializaData(string dbType, string ConnectionString)
 		{
-			if (dbType.ToLower() == DataBaseType.SqlServer.ToString().ToLower()) 
+			if (dbType.ToLower() == "sqlserver") 
 				objData = new Data( DataBaseType.SqlServer , ConnectionString);
-			else if (dbType.ToLower() == DataBaseType.OleDB.ToString().ToLower())
+			else if (dbType.ToLower() == "oledb")
 				objData = new Data( DataBaseType.OleDB , ConnectionString);
-			else if (dbType.ToLower() == DataBaseType.Oracle.ToString().ToLower())
+			else if (dbType.ToLower() == "oracle")
 				objData = new Data( DataBaseType.Oracle , ConnectionString);
 		}
 

@@ -13,11 +13,7 @@ using System.Xml.Serialization;
 using System.Drawing;
 using CustomComponents;
 using PriraTec.DAO;
-using PriraTec.DAO.datasetEntidadeDSTableAdapters;
-using PriraTec.DAO.datasetPedidosRegistoDSTableAdapters;
-using PriraTec.DAO.UniaoEuropeia;
 using System.Web.Configuration;
-using PriraTec.DAO.Exceptions;
 using VELRIVEXUtils;
 
 public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserControl

@@ -11,7 +11,6 @@ using System.Xml.Linq;
 
 using PriraTec;
 using PriraTec.DAO;
-using PriraTec.DataSetVELRIVEXTableAdapters;
 
 /// <summary>
 /// User control for filing a new hunting licence card request. Its state lives in Session between

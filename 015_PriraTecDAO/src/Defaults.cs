@@ -37,15 +37,4 @@ namespace PriraTec.DAO
             }
         }
 	}
-
-    public enum ValoresDefault
-    {
-        EmailSMTP,
-        emailFrom,
-        passWordEmail,
-        CodPostalDefault,
-        ConnectionStringCPSys,
-        EmailSMTPPorta,
-        EmailSmtpSSL
-    }
 }

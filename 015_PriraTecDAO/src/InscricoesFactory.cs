@@ -4,9 +4,7 @@ using System.Data.SqlClient;
 using VELRIVEXUtils;
 using System.Data.Common;
 using System.Data.OleDb;
-using PriraTec.Entities;
 using System.Web;
-using PriraTec.Entities.CacadoresEntities;
 
 namespace PriraTec.DAO
 {

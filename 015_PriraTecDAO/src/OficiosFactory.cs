@@ -5,7 +5,6 @@ namespace PriraTec.DAO
     using System.Data;
     using System.Data.SqlClient;
     using PriraTec;
-    using PriraTec.POCO;
     using VELRIVEXUtils;
 
     /// <summary>

@@ -1,9 +1,7 @@
-using PriraTec.BO;
-
 namespace PriraTec.DAO
 {
     /// <summary>
-    /// Keys for the institution's default settings, numbered 0 to 10 without gaps.
+    /// Keys for the institution's default settings; Defaults.get sends the member's name.
     /// </summary>
     public enum ValoresDefault
     {
@@ -18,5 +16,15 @@ namespace PriraTec.DAO
         MotAlteracaoNovaEntidade = 8,
         EpocaExcepcional = 9,
         IDADEMINIMA = 10,
+        EmailSMTP,
+        emailFrom,
+        passWordEmail,
+        CodPostalDefault,
+        ConnectionStringCPSys,
+        EmailSMTPPorta,
+        EmailSmtpSSL,
+        PortugalID,
+        TAXABILHETE,
+        IDUtilizadorSistema,
     }
 }

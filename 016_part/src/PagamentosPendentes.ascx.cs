@@ -8,16 +8,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using PriraTec;
 using System.Data.Common;
-using PriraTec.API;
-using PriraTec.API.Billing;
-using PriraTec.BLL;
 using PriraTec.DAO;
-using PriraTec.DAO.Billing;
-using PriraTec.DAO.Common;
-using PriraTec.Utils;
 using System.Data.SqlClient;
 using System.Net.Mail;
-using PriraTec.Utils.ExcelMapper;
 
 public partial class Ctls_PagamentosPendentes : System.Web.UI.UserControl
 {

@@ -8,6 +8,12 @@ namespace LorsaNia.Data
 		/// <summary>Microsoft Access por medio de OleDb.</summary>
 		MSAccess = 1,
 		/// <summary>Oracle.</summary>
-		Oracle = 2
+		Oracle = 2,
+		/// <summary>Outros nomes usados pelos chamadores para os mesmos tipos.</summary>
+		SqlServer = SQLServer,
+		SqlClient = SQLServer,
+		Access = MSAccess,
+		OleDb = MSAccess,
+		OleDB = MSAccess
 	}
 }

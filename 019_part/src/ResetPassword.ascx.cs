@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using PriraTec.DAO;
 using System.Data.Linq;
 
-public partial class Ctls_Autenticacao_RegistoCandidato : System.Web.UI.UserControl
+public partial class Ctls_Autenticacao_ResetPassword : System.Web.UI.UserControl
 {
     
     public void SetTitles()
