@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Installs what the build, the tests and the site need from Debian's packages (run as root).
 set -euo pipefail
-pkgs="mono-complete"
+pkgs="mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl"
 missing=""
 for p in $pkgs; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then

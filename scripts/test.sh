@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
-# Builds every assembly and runs the xunit tests under Mono.
+# Builds every assembly, starts the program (scripts/start.sh) and runs the xunit tests under Mono.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-bash scripts/install.sh
-dotnet build WFlow.sln -c Debug -nologo -v quiet
+trap 'bash scripts/stop.sh' EXIT
+bash scripts/start.sh
+cp tests/Site/TestSessao.aspx Site/
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
 mono "$runner" tests/bin/Tests.dll -noshadow | tee /tmp/xunit.out

@@ -32,6 +32,14 @@ public class Utils
     public static TemplateControl Controlo;
     public static string ControlTitle;
     public static string ControlSubTitle;
+
+    /// <summary>Tipos de mensagem, com os códigos de Ctls_Home_MessagesGeral.ShowMessageGeral.</summary>
+    public enum TipoMensagem
+    {
+        Erro = -1,
+        Aviso = 0,
+        Info = 0
+    }
     //A variável myData sempre que se altera esta variável de session tem que
     //se alterar aqui também
     public Data myData = Set_Connection();
@@ -828,4 +836,20 @@ public class Utils
         HttpContext.Current.Response.Write("<script>alert('" + HttpUtility.JavaScriptStringEncode(Msg) + "');</script>");
     }
     #endregion
+}
+
+/// <summary>Códigos de Ctls_Home_MessagesGeral.ShowMessageGeral, passados directamente como int.</summary>
+public static class MessageType_Geral
+{
+    public const int Erro = -1;
+    public const int Info = 0;
+    public const int Sucesso = 1;
+}
+
+/// <summary>Tipos de mensagem, com os códigos de Ctls_Home_MessagesGeral.ShowMessageGeral.</summary>
+public enum MessageContextEnumerator
+{
+    Error = -1,
+    Warning = 0,
+    Success = 1
 }

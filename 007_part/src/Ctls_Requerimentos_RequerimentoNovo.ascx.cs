@@ -55,21 +55,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
     protected Button btnFinalizar;
     protected HtmlTableRow trNavegacao;
 
-    protected global::System.Web.Profile.DefaultProfile Profile
-    {
-        get
-        {
-            return (global::System.Web.Profile.DefaultProfile)this.Context.Profile;
-        }
-    }
 
-    protected global::ASP.global_asax ApplicationInstance
-    {
-        get
-        {
-            return (global::ASP.global_asax)this.Context.ApplicationInstance;
-        }
-    }
     #endregion
     #region Metodos Publicos
 

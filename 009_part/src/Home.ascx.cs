@@ -13,15 +13,7 @@ public partial class Ctls_Home_Home : System.Web.UI.UserControl
 {
     #region "Properties"
 
-    protected System.Web.Profile.DefaultProfile Profile
-    {
-        get { return (System.Web.Profile.DefaultProfile)this.Context.Profile; }
-    }
 
-    protected ASP.global_asax ApplicationInstance
-    {
-        get { return (ASP.global_asax)this.Context.ApplicationInstance; }
-    }
 
     #endregion
 

@@ -3,7 +3,7 @@ using System.Web;
 
 namespace ASP
 {
-    public class global_asax : HttpApplication
+    public class Global : HttpApplication
     {
         private void Application_Start(object sender, EventArgs e)
         {
@@ -11,7 +11,6 @@ namespace ASP
 
         private void Application_End(object sender, EventArgs e)
         {
-            Response.Redirect("~/Registo.aspx?ctrl=~/Ctls/Autenticacao/Home.ascx");
         }
 
         private void Application_Error(object sender, EventArgs e)
@@ -29,7 +28,6 @@ namespace ASP
 
         private void Session_End(object sender, EventArgs e)
         {
-            Response.Redirect("~/Registo.aspx?ctrl=~/Ctls/Autenticacao/Home.ascx");
         }
     }
 }

@@ -17,15 +17,7 @@ public partial class Ctls_PagamentosPendentes : System.Web.UI.UserControl
     
     #region Propriedades
     
-    protected System.Web.Profile.DefaultProfile Profile
-    {
-        get { return ((System.Web.Profile.DefaultProfile)(this.Context.Profile)); }
-    }
 
-    protected new ASP.global_asax ApplicationInstance
-    {
-        get { return ((ASP.global_asax)(this.Context.ApplicationInstance)); }
-    }
     #endregion
 
 

@@ -1,0 +1,16 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Ctls_Autenticacao_ResetPassword" %>
+<%@ Register TagPrefix="uc" TagName="MessagesGeral" Src="~/Ctls/Home/MessagesGeral.ascx" %>
+<uc:MessagesGeral ID="Message" runat="server" />
+<asp:Timer ID="Timer1" runat="server" Enabled="false" OnTick="Timer1_Tick" />
+<table>
+    <tr>
+        <td>Email:</td>
+        <td><asp:TextBox ID="TxtBoxMail" runat="server" /></td>
+    </tr>
+    <tr>
+        <td colspan="2">
+            <button id="btnOK" runat="server" type="submit" onserverclick="btnGravarRegisto_ServerClick">OK</button>
+            <asp:Button ID="btnRetroc" runat="server" Text="Retroceder" OnClick="btnRetroc_Click" />
+        </td>
+    </tr>
+</table>
