@@ -89,6 +89,14 @@ CREATE TABLE IF NOT EXISTS AdminPermissionGranted (
     CONSTRAINT FK_AdminPermissionGranted_Account FOREIGN KEY (IDAccount) REFERENCES AdminAccount (IDAccount) ON DELETE CASCADE
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_unicode_ci;
 
+-- Códigos de navegação (menus e ecrãs) concedidos a uma conta ou grupo (ATD_GetUserNavigation).
+CREATE TABLE IF NOT EXISTS AdminNavigationGranted (
+    IDAccount INT NOT NULL,
+    P INT NOT NULL,
+    PRIMARY KEY (IDAccount, P),
+    CONSTRAINT FK_AdminNavigationGranted_Account FOREIGN KEY (IDAccount) REFERENCES AdminAccount (IDAccount) ON DELETE CASCADE
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_unicode_ci;
+
 CREATE TABLE IF NOT EXISTS AdminLogType (
     IDLogType INT NOT NULL AUTO_INCREMENT,
     CodLogType VARCHAR(20) NOT NULL,
@@ -217,6 +225,11 @@ INSERT IGNORE INTO AdminAccount (IDAccount, Account, Description, Password, IsGr
 VALUES (17, 'Candidatos', 'Candidatos', '', 1, NULL, 0, 1, 1);
 INSERT IGNORE INTO AdminAccountEmpresaFilial (IDAccount, IDEmpresa, IDFilial) VALUES (17, 1, 1);
 INSERT IGNORE INTO AdminPermissionGranted (IDEmpresa, IDApplication, IDAccount) VALUES (1, 1, 17);
+
+-- Os candidatos vêem o módulo (100) e cada área, grupo e ecrã do menu (App_Data: 110 a 162).
+INSERT IGNORE INTO AdminNavigationGranted (IDAccount, P) VALUES (17, 100),
+    (17, 110), (17, 111), (17, 112), (17, 120), (17, 121), (17, 122), (17, 130), (17, 131), (17, 132),
+    (17, 140), (17, 141), (17, 142), (17, 150), (17, 151), (17, 152), (17, 160), (17, 161), (17, 162);
 
 INSERT IGNORE INTO Helper (HelperName, HelperHTML) VALUES
     ('Login', '<h3>Login</h3><p>Indique o e-mail com que se registou e a sua password e carregue em <b>Entrar</b>.</p><p>Se se esqueceu da password, use <i>Pedir nova password</i>: receberá por e-mail uma ligação para definir outra.</p>'),

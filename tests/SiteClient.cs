@@ -48,7 +48,11 @@ namespace Tests
                 form[Attr(m.Value, "name")] = WebUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
             foreach (var f in fields)
                 form[Name(f.Key)] = f.Value;
-            form[Name(button)] = "OK";
+            Match postBack = Regex.Match(Html, "__doPostBack\\('([^']*\\$" + button + ")'");
+            if (postBack.Success)
+                form["__EVENTTARGET"] = postBack.Groups[1].Value;
+            else
+                form[Name(button)] = "OK";
             return Read(http.PostAsync(Address, new FormUrlEncodedContent(form)).Result);
         }
 

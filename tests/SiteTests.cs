@@ -47,7 +47,8 @@ namespace Tests
         {
             SiteClient site = SiteClient.NewSession();
             site.Get("Layout.aspx?ctrl=~/Ctls/PagamentosPendentes.ascx");
-            Assert.Contains("LoginUser.ascx", site.Address.ToString());
+            Assert.Contains("Registo.aspx?ctrl=~/Ctls/Autenticacao/loginUser.ascx", site.Address.ToString());
+            Assert.Contains("txtLogin", site.Html);
 
             site.Get("TestSessao.aspx?ide=1&ctrl=~/Ctls/PagamentosPendentes.ascx");
             Assert.Contains("Layout.aspx", site.Address.ToString());

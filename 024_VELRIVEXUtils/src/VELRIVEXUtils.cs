@@ -588,6 +588,11 @@ namespace VELRIVEXUtils
             // The host, and the sender since From is never set, come from the mailSettings
             // configuration.
             System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient();
+            // Mono's SmtpClient takes only the network settings from mailSettings: the delivery
+            // method and pickup folder are taken from it here.
+            System.Net.Configuration.SmtpSection smtp = (System.Net.Configuration.SmtpSection)System.Configuration.ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            client.DeliveryMethod = smtp.DeliveryMethod;
+            client.PickupDirectoryLocation = smtp.SpecifiedPickupDirectory.PickupDirectoryLocation;
             System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage();
             mail.To.Add(new System.Net.Mail.MailAddress(to, nameTo));
             mail.Subject = Subject;

@@ -50,6 +50,7 @@
                     <asp:BoundField DataField="Chamada" HeaderText="Chamada" />
                     <asp:BoundField DataField="TipoProva" HeaderText="Prova" />
                     <asp:BoundField DataField="IDEpoca" HeaderText="Id Época" />
+                    <asp:CommandField ShowSelectButton="true" SelectText="Seleccionar" />
                 </Columns>
             </asp:GridView>
         </td>

@@ -12,7 +12,7 @@
     </tr>
     <tr>
         <td colspan="2">
-            <asp:Button ID="btnOK" runat="server" Text="OK" OnClick="btnOK_Click" />
+            <asp:Button ID="btnOK" runat="server" Text="Entrar" OnClick="btnOK_Click" />
             <asp:Button ID="btnRetroc" runat="server" Text="Retroceder" OnClick="btnRetroc_Click" />
         </td>
     </tr>
