@@ -22,6 +22,14 @@ namespace Tests
             return site;
         }
 
+        /// <summary>A sign-up finished by the test itself: the finishing screen stops at the licence check.</summary>
+        private static void SignUpFinished(string email, string password)
+        {
+            SignUp(email, password);
+            string finish = Database.Link(Database.LastMailTo(email), "~/Ctls/Home/FinalizaRegisto.ascx");
+            Database.Procedure("EX_FinalizaRegistoCandidato", "@Token", finish.Substring(finish.LastIndexOf('=') + 1));
+        }
+
         private static string StoredPassword(string email)
         {
             return (string)Database.Scalar("SELECT Password FROM AdminAccount WHERE Account = @p0", email);
@@ -84,10 +92,7 @@ namespace Tests
         public void Reset_link_lets_the_candidate_choose_a_new_password()
         {
             string email = NewEmail();
-            SignUp(email, "Antiga#1");
-            string finish = Database.Link(Database.LastMailTo(email), "~/Ctls/Home/FinalizaRegisto.ascx");
-            // The finishing screen stops at the licence check: the test finishes the sign-up itself.
-            Database.Procedure("EX_FinalizaRegistoCandidato", "@Token", finish.Substring(finish.LastIndexOf('=') + 1));
+            SignUpFinished(email, "Antiga#1");
 
             SiteClient site = SiteClient.NewSession();
             site.Get("Registo.aspx?ctrl=~/Ctls/Autenticacao/ResetPassword.ascx");
@@ -110,9 +115,7 @@ namespace Tests
         public void Change_password_refuses_a_wrong_old_password()
         {
             string email = NewEmail();
-            SignUp(email, "Certa#1");
-            string finish = Database.Link(Database.LastMailTo(email), "~/Ctls/Home/FinalizaRegisto.ascx");
-            Database.Procedure("EX_FinalizaRegistoCandidato", "@Token", finish.Substring(finish.LastIndexOf('=') + 1));
+            SignUpFinished(email, "Certa#1");
 
             SiteClient site = SiteClient.NewSession();
             site.Get("Registo.aspx?ctrl=~/Ctls/Autenticacao/AlterarPassword.ascx");

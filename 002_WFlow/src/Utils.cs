@@ -842,7 +842,6 @@ public class Utils
 public static class MessageType_Geral
 {
     public const int Erro = -1;
-    public const int Info = 0;
     public const int Sucesso = 1;
 }
 
