@@ -31,5 +31,12 @@ namespace Tests
                 new Utilidades.Main().NewLorsaNiaData(LorsaNia.Data.DataBaseType.SqlClient, "Server=127.0.0.1"));
             Assert.Equal("Uso não autorizado dos componentes", ex.Message);
         }
+    
+        [Fact]
+        public void Defaults_reads_a_value_through_the_session_connection()
+        {
+            InProcess.NewSession();
+            Assert.Equal("620", PriraTec.DAO.Defaults.get(PriraTec.DAO.ValoresDefault.PortugalID));
+        }
     }
 }
