@@ -33,6 +33,41 @@ namespace Tests
         }
     
         [Fact]
+        public void Log_and_parameters_are_refused_without_a_licence()
+        {
+            LorsaNia.Data.Data data = null;
+            Refused(() => Utilidades.Main.LorsaNiaLogLogin(ref data, null, 1, "", "maquina", "browser", "127.0.0.1", "Unix", ""));
+            Refused(() => Utilidades.Main.LorsaNiaLogError(ref data, new Exception("erro"), 1, "maquina", "IP:127.0.0.1"));
+            Refused(() => Utilidades.Main.GetParameterValue(ref data, "PrioridadeDefault"));
+        }
+
+        [Fact]
+        public void Password_change_of_the_session_user_is_refused_without_a_licence()
+        {
+            var user = (LorsaNia.User.User)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
+            Refused(() =>
+            {
+                LorsaNia.Data.Data data = new Utilidades.Main().NewLorsaNiaData(LorsaNia.Data.DataBaseType.SqlClient, Database.ConnectionString);
+                user.ChangePassword(ref data, "Antiga#1", "Nova#1");
+            });
+        }
+
+        [Fact]
+        public void Security_administration_and_its_account_calls_are_refused_without_a_licence()
+        {
+            Refused(() =>
+            {
+                LorsaNia.Administration.Library.Utils.InicializaData("SqlServer", Database.ConnectionString);
+                Utilidades.Main.CriaUtilizador("novo@teste.pt", "Novo", "Segredo#1", "novo@teste.pt");
+            });
+        }
+
+        private static void Refused(Action call)
+        {
+            Assert.Equal("Uso não autorizado dos componentes", Assert.ThrowsAny<InvalidOperationException>(call).Message);
+        }
+
+        [Fact]
         public void Defaults_reads_a_value_through_the_session_connection()
         {
             InProcess.NewSession();

@@ -99,8 +99,11 @@ namespace Tests
             site.Post(new Dictionary<string, string> { { "TxtBoxMail", email } }, "btnOK");
             Assert.Contains("Reset de Password efectuado com Sucesso", site.Html);
 
+            // The mailed link, opened in a browser with no session yet, shows its screen at once.
             string link = Database.Link(Database.LastMailTo(email), "~/Ctls/Autenticacao/AlterarPassword.ascx");
+            site = new SiteClient();
             site.Get(link);
+            Assert.Contains("AlterarPassword.ascx", site.Address.ToString());
             Assert.Contains("value=\"" + email + "\"", site.Html);
             site.Post(new Dictionary<string, string> { { "TxtBoxNewPass", "Nova#2" }, { "TxtBoxNewPassConfirm", "Nova#2" } }, "btnOK");
             Assert.Contains("Alteração de Password efectuada com Sucesso.", site.Html);

@@ -19,11 +19,14 @@ namespace ASP
 
         /// <summary>
         /// Runs on each new session's first request, so whatever page a new visitor asks for, they
-        /// land on the registration page's sign-in home control.
+        /// land on the registration page's sign-in home control; a mailed link (sign-up finishing or
+        /// password change, with its user token) opens its own screen.
         /// </summary>
         private void Session_Start(object sender, EventArgs e)
         {
-            Response.Redirect("~/Registo.aspx?ctrl=~/Ctls/Autenticacao/Home.ascx");
+            string ctrl = Request.QueryString["ctrl"] ?? "";
+            if (Request.QueryString["user"] == null || !(ctrl.EndsWith("/FinalizaRegisto.ascx") || ctrl.EndsWith("/AlterarPassword.ascx")))
+                Response.Redirect("~/Registo.aspx?ctrl=~/Ctls/Autenticacao/Home.ascx");
         }
 
         private void Session_End(object sender, EventArgs e)
