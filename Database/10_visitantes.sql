@@ -30,7 +30,8 @@ BEGIN
     SET p_ValorDefault = (SELECT ValorDefault FROM ValoresDefault WHERE NomeDefault = p_NomeDefault);
 END //
 
--- Lista de uma combo (TipoDados = CustomComponents.TD), filtrada pelo valor da combo pai quando é dado.
+-- Lista de uma combo (TipoDados = CustomComponents.TD), filtrada pelo valor da combo pai quando é dado:
+-- as listas com tabela própria lêem-na (só as linhas activas), as outras a tabela DropDowns.
 DROP PROCEDURE IF EXISTS GEC_Select_DropDowns //
 CREATE PROCEDURE GEC_Select_DropDowns(IN p_TipoDados SMALLINT, IN p_ValorDependente VARCHAR(50))
 BEGIN
@@ -42,9 +43,41 @@ BEGIN
     ELSEIF p_TipoDados = 52 THEN
         SELECT IDFilial AS ID, Filial AS Texto FROM AdminFilial
         WHERE p_ValorDependente IS NULL OR IDEmpresa = p_ValorDependente ORDER BY Filial;
+    ELSEIF p_TipoDados = 16 THEN
+        WITH RECURSIVE a (n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM a WHERE n < 4)
+        SELECT YEAR(CURDATE()) + n AS ID, CAST(YEAR(CURDATE()) + n AS CHAR) AS Texto FROM a ORDER BY ID;
+    ELSEIF p_TipoDados = 17 THEN
+        WITH RECURSIVE m (n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM m WHERE n < 12)
+        SELECT n AS ID, ELT(n, 'Janeiro', 'Fevereiro', 'Março', 'Abril', 'Maio', 'Junho', 'Julho', 'Agosto', 'Setembro',
+                              'Outubro', 'Novembro', 'Dezembro') AS Texto FROM m ORDER BY ID;
+    ELSEIF p_TipoDados IN (1, 21, 22, 67, 68) THEN
+        SELECT IDDivisaoAdministrativa AS ID, Descricao AS Texto FROM DivisaoAdministrativa
+        WHERE Nivel = CASE WHEN p_TipoDados IN (1, 68) THEN 1 WHEN p_TipoDados = 21 THEN 2 ELSE 3 END
+          AND (p_ValorDependente IS NULL OR IDParent = p_ValorDependente)
+        ORDER BY Descricao;
+    ELSEIF p_TipoDados IN (2, 63) THEN
+        SELECT IDTipoExame AS ID, Descricao AS Texto FROM TiposExame WHERE Estado = 1 ORDER BY Descricao;
+    ELSEIF p_TipoDados = 3 THEN
+        SELECT IDTipoMoeda AS ID, Descricao AS Texto FROM TiposMoeda WHERE Estado = 1 ORDER BY Descricao;
+    ELSEIF p_TipoDados IN (4, 69) THEN
+        SELECT IDDI AS ID, Descricao AS Texto FROM DocumentosIdentificacao WHERE Estado = 1 ORDER BY Descricao;
+    ELSEIF p_TipoDados = 9 THEN
+        SELECT IDImposto AS ID, Descricao AS Texto FROM Impostos WHERE Estado = 1 ORDER BY Descricao;
+    ELSEIF p_TipoDados = 12 THEN
+        SELECT IDPais AS ID, Pais AS Texto FROM Paises WHERE Estado = 1 ORDER BY Pais;
+    ELSEIF p_TipoDados = 15 THEN
+        SELECT IDTipoProva AS ID, Descricao AS Texto FROM TiposProva WHERE Estado = 1 ORDER BY Descricao;
+    ELSEIF p_TipoDados = 18 THEN
+        SELECT IDTiposEntidade AS ID, Descricao AS Texto FROM TiposEntidade WHERE Estado = 1 ORDER BY Descricao;
+    ELSEIF p_TipoDados = 20 THEN
+        SELECT IDPais AS ID, Nacionalidade AS Texto FROM Paises WHERE Estado = 1 AND Nacionalidade IS NOT NULL ORDER BY Nacionalidade;
+    ELSEIF p_TipoDados = 24 THEN
+        SELECT IDTipoRequerimento AS ID, Descricao AS Texto FROM TiposRequerimento WHERE Activo = 1 ORDER BY Descricao;
+    ELSEIF p_TipoDados = 27 THEN
+        SELECT IDProduto AS ID, Descricao AS Texto FROM ProdutosServicos WHERE Estado = 1 ORDER BY Descricao;
     ELSE
         SELECT ID, Texto FROM DropDowns
-        WHERE TipoDados = p_TipoDados
+        WHERE TipoDados = p_TipoDados AND Estado = 1
           AND (p_ValorDependente IS NULL OR IDPai IS NULL OR IDPai = p_ValorDependente)
         ORDER BY Texto;
     END IF;

@@ -615,7 +615,7 @@ public class Admin
             cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int64, "@IDAccount", IDAccount));
             // @Erro is declared as an output parameter with a null initial value. The procedure
             // fills it during execution.
-            cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@Erro", null, ParameterDirection.Output));
+            cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@Erro", null, 255, ParameterDirection.Output));
             
             cmd.ExecuteNonQuery();
             // Output parameter values are available only after ExecuteNonQuery returns, so this
@@ -833,7 +833,7 @@ public class Admin
             DbCommand cmd = UtilsDB.GetCommand((DbConnection)HttpContext.Current.Session["conn"], "uspAdminSetGrupoResponsavel");
 
             cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDGrupo", id));
-            cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@IDAccountResponsavel", idAccountResponsavel));
+            cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDAccountResponsavel", idAccountResponsavel));
 
             cmd.ExecuteNonQuery();
         }

@@ -62,7 +62,7 @@ public class BarraMenu
             int UserVisible = Convert.ToInt32(node.ChildNodes[3].InnerText);
             try
             {
-                Menus[i].Visible = true;
+                Menus[i].Visible = UserVisible == 1 && UserPermissions.Contains(Menus[i].Perms);
             }
             catch (Exception)
             {

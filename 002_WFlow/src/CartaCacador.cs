@@ -279,6 +279,10 @@ public class CartaCacador
             cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@TipoDocumentoID", tipoDocumentoID));
             cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@NumDocumento", numDocumento));
             cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@NumCarta", numCarta));
+            cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@EstadoCartaID", estadoCartaID));
+            cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@FreguesiaID", freguesiaID));
+            cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@ConcelhoID", concelhoID));
+            cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@DistritoID", distritoID));
 
             return VELRIVEXUtils.UtilsDB.GetDataTable(cmd);
         }

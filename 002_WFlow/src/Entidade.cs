@@ -1512,6 +1512,7 @@ public class Entidade
             {
                 cmd.Parameters.Add(UtilsDB.GetParameter(DbType.DateTime, "@DataValidade", ent.DataValidade));
             }
+            cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IdMotivoAlteracao", idmotivo ?? DBNull.Value));
 
             cmd.ExecuteNonQuery();
         }
@@ -1588,10 +1589,9 @@ public class Entidade
                                         contactos.CPostalA.Split('-')[1]));
                 }
 
-                // ConcelhoA is what is sent as the postal-code description.
-                if (contactos.ConcelhoA != null && contactos.ConcelhoA.Length > 0)
+                if (contactos.ConcelhoA2 != null && contactos.ConcelhoA2.Length > 0)
                 {
-                    cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@CPostalADesc", contactos.ConcelhoA));
+                    cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@CPostalADesc", contactos.ConcelhoA2));
                 }
                 if (contactos.IDFreguesiaA > 0)
                 {
@@ -1704,10 +1704,9 @@ public class Entidade
                                         de.CPostalP.Split('-')[1]));
                 }
 
-                // ConcelhoP is what is sent as the postal-code description.
-                if (de.ConcelhoP != null && de.ConcelhoP.Length > 0)
+                if (de.CodPostalDescP != null && de.CodPostalDescP.Length > 0)
                 {
-                    cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@CPostalPDesc", de.ConcelhoP));
+                    cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@CPostalPDesc", de.CodPostalDescP));
                 }
                 if (de.IDFreguesiaP > 0)
                 {

@@ -65,16 +65,15 @@ public class ExameInscricao
         return sw.ToString();
     }
 
-    public static long InsertInscricaoWithFiles( long idEntidade, long idPlanoExame, Entidade.Inscricao inscricao, ListObjectSaveFile ListFiles, int IdDistrito)
+    public static long InsertInscricaoWithFiles( long idEntidade, long idPlanoExame, Entidade.Inscricao inscricao, ListObjectSaveFile ListFiles, int IdServicoNucleo)
     {
         try
         {
             int idUtilizador = Convert.ToInt32(Defaults.get(ValoresDefault.IDUtilizadorSistema));
 
-            // IDEntidadeRecolhaDados gets the configured system user id, and IdDistrito fills
-            // IDServicoNucleo.
+            // IDEntidadeRecolhaDados gets the configured system user id.
             ExameInscricao inscricaoToInsert = getNewInscricao(Utils.GetIDApplication(), idEntidade, inscricao.IDEntidadeReceptora, idUtilizador, inscricao.IDEntidadeEmissora,
-                inscricao.NDocPagamento, inscricao.DataRecepcao, inscricao.CartaCacador, inscricao.SabeLer, IdDistrito, inscricao.IDMetodo, idPlanoExame);
+                inscricao.NDocPagamento, inscricao.DataRecepcao, inscricao.CartaCacador, inscricao.SabeLer, IdServicoNucleo, inscricao.IDMetodo, idPlanoExame);
 
             string inscricaoInXml = ConvertInXml(inscricaoToInsert);
             string listFilesInXml = ListObjectSaveFile.ConvertInXml(ListFiles);

@@ -128,7 +128,6 @@ public class MenuLoader
                 // Perms must parse as Int32, otherwise Convert throws FormatException and no menu
                 // is returned.
                 myMenu.Grupos[i].Items[j].Perms = Convert.ToInt32(nodeListItens[j].ChildNodes[4].InnerText);
-                Convert.ToInt32(nodeListItens[j].ChildNodes[5].InnerText);
 
                 if (SubMenus.UserPermissions.Contains(myMenu.Grupos[i].Items[j].Perms))
                     myMenu.Grupos[i].Items[j].Visivel = true;
@@ -266,7 +265,6 @@ public class MenuLoader
                 myMenu.Grupos[i].Items[j].Alt = nodeListItens[j].ChildNodes[2].InnerText;
                 myMenu.Grupos[i].Items[j].Ctrl = nodeListItens[j].ChildNodes[3].InnerText;
                 myMenu.Grupos[i].Items[j].Perms = Convert.ToInt32(nodeListItens[j].ChildNodes[4].InnerText);
-                Convert.ToInt32(nodeListItens[j].ChildNodes[5].InnerText);
                 myMenu.Grupos[i].Items[j].Visivel = true;
             }
         }

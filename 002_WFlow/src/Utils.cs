@@ -75,11 +75,10 @@ public class Utils
             met = mytype.GetMethod("DefaultInputParams");
         }
 
-        // The method runs on a fresh instance from Activator.CreateInstance, not on ctrl, and must
-        // return bool; a true result renders ctrl as passed, false renders Erro.ascx. GetMethod
-        // throws AmbiguousMatchException if the name is overloaded and returns null if it is
-        // absent.
-        bool erro = (bool)met.Invoke(System.Activator.CreateInstance(ctrl.GetType()), parametros);
+        // The method runs on ctrl and must return bool; a true result renders ctrl, false renders
+        // Erro.ascx. GetMethod throws AmbiguousMatchException if the name is overloaded and returns
+        // null if it is absent.
+        bool erro = (bool)met.Invoke(ctrl, parametros);
 
         //Se o invoke para fetchinfo ou para DefaultInputParams der erro envia html de activo inválido
         //Caso contrario envia o html do control
@@ -651,8 +650,8 @@ public class Utils
             {
                 HttpContext.Current.Session["Exception"] = ex;
                 // Redirect with endResponse true aborts the thread; that ThreadAbortException is
-                // swallowed below. Error.ascx reads the exception from Session["Exception"].
-                HttpContext.Current.Response.Redirect("~/Default.aspx?ctrl=~/Ctls/Error.ascx", true);
+                // swallowed below. Erro.ascx reads the exception from Session["Exception"].
+                HttpContext.Current.Response.Redirect("~/Layout.aspx?ctrl=~/Ctls/Erro.ascx", true);
             }
             catch (System.Threading.ThreadAbortException)
             {

@@ -386,16 +386,16 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
 
     protected void ckDataEmissaoCarta_CheckedChanged(object sender, EventArgs e)
     {
-        lblDataEmissaoCarta.Visible = true;
-        txtDataEmissaoCarta.Visible = false;
+        lblDataEmissaoCarta.Visible = !ckDataEmissaoCarta.Checked;
+        txtDataEmissaoCarta.Visible = ckDataEmissaoCarta.Checked;
     }
 
     protected void ckDataValidadeCarta_CheckedChanged(object sender, EventArgs e)
     {
         try
         {
-            lblDataValidadeCarta.Visible = true;
-            txtDataValidadeCarta.Visible = false;
+            lblDataValidadeCarta.Visible = !ckDataValidadeCarta.Checked;
+            txtDataValidadeCarta.Visible = ckDataValidadeCarta.Checked;
         }
         catch (Exception ex)
         {
@@ -509,7 +509,7 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
             SearchEntidade sEntidade = new SearchEntidade();
             sEntidade.NumContribuinte = txtNIF.Text.Trim();
             DataTable dt = EntidadesCustomFactory.Select_Entidades(SearchEntidade.ConvertInXml(sEntidade));
-            if (dt.Rows.Count > 0)
+            if (dt.Select("IdEntidade <> " + Session["IdEntidade"]).Length > 0)
             {
                 return "Esse número de contribuinte já se encontra associado";
             }
@@ -617,7 +617,6 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
 
     public void SetDataEmissaoEnabled(bool valor)
     {
-        valor = false;
         if (!valor && ckDataEmissaoCarta.Checked)
         {
             ckDataEmissaoCarta.Checked = false;
@@ -629,7 +628,6 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
 
     public void SetDataValidadeEnabled(bool valor)
     {
-        valor =false;
         if (!valor && ckDataValidadeCarta.Checked)
         {
             ckDataValidadeCarta.Checked = false;

@@ -77,7 +77,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
 
                 Session["IDEntidade"] = existeEntidadeProprietaria.ToString();
 
-                if (existeEntidadeProprietaria != 0)
+                if (existeEntidadeProprietaria != -1)
                 {
                     LoadVariavelSession(existeEntidadeProprietaria);       
                 }
@@ -343,7 +343,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
             lblTipoDocumento.Text = entidade.dados_entidade.Documento;
             lblNDcocumento.Text = entidade.dados_entidade.NDoc1;
             // The second document number is appended, after a space, only when it is not empty.
-            if (entidade.dados_entidade.NDoc2.ToString().Length > 0)
+            if (entidade.dados_entidade.NDoc2 >= 0)
             {
                 lblNDcocumento.Text = lblNDcocumento.Text + " " + entidade.dados_entidade.NDoc2.ToString();
             }
@@ -605,7 +605,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
                                                                   Convert.ToBoolean(lblDocType.Text));
 
             }
-            // A document id keeps only one entry: uploading again replaces the earlier file.
+            // A document type keeps only one entry: uploading again replaces the earlier file.
             int index = fileExists(Convert.ToInt32(lblIDdoc.Text), lDocs.lista);
             if (index > -1)
                 lDocs.lista[index] = doc;
@@ -632,7 +632,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
     {
         for (int i = 0; i < lista.Count; i++)
         {
-            if (lista[i].IdDocumento == id)
+            if (lista[i].IdTipoDocumento == id)
                 return i;
         }
 

@@ -47,10 +47,10 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
             //caso seja um ut.ent
             else
             {
-                // Requires a logged-in User in session. A value of 0 means the user is not linked
+                // Requires a logged-in User in session. A value of -1 means the user is not linked
                 // to an entity, and nothing is loaded.
                 int idEntidade = EntidadesCustomFactory.ValidaUserEntidade(Convert.ToInt32(((User)HttpContext.Current.Session["User"]).IDUser));
-                if (idEntidade != 0)
+                if (idEntidade != -1)
                     LoadVariavelSessionEntidade(idEntidade);
             }
         }
@@ -113,8 +113,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         Session["IdEntidade"] = idEntidade;
 
         Session["Entidade"] = Entidade.EX_LoadDados(idEntidade);
-        // Requires at least one current-address row; an empty result throws here. SaveInscricao
-        // later takes the district from this row.
+        // Requires at least one current-address row; an empty result throws here.
         Session["Endereco"] = Entidade.GetMoradaActual(idEntidade).Rows[0];
         Session["ListaExames"] = InscricoesFactory.GetExamesList(-1, IdTipoExame, IdTipoProva, Utils.GetIDApplication());
 
@@ -302,7 +301,8 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         }
         catch (Exception ex)
         {
-            Utils.LogError(ex, true);
+            Utils.LogError(ex);
+            Message.ShowMessageGeral("Ocorreu um erro: " + ex.Message, -1);
         }
     }
 
@@ -353,7 +353,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
                 dataInicio.ToString("d");
                 dataInicio.ToString("HH:mm");
 
-                CalcularTotais(index);
+                CalcularTotais(GridViewExames.PageIndex * GridViewExames.PageSize + index);
             }
         }
         catch (Exception exc)
@@ -589,9 +589,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
 
         try
         {
-            DataRow endereco = (DataRow)Session["Endereco"];
-            int IDDistrito = Convert.ToInt32(endereco["IDDistrito"]);
-            long idInscricaoGUID = ExameInscricao.InsertInscricaoWithFiles(entidade.IDEntidade, Convert.ToInt64(selectedRow.Cells[0].Text), inscricaoExame, UploadFiles(entidade.IDEntidade), IDDistrito);
+            long idInscricaoGUID = ExameInscricao.InsertInscricaoWithFiles(entidade.IDEntidade, Convert.ToInt64(selectedRow.Cells[0].Text), inscricaoExame, UploadFiles(entidade.IDEntidade), entidade.dados_entidade.IDServiçoNucleo);
 
             // A non-positive id is the insert's failure signal when it does not throw.
             if (idInscricaoGUID <= 0)
@@ -735,13 +733,12 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         Double valorPagar = InscricoesFactory.CalculaValorItems(ds.GetXml(), idProduto, idEntidade);
         double iva_produto = InscricoesFactory.GetTaxaProduto(idProduto);
 
-        // valorPagar is treated as a tax-inclusive amount and the tax is taken out of it. For
-        // example, 50.00 at 23% gives iva 11.50 and subTotal 38.50. lblValorPagar shows the 38.50
-        // and lbltxtSubTotal shows the 50.00.
+        // valorPagar is the amount before tax; the tax is added to it. For example, 50.00 at 23%
+        // gives iva 11.50: lbltxtSubTotal shows the 50.00 and lblValorPagar the 61.50.
         double iva = Math.Round(valorPagar * (iva_produto / 100), 2);
-        double subTotal = valorPagar - iva;
+        double total = valorPagar + iva;
 
-        lblValorPagar.Text = ((double) Math.Round(subTotal, 2)).ToString("###,###.00" + (String)Session["SimboloMoeda"]);
+        lblValorPagar.Text = ((double) Math.Round(total, 2)).ToString("###,###.00" + (String)Session["SimboloMoeda"]);
 
         lblTaxa.Text = iva_produto.ToString() + "%";
         lbltxtSubTotal.Text = ((double)Math.Round(valorPagar, 2)).ToString("###,###.00" + (String)Session["SimboloMoeda"]);

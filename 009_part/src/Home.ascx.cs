@@ -40,7 +40,7 @@ public partial class Ctls_Home_Home : System.Web.UI.UserControl
             else
             {
                 int idEntidade = EntidadesCustomFactory.ValidaUserEntidade(Convert.ToInt32(Utils.GetIDAccount()));
-                if (idEntidade != 0)
+                if (idEntidade != -1)
                     LoadVariavelSessionEntidade(idEntidade);
             }
 
@@ -100,12 +100,12 @@ public partial class Ctls_Home_Home : System.Web.UI.UserControl
 
          //carrega e mostra os dados pessoais da entidade, porque têm de ser refrescados
         this.lblDGeraisDocumento.Text = entidade.dados_entidade.Documento;
-        this.lblDGeraisNDocumento.Text = entidade.dados_entidade.NDoc1 + entidade.dados_entidade.NDoc2;
+        this.lblDGeraisNDocumento.Text = entidade.dados_entidade.NDoc1 + (entidade.dados_entidade.NDoc2 >= 0 ? entidade.dados_entidade.NDoc2.ToString() : "");
         this.lblDGeraisDataEmissao.Text = entidade.dados_entidade.DataEmissao != null ? Convert.ToDateTime(entidade.dados_entidade.DataEmissao).ToShortDateString() : "";
         this.lblDGeraisLocalEmissao.Text = entidade.dados_entidade.LocalEmissao;
-        this.lblDGeraisDataValidade.Text = Convert.ToDateTime(entidade.dados_entidade.DataValidade).ToShortDateString();
+        this.lblDGeraisDataValidade.Text = entidade.dados_entidade.DataValidade != null ? Convert.ToDateTime(entidade.dados_entidade.DataValidade).ToShortDateString() : "";
         this.lblDGeraisNContribuinte.Text = entidade.dados_entidade.NContribuinte;
-        this.lblDGeraisDataNascimento.Text = Convert.ToDateTime(entidade.dados_entidade.DataNascimento).ToShortDateString();
+        this.lblDGeraisDataNascimento.Text = entidade.dados_entidade.DataNascimento != null ? Convert.ToDateTime(entidade.dados_entidade.DataNascimento).ToShortDateString() : "";
         this.lblDGeraisNome.Text = entidade.dados_entidade.Nome;
         this.lblDGeraisNacionalidade.Text = entidade.dados_entidade.Nacionalidade;
 

@@ -17,9 +17,10 @@ public class Ctls_BarraMenu : System.Web.UI.UserControl
 
         if (bmenu == null)
         {
-            // Without one, a new menu is built and loaded for this request.
+            // Without one, a new menu is built, loaded and kept in the session.
             bmenu = new BarraMenu();
             bmenu.LoadBarraMenu();
+            HttpContext.Current.Session["BarraMenu"] = bmenu;
         }
 
         bm = bmenu.Menus;

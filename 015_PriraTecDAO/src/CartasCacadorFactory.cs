@@ -129,8 +129,9 @@ namespace PriraTec.DAO
                 command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.Int64, "@IDEntidade", IDEntidade));
                 // Returns the first column of the first row as text, or an empty string when no
                 // row comes back. A DBNull cell also yields an empty string.
-                if (VELRIVEXUtils.UtilsDB.GetDataTable(command).Rows.Count > 0)
-                    return VELRIVEXUtils.UtilsDB.GetDataTable(command).Rows[0][0].ToString();
+                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable(command);
+                if (dt.Rows.Count > 0)
+                    return dt.Rows[0][0].ToString();
                 else
                     return string.Empty;
             }

@@ -9,11 +9,11 @@ namespace PriraTec.DAO
 	{
         /// <summary>
         /// Devolve DataTable do dropdown.
-        /// 9-Tipo de documento --> Não tem dependencia.
-        /// 11-Tipo de comercio --> Como dependencia o IDDocumento
+        /// 4-Documentos de identificação --> Não tem dependencia.
+        /// 21-Concelhos --> Como dependencia o IDDistrito (22-Freguesias: o IDConcelho)
         /// </summary>
-        /// <param name="TipoDados">9- Tipo de Documento | 11- Tipo de Comercio</param>
-        /// <param name="valorDependente">IDTipoDocumento da busca</param>
+        /// <param name="TipoDados">Valor de CustomComponents.TD (4- Documentos de Identificação | 21- Concelhos ...)</param>
+        /// <param name="valorDependente">Valor da combo pai (IDDistrito, IDConcelho)</param>
         public static DataTable getDropDown(int TipoDados, string valorDependente)
         {
             // Opens the session connection unconditionally and closes it in finally, as

@@ -219,12 +219,14 @@ namespace PriraTec.DAO
                 // out.
                 if (IDEntidade > 0L)
                     dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int64, "@IDEntidade", IDEntidade));
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@Return_Value", ParameterDirection.ReturnValue));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@BICheckDigit", BICheckDigit));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@Return_Value", null, ParameterDirection.ReturnValue));
                 // The result is the first column of the first row, converted to int. If the
                 // procedure returns no rows the method yields -1. A DBNull in that cell makes
                 // Convert.ToInt32 throw InvalidCastException.
-                if (UtilsDB.GetDataTable(dbCommand).Rows.Count > 0)
-                    return Convert.ToInt32(UtilsDB.GetDataTable(dbCommand).Rows[0][0]);
+                DataTable dt = UtilsDB.GetDataTable(dbCommand);
+                if (dt.Rows.Count > 0)
+                    return Convert.ToInt32(dt.Rows[0][0]);
                 return -1;
             }
             finally
@@ -605,18 +607,16 @@ namespace PriraTec.DAO
             }
         }
 
-        /// <summary>
-        /// Only the document type and number reach the procedure, so the result depends on those
-        /// two values alone.
-        /// </summary>
         public static DataTable VerificaExisteEntidade(object IDEntidade, int IDDI, string NDocDI, object BICD)
         {
             try
             {
                 ((DbConnection)HttpContext.Current.Session["conn"]).Open();
                 DbCommand dbCommand = UtilsDB.GetCommand((DbConnection)HttpContext.Current.Session["conn"], "GEC_VerificaExisteEntidade");
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int64, "@IDEntidade", IDEntidade));
                 dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDDI", IDDI));
                 dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@NDocDI", NDocDI));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@BICD", BICD));
                 return UtilsDB.GetDataTable(dbCommand);
             }
             finally

@@ -313,6 +313,7 @@ namespace PriraTec.DAO
 
 
                 cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IdEmpresa", IdEmpresa));
+                cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IdMotivoAlteracao", IdMotivoAlteracao));
                 cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@IdUser", IdUser));
                 DbParameter returnValue = VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@Return_Value", null);
                 returnValue.Direction = ParameterDirection.Output;

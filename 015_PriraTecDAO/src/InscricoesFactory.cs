@@ -284,12 +284,11 @@ namespace PriraTec.DAO
                 DbCommand dbCommand = UtilsDB.GetCommand((DbConnection)System.Web.HttpContext.Current.Session["conn"], "USPDevolveEntidadeInscrita");
                 dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDEntidadeUtente", IDEntidade));
                 DbParameter returnValueParameter = UtilsDB.GetParameter(DbType.Int32, "@Return_Value", null);
-                returnValueParameter.Direction = ParameterDirection.Output;
+                returnValueParameter.Direction = ParameterDirection.ReturnValue;
                 dbCommand.Parameters.Add(returnValueParameter);
                 dbCommand.ExecuteNonQuery();
                 bool returnValue = false;
-                // Convert.ToInt32 throws InvalidCastException on a DBNull output, so the procedure
-                // must always set @Return_Value. Any positive value counts as enrolled.
+                // Any positive return value counts as enrolled.
                 if (Convert.ToInt32(dbCommand.Parameters["@Return_Value"].Value) > 0)
                     returnValue = true;
                 return returnValue;
@@ -356,6 +355,7 @@ namespace PriraTec.DAO
                 // result set, not from the return value or @dbError. An empty result throws
                 // IndexOutOfRangeException. The method returns true whenever this line succeeds.
                 GetIDNLiquidacao = Convert.ToInt32(UtilsDB.GetDataTable(dbCommand).Rows[0][0]);
+                dbError = Convert.ToBoolean(dbCommand.Parameters["@dbError"].Value);
                 return true;
 
             }
@@ -422,6 +422,7 @@ namespace PriraTec.DAO
                     // Int32.
                     IDInscricao = Convert.ToInt32(dbCommand.Parameters["@Return_Value"].Value);
                 }
+                dbError = Convert.ToBoolean(dbCommand.Parameters["@dbError"].Value);
 
                 return returnValue;
             }
@@ -640,12 +641,6 @@ namespace PriraTec.DAO
                 dbCommand.ExecuteNonQuery();
                 return Convert.ToDouble(dbCommand.Parameters["@ValorPagar"].Value);
             }
-            catch
-            {
-                // Any failure, including a missing connection, is reported as a price of 0 rather
-                // than thrown.
-                return 0;
-            }
             finally
             {
                 ((DbConnection)System.Web.HttpContext.Current.Session["conn"]).Close();
@@ -706,7 +701,7 @@ namespace PriraTec.DAO
 
                 if (StatusEI.ToString().Length > 0)
                 {
-                    dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@StatusEII", StatusEI));
+                    dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@StatusEI", StatusEI));
                 }
 
                 return UtilsDB.GetDataTable(dbCommand);
@@ -925,6 +920,7 @@ namespace PriraTec.DAO
                     IDInscricao = Convert.ToInt32(dbCommand.Parameters["@Return_Value"].Value);
                     returnValue = IDInscricao;
                 }
+                dbError = Convert.ToBoolean(dbCommand.Parameters["@dbError"].Value);
 
                 return returnValue;
 
@@ -983,16 +979,9 @@ namespace PriraTec.DAO
                 // The id is narrowed through Int32 because a procedure's return value is an int,
                 // then stored in the long ref argument.
                 IDInscricao = Convert.ToInt32(dbCommand.Parameters["@Return_Value"].Value);
+                dbError = Convert.ToBoolean(dbCommand.Parameters["@dbError"].Value);
                 return IDInscricao;
                 
-            }
-            catch (Exception e)
-            {
-                // Every exception, including timeouts and errors raised by the procedure, is
-                // swallowed here and reported as 0. A caller holding a transaction gets no
-                // exception and must test for 0 before committing.
-                string msg = e.Message;
-                return 0;
             }
             finally
             {

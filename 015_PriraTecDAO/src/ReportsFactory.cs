@@ -239,7 +239,7 @@ namespace PriraTec.DAO
             {
                 ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
 
-                System.Data.Common.DbCommand cmd = UtilsDB.GetCommand(((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]), "GEC_ListagemExameResultados");
+                System.Data.Common.DbCommand cmd = UtilsDB.GetCommand(((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]), "EX_GEC_ListagemExameResultados");
                 cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDDistrito", IDDistrito));
                 cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@Ano", Ano));
                 cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDEpoca", IDEpoca));

@@ -52,7 +52,7 @@ namespace PriraTec.DAO
         /// <summary>
         /// Save requerimento
         /// </summary>
-        /// <returns>proc return values: 0 = sucess, 1 = insucess</returns>
+        /// <returns>the new request's id (the procedure's return value)</returns>
         public static long SaveRequerimento(string xmlRequerimento, string xmlFiles, string xmlEntidade, long IdUser)
         {
             try
@@ -72,8 +72,7 @@ namespace PriraTec.DAO
                     objCmd.Parameters.Add(UtilsDB.GetParameter(System.Data.DbType.String, "@XmlChangeEntidade", xmlEntidade));
                 }
                 objCmd.Parameters.Add(UtilsDB.GetParameter(System.Data.DbType.Int64, "@IdUser", IdUser));
-                // Reads the integer from the procedure's RETURN statement; the summary documents 0
-                // for success and 1 for failure.
+                // Reads the new request's id from the procedure's RETURN statement.
                 objCmd.Parameters.Add(UtilsDB.GetParameter(System.Data.DbType.Int32, "@Return", null, ParameterDirection.ReturnValue));
                                 
                 objCmd.ExecuteNonQuery();
@@ -354,10 +353,11 @@ namespace PriraTec.DAO
         public static int EX_NovoRequerimentoCarta(ref int IDRequerimento, ref int IDRequerimentoExpirado, ref int IDAccount,
             ref bool dbError)
         {
+            bool abriu = ((System.Data.Common.DbConnection)(HttpContext.Current.Session["conn"])).State != ConnectionState.Open;
             try
             {
                 // insert new requerimento with docs from requerimento exp and entidades info
-                if(((System.Data.Common.DbConnection)(HttpContext.Current.Session["conn"])).State != ConnectionState.Open) 
+                if (abriu)
                     ((System.Data.Common.DbConnection)(HttpContext.Current.Session["conn"])).Open();
 
                 System.Data.Common.DbCommand objCmd = UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "EX_NovoRequerimentoCarta");
@@ -375,6 +375,7 @@ namespace PriraTec.DAO
                 {
                     objCmd.ExecuteNonQuery();
                     IDRequerimento = Convert.ToInt32(objCmd.Parameters["@Return_Value"].Value);
+                    dbError = Convert.ToBoolean(objCmd.Parameters["@dbError"].Value);
                     resultado = IDRequerimento;
                 }
                 catch (Exception) 
@@ -387,7 +388,7 @@ namespace PriraTec.DAO
             }
             finally
             {
-                ((System.Data.Common.DbConnection)(HttpContext.Current.Session["conn"])).Close();
+                if (abriu) ((System.Data.Common.DbConnection)(HttpContext.Current.Session["conn"])).Close();
             }
         }
 
@@ -398,9 +399,9 @@ namespace PriraTec.DAO
             {
                 ((System.Data.Common.DbConnection)(HttpContext.Current.Session["conn"])).Open();
                 System.Data.Common.DbCommand objCmd = UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "EX_GCC_ListaReqParaValidacao");
-                // Allowed 120 seconds. The command carries no parameters, so idReq does not filter
-                // the list.
+                // Allowed 120 seconds.
                 objCmd.CommandTimeout = 120;                
+                objCmd.Parameters.Add(UtilsDB.GetParameter(System.Data.DbType.Int32, "@idReq", idReq));
                 return UtilsDB.GetDataTable(objCmd);
             }
             finally

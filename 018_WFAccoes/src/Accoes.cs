@@ -61,7 +61,7 @@ namespace WFAccoes
                 HttpContext.Current.Response.Redirect(ConstroiURL(0));
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
                 WFUtils.LogError(ex, HttpContext.Current);
                 throw ex;
@@ -77,7 +77,7 @@ namespace WFAccoes
                 HttpContext.Current.Response.Redirect(ConstroiURL(1));
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
                 WFUtils.LogError(ex, HttpContext.Current);
                 throw ex;
@@ -93,7 +93,7 @@ namespace WFAccoes
                 HttpContext.Current.Response.Redirect(ConstroiURL(2));
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
                 WFUtils.LogError(ex, HttpContext.Current);
                 throw ex;
@@ -109,7 +109,7 @@ namespace WFAccoes
                 HttpContext.Current.Response.Redirect(ConstroiURL(3));
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
                 WFUtils.LogError(ex, HttpContext.Current);
                 throw ex;
@@ -127,7 +127,7 @@ namespace WFAccoes
                 HttpContext.Current.Response.Redirect(ConstroiURL(4));
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
                 WFUtils.LogError(ex, HttpContext.Current);
                 throw ex;
@@ -154,9 +154,9 @@ namespace WFAccoes
                         retVal.Append("?");
                     else
                         retVal.Append("&");
-                    retVal.Append(HttpContext.Current.Request.QueryString.GetKey(i));
+                    retVal.Append(HttpUtility.UrlEncode(HttpContext.Current.Request.QueryString.GetKey(i)));
                     retVal.Append("=");
-                    retVal.Append(HttpContext.Current.Request.QueryString.GetValues(i).GetValue(0));
+                    retVal.Append(HttpUtility.UrlEncode((string)HttpContext.Current.Request.QueryString.GetValues(i).GetValue(0)));
 
                 }
             }

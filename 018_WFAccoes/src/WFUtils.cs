@@ -78,6 +78,8 @@ namespace WFAccoes
         public static void LogError(Exception ex, HttpContext context)
         {
             Data myData = (Data)HttpContext.Current.Session["myData"];
+            if (myData == null)
+                return;
             try
             {
                 

@@ -106,8 +106,8 @@ namespace CustomComponents
         private int _AnoIntervalo = 5;
         private int _LinhaBranco;
         /// <summary>
-        /// IDs of child combos. Each child adds itself from its own OnLoad, only on a non-postback
-        /// request, and never twice.
+        /// IDs of child combos. Each child adds itself from its own OnLoad on every request, before
+        /// the parent's change event runs, and never twice.
         /// </summary>
         private List<string> CombosFilhas = new List<string>();
         private string _ComboPai = String.Empty;
@@ -168,6 +168,15 @@ namespace CustomComponents
         {
             get { return this._TipoDados; }
             set { this._TipoDados = value; }
+        }
+
+        /// <summary>
+        /// ID of the parent combo whose selection reloads this one.
+        /// </summary>
+        public string ComboPai
+        {
+            get { return this._ComboPai; }
+            set { this._ComboPai = value ?? String.Empty; }
         }
 
         
@@ -243,7 +252,10 @@ namespace CustomComponents
 
         protected override void OnLoad(EventArgs e)
         {
-            if (!this.Page.IsPostBack && this._ComboPai.Length > 0)
+            if (e != null)
+                base.OnLoad(e);
+
+            if (this._ComboPai.Length > 0)
             {
                 Control pai = FindControlRecursive(this.Page, this._ComboPai);
                 if (pai != null)

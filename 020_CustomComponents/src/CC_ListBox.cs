@@ -59,16 +59,21 @@ namespace CustomComponents
         #region Overrides
 
         /// <summary>
-        /// Field names and source are reassigned on every request, postbacks included. Items are
-        /// rebuilt from them only when DataBind runs on this control.
+        /// Binds the list on the first request; on a postback the items come back from view state
+        /// with the user's selection.
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
-            DataMapper map = TiposDados.PreencheCombo(_TipoDados, null);
+            if (!this.Page.IsPostBack)
+            {
+                DataMapper map = TiposDados.PreencheCombo(_TipoDados, null);
 
-            this.DataTextField = map.DataTextField;
-            this.DataValueField = map.DataValueField;
-            this.DataSource = map.DataSource;
+                this.DataTextField = map.DataTextField;
+                this.DataValueField = map.DataValueField;
+                this.DataSource = map.DataSource;
+                this.DataBind();
+            }
+            base.OnPreRender(e);
         }
 
         #endregion

@@ -35,7 +35,7 @@ public partial class Ctls_Requerimentos_RequerimentoImpressao : System.Web.UI.Us
 
     public void SetTitles()
     {
-        Utils.ControlTitle      = "Novo Requerimento";
-        Utils.ControlSubTitle   = "Processo de requerimento para obtenção da carta de caçador";
+        Utils.ControlTitle      = "Impressão do Requerimento";
+        Utils.ControlSubTitle   = "Impressão do requerimento para obtenção da carta de caçador";
     }
 }

@@ -170,6 +170,7 @@ namespace VELRIVEXUtils
                 // its first three children are Nome, Tooltip and Controlo.
                 foreach (XmlNode it in itens)
                 {
+                    if (it.NodeType != XmlNodeType.Element) continue;
                     ItemMenu item = new ItemMenu();
                     item.ID = Convert.ToInt32(it.Attributes[0].InnerText);
                     item.Nome = it.ChildNodes[0].InnerText;
@@ -212,6 +213,7 @@ namespace VELRIVEXUtils
                 MN.Items = new List<ItemMenu>();
                 foreach (XmlNode it in itens)
                 {
+                    if (it.NodeType != XmlNodeType.Element) continue;
                     ItemMenu item = new ItemMenu();
                     item.ID = Convert.ToInt32(it.Attributes[0].InnerText);
                     item.Nome = it.ChildNodes[0].InnerText;
@@ -420,25 +422,18 @@ namespace VELRIVEXUtils
             return GetParameter(type, paramName, value, 0, ParameterDirection.Input);
         }
 
-        /// <summary>
-        /// Uses the static factory directly, so GetConnection or GetFactory must have run earlier
-        /// in the process or this throws.
-        /// </summary>
         public static DataSet GetDataSet(DbCommand myCommand)
         {
-            DbDataAdapter myAdapter = factory.CreateDataAdapter();
+            DbDataAdapter myAdapter = GetFactory().CreateDataAdapter();
             myAdapter.SelectCommand = myCommand;
             DataSet ds = new DataSet();
             myAdapter.Fill(ds);
             return ds;
         }
 
-        /// <summary>
-        /// Same precondition as GetDataSet: the static factory must already be set.
-        /// </summary>
         public static DataTable GetDataTable(DbCommand myCommand)
         {
-            DbDataAdapter myAdapter = factory.CreateDataAdapter();
+            DbDataAdapter myAdapter = GetFactory().CreateDataAdapter();
             myAdapter.SelectCommand = myCommand;
             DataTable mytable = new DataTable();
             myAdapter.Fill(mytable);

@@ -189,14 +189,11 @@ namespace WFlowMngr.Business
                         {
                             if (Tct.IDCondicaoInsucesso <= 0)
                             {
-                                if (Tct.IDCondicaoInsucesso <= 0)
-                                {
-                                    Tct.IDCondicaoInsucesso = Convert.ToInt32(dr["IDCondicaoNext"]);
-                                }
-                                if (Tct.IDPassoParaInsucesso <= 0)
-                                {
-                                    Tct.IDPassoParaInsucesso = Convert.ToInt32(dr["IDPassoPara"]);
-                                }
+                                Tct.IDCondicaoInsucesso = Convert.ToInt32(dr["IDCondicaoNext"]);
+                            }
+                            if (Tct.IDPassoParaInsucesso <= 0)
+                            {
+                                Tct.IDPassoParaInsucesso = Convert.ToInt32(dr["IDPassoPara"]);
                             }
                         }
                         // IDs in lst are unique, so at most one entry can match and scanning stops

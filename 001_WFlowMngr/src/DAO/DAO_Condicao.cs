@@ -66,7 +66,7 @@ namespace WFlowMngr.DAO
                     stbXMLSubConds.Append("</SC>");
                 }
                 stbXMLSubConds.Append("</SCS></ROOT>");
-                if (stbXMLSubConds.ToString() != "<ROOT><SCS></SCS></ROOT>")
+                if (stbXMLSubConds.ToString() != "<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?><ROOT><SCS></SCS></ROOT>")
                     cmd.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@XMLSubConds", stbXMLSubConds.ToString()));
 
                 cmd.ExecuteNonQuery();           

@@ -533,6 +533,8 @@ namespace WFlow
                 // Lookup errors are logged and swallowed. Exceptions thrown by the action itself
                 // are not caught here and reach the caller wrapped in TargetInvocationException.
                 method = type.GetMethod(methodName, new[] { typeof(object[]) });
+                if (method == null)
+                    throw new MissingMethodException(className, methodName);
             }
             catch (Exception ex)
             {
