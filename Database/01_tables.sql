@@ -660,7 +660,7 @@ INSERT IGNORE INTO Entidades (IDEntidade, NomeEntidade, NContribuinte, IDDI, NDo
     (101, 'Manuel Joaquim Ferreira', '123456789', 1, '10234567', '4', '2019-03-12', 'Lisboa', '2029-03-12', '1980-05-17', 'M', 620, 1,
      'Rua da Junqueira, 12, 2º Esq.', 'Lisboa', 4, 620, 110607, 'Rua do Bonjardim, 100', 'Porto', 6, 620, 131201,
      '912345678', 'Manuel Ferreira', 'manuel.ferreira@localhost', 1),
-    (102, 'Ana Sofia Martins', '234567890', 2, '13579246', NULL, NULL, NULL, NULL, NULL, 'F', 620, 1,
+    (102, 'Ana Sofia Martins', '234567899', 2, '13579246', NULL, NULL, NULL, NULL, NULL, 'F', 620, 1,
      'Rua de Santa Catarina, 45', 'Porto', 7, 620, 131203, NULL, NULL, NULL, NULL, NULL,
      '934567890', NULL, 'ana.martins@localhost', 1);
 
@@ -914,6 +914,17 @@ SELECT 1, CONCAT(Ano, '/000001'), 1, 102, 1, 1, 102, Ano, IDEpoca, NOW(), NOW(),
 FROM PlanoExame WHERE IDPlanoExame = 13;
 INSERT IGNORE INTO InscricoesItems (IDInscricaoExames, IDInscricao, IDPlanoExame, IDProduto, Valor, IDStatus, IDUser)
 SELECT 1, 1, 13, 1, 53.00, 1, 102 FROM Inscricoes WHERE IDInscricao = 1;
+
+-- Candidato 901 (conta 901), sem carta, para as provas das inscrições.
+INSERT IGNORE INTO Entidades (IDEntidade, NomeEntidade, NContribuinte, IDDI, NDocDI, DtValidadeDI, DtNascimento, Sexo,
+    IDPaisNacionalidade, IDServicoNucleo, MoradaP, LocalidadeP, IDCodigoPostalP, IDPaisMoradaP, IDDA, Email, IdEmpresa)
+VALUES (901, 'Rui Candidato Exames', '245678901', 2, '14725836', '2030-06-30', '1990-02-20', 'M', 620, 1,
+    'Rua Augusta, 20', 'Lisboa', 1, 620, 110605, 'rui.exames@localhost', 1);
+INSERT IGNORE INTO EntidadesTipoRelacao (IDEntidade, IDTiposEntidade) VALUES (901, 1);
+INSERT IGNORE INTO AdminAccount (IDAccount, Account, Description, Password, IsGroup, Email, Desactivado, IDEmpresaDefault, IDFilialDefault, DataPassword)
+VALUES (901, 'rui.exames@localhost', 'Rui Candidato Exames', '', 0, 'rui.exames@localhost', 0, 1, 1, NOW());
+INSERT IGNORE INTO AdminAccountGroup (IDAccount, IDGroup) VALUES (901, 17);
+INSERT IGNORE INTO AccountEntidade (IDAccount, IDEntidade) VALUES (901, 901);
 -- fim da secção 09
 
 -- ---------------------------------------------------------------------------------------------
@@ -1023,6 +1034,28 @@ INSERT IGNORE INTO ConfigExamePermissao (IDConfiguracao, IDEpoca, IDTipoProva, I
     (1, 1, 2, 1, 1, 0, 1, 0, 0), (2, 1, 1, 2, 1, 0, 0, 0, 1);
 INSERT IGNORE INTO ConfigExamePermissaoTipos (IDConfiguracao, TipoLista, IDTipo) VALUES
     (1, 'E', 1), (1, 'E', 11), (1, 'P', 1), (2, 'E', 1), (2, 'P', 1);
+
+-- Resultados: uma sessão em Lisboa da fase concluída do ano anterior, com o Manuel (101) aprovado e a
+-- Ana (102) reprovada, confirmados (inscrições n.º 900001 e 900002 desse ano).
+INSERT INTO PlanoExame (IDPlanoNacionalExames, Ano, IDEpoca, IDChamada, IDTipoExame, IDTipoProva, IDDistrito, NumeroSessao, LocalExame,
+    MoradaExame, DataHoraExame, DataInscricaoInicio, DataInscricaoFim, Vagas, Valor, Status)
+SELECT 3, f.Ano, 1, 1, 11, 1, 11, 1, 'Lisboa', 'Av. da República, 16', DATE(f.DataFim) + INTERVAL 20 DAY + INTERVAL 10 HOUR,
+       DATE(f.DataInicio), DATE(f.DataFim), 20, 40.00, 3
+FROM PlanosNacionaisExames f WHERE f.IDPlanoNacionalExames = 3 AND NOT EXISTS (SELECT 1 FROM PlanoExame WHERE IDPlanoNacionalExames = 3);
+INSERT INTO Inscricoes (RefInscricaoNum, IDApplication, IDEntidadeUtente, IDEntidadeRecepcao, Ano, IDEpoca, DataInscricao, DataRecepcao,
+    SabeLer, IDDistrito, IDStatus, IDUser)
+SELECT CONCAT(pe.Ano, '/90000', e.n), 1, e.id, 1, pe.Ano, 1, pe.DataInscricaoInicio, pe.DataInscricaoInicio, 1, 11, 3, e.id
+FROM PlanoExame pe JOIN (SELECT 1 n, 101 id UNION ALL SELECT 2, 102) e
+WHERE pe.IDPlanoExame = (SELECT MIN(IDPlanoExame) FROM PlanoExame WHERE IDPlanoNacionalExames = 3)
+  AND NOT EXISTS (SELECT 1 FROM Inscricoes WHERE RefInscricaoNum = CONCAT(pe.Ano, '/90000', e.n));
+INSERT INTO InscricoesItems (IDInscricao, IDPlanoExame, IDProduto, Valor, IDStatus, NumeroConvocatoria, IDUser, RespostasCertas,
+    RespostasErradas, ResultadoTeorico, DataResultado, ResultadoConfirmado, DataConfirmacao)
+SELECT i.IDInscricao, pe.IDPlanoExame, 1, 40.00, IF(i.IDEntidadeUtente = 101, 2, 3), i.IDEntidadeUtente - 100, i.IDEntidadeUtente,
+       IF(i.IDEntidadeUtente = 101, 27, 14), IF(i.IDEntidadeUtente = 101, 3, 16), IF(i.IDEntidadeUtente = 101, 'A', 'R'),
+       pe.DataHoraExame, 1, pe.DataHoraExame
+FROM PlanoExame pe JOIN Inscricoes i ON i.RefInscricaoNum IN (CONCAT(pe.Ano, '/900001'), CONCAT(pe.Ano, '/900002'))
+WHERE pe.IDPlanoExame = (SELECT MIN(IDPlanoExame) FROM PlanoExame WHERE IDPlanoNacionalExames = 3)
+  AND NOT EXISTS (SELECT 1 FROM InscricoesItems x WHERE x.IDInscricao = i.IDInscricao);
 -- fim da secção 10
 
 -- ---------------------------------------------------------------------------------------------
@@ -1539,9 +1572,11 @@ CREATE TABLE IF NOT EXISTS WFPassoPermissao (
     CONSTRAINT FK_WFPassoPermissao_Passo FOREIGN KEY (IDPasso) REFERENCES WFPasso (IDPasso) ON DELETE CASCADE
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_unicode_ci;
 
--- Processo "Inscrição Exame" (pedido aberto pelo ecrã de inscrição) e "Requerimento Carta".
+-- Processos "Inscrição Exame" (pedido aberto pelo ecrã de inscrição), "Requerimento Carta" e "Carta de Caçador"
+-- (as chaves de HDTicket.KeysProcessos).
 INSERT IGNORE INTO WFProcesso (IDProcesso, Descricao, KeyProcesso, Activo) VALUES
-    (1, 'Inscrição Exame', 'InscricaoExame', 1), (2, 'Requerimento Carta', 'RequerimentosCarta', 1);
+    (1, 'Inscrição Exame', 'InscricaoExame', 1), (2, 'Requerimento Carta', 'RequerimentosCarta', 1),
+    (3, 'Carta de Caçador', 'CartasCaçador', 1);
 INSERT IGNORE INTO WFPasso (IDPasso, IDProcesso, Descricao, Pergunta, Inicial, Final, Activo, Url, UrlParams, Ctrl) VALUES
     (1, 1, 'Inscrição submetida', 'Documentos conferidos?', 1, 0, 1, '~/Default.aspx', 'ctrl=~/Ctls/PedidoInscricao.ascx', '~/Ctls/PedidoInscricao.ascx'),
     (2, 1, 'Inscrição validada', 'Emitir carta?', 0, 0, 1, '~/Default.aspx', 'ctrl=~/Ctls/PedidoInscricao.ascx', '~/Ctls/PedidoInscricao.ascx'),
@@ -1549,16 +1584,18 @@ INSERT IGNORE INTO WFPasso (IDPasso, IDProcesso, Descricao, Pergunta, Inicial, F
     (4, 1, 'Inscrição recusada', NULL, 0, 1, 1, NULL, NULL, NULL),
     (5, 2, 'Requerimento submetido', 'Requerimento deferido?', 1, 0, 1, NULL, NULL, NULL),
     (6, 2, 'Requerimento deferido', NULL, 0, 1, 1, NULL, NULL, NULL),
-    (7, 2, 'Requerimento indeferido', NULL, 0, 1, 1, NULL, NULL, NULL);
+    (7, 2, 'Requerimento indeferido', NULL, 0, 1, 1, NULL, NULL, NULL),
+    (8, 3, 'Carta por emitir', 'Emitir a carta?', 1, 0, 1, NULL, NULL, NULL),
+    (9, 3, 'Carta emitida', NULL, 0, 1, 1, NULL, NULL, NULL);
 INSERT IGNORE INTO WFTransicao (IDPassoDe, IDPassoPara, Resposta, Activo) VALUES
-    (1, 2, 'Validar', 1), (1, 4, 'Recusar', 1), (2, 3, 'Emitir carta', 1), (5, 6, 'Deferir', 1), (5, 7, 'Indeferir', 1);
+    (1, 2, 'Validar', 1), (1, 4, 'Recusar', 1), (2, 3, 'Emitir carta', 1), (5, 6, 'Deferir', 1), (5, 7, 'Indeferir', 1), (8, 9, 'Emitir', 1);
 INSERT IGNORE INTO WFAccao (IDAccao, Descricao, SPName, Comentarios, Utilizador) VALUES
     (1, 'Carta de Caçador', 'AnexaCartaCacador', 'Anexa a carta de caçador (PDF) ao pedido', 1),
     (2, 'Guia Substituição', 'AnexaGuiaSubstituicao', 'Anexa a guia de substituição (PDF) ao pedido', 1),
     (3, 'Processo crime: condenado', 'ProcessoCrime_CondenarPorCrime', NULL, 1);
-INSERT IGNORE INTO WFAccaoTransicao (IDPassoDe, IDPassoPara, IDAccao) VALUES (2, 3, 1);
+INSERT IGNORE INTO WFAccaoTransicao (IDPassoDe, IDPassoPara, IDAccao) VALUES (2, 3, 1), (8, 9, 1);
 INSERT IGNORE INTO WFTipoEntidade (IDTipoEntidade, Descricao, SPSelect, IDProcesso) VALUES
-    (1, 'Inscrição Exame', NULL, 1), (2, 'Requerimento Carta', NULL, 2);
+    (1, 'Inscrição Exame', NULL, 1), (2, 'Requerimento Carta', NULL, 2), (3, 'Carta de Caçador', NULL, 3);
 INSERT IGNORE INTO WFPassoPermissao (IDPasso, IDAccount, Ler, Escrever) VALUES
     (1, 17, 1, 0), (2, 17, 1, 0), (3, 17, 1, 0), (5, 17, 1, 0);
 -- fim da secção 11
@@ -1825,10 +1862,12 @@ INSERT IGNORE INTO Navegacao (ID, Descricao, TipoMenu, ParentID, Ctrl, Ordem) VA
     (160, 'Dados da Entidade', 1, NULL, NULL, 6), (161, 'Entidades', 2, 160, NULL, 1),
     (162, 'Alteração de dados da Entidade', 3, 161, '~/Ctls/Entidades/AlteracaoDadosEntidade.ascx', 1);
 
--- Grupo "Consulta" (1301): só o início e os dados do utilizador; a conta 1302 pertence-lhe.
+-- Grupo "Consulta" (1301): só o início e os dados do utilizador; a conta 1302 pertence-lhe. A conta
+-- 1303 não tem grupo nem permissões de navegação.
 INSERT IGNORE INTO AdminAccount (IDAccount, Account, Description, Password, IsGroup, Email, Desactivado, IDEmpresaDefault, IDFilialDefault)
 VALUES (1301, 'Consulta', 'Consulta', '', 1, NULL, 0, 1, 1),
-       (1302, 'consulta@localhost', 'Utilizador de Consulta', '', 0, 'consulta@localhost', 0, 1, 1);
+       (1302, 'consulta@localhost', 'Utilizador de Consulta', '', 0, 'consulta@localhost', 0, 1, 1),
+       (1303, 'sem.acessos@localhost', 'Utilizador sem acessos', '', 0, 'sem.acessos@localhost', 0, 1, 1);
 INSERT IGNORE INTO AdminAccountGroup (IDAccount, IDGroup) VALUES (1302, 1301);
 INSERT IGNORE INTO AdminAccountEmpresaFilial (IDAccount, IDEmpresa, IDFilial) VALUES (1301, 1, 1), (1302, 1, 1);
 INSERT IGNORE INTO AdminPermissionGranted (IDEmpresa, IDApplication, IDAccount) VALUES (1, 1, 1301);
@@ -1993,13 +2032,17 @@ INSERT IGNORE INTO INF_Decisoes (IDDecisao, Descricao, Categoria, Suspensao, Ini
     (4, 'Suspensão provisória do processo', 'Suspensão', 1, 0), (5, 'Suspensão com injunção de não caçar', 'Suspensão', 1, 1),
     (6, 'Perda de instrumentos a favor do Estado', 'Acessória', 0, 0), (7, 'Interdição do direito de caçar', 'Acessória', 0, 1);
 
--- Dois autos, com um processo de contra-ordenação (entidade 101) e um processo crime (entidade 102).
+-- Infractor dos processos de exemplo (entidade da secção 07).
+INSERT IGNORE INTO Entidades (IDEntidade, NomeEntidade, NContribuinte, IDDI, NDocDI, DtNascimento, Sexo, IDPaisNacionalidade, MoradaP, LocalidadeP)
+VALUES (1301, 'Joaquim Infractor Sousa', '345678901', 2, '13456789', '1975-03-02', 'M', 620, 'Rua do Campo, 3', 'Évora');
+
+-- Dois autos do mesmo infractor: um processo de contra-ordenação e um processo crime.
 INSERT IGNORE INTO INF_Autos (IDAuto, NumAuto, DataAuto, IDTipoInfraccao, IDEntidadeAutuante, IDConcelho, Local, Descricao) VALUES
     (1, 'AN-2025/0001', '2025-10-12 08:30:00', 3, 1, 1106, 'Monsanto', 'Caçador sem seguro válido'),
     (2, 'AN-2025/0002', '2025-11-03 16:00:00', 1, 2, 1312, 'Ramalde', 'Exercício da caça sem carta');
 INSERT IGNORE INTO INF_Processos (IDProcesso, NumProcesso, IDAuto, IDTipoProcesso, IDEntidadeInfractora, DataInfraccao, IDEstado, DataEstado) VALUES
-    (1, 20250001, 1, 1, 101, '2025-10-12 08:30:00', 1, '2025-10-13'),
-    (2, 20250002, 2, 2, 102, '2025-11-03 16:00:00', 4, '2025-11-04');
+    (1, 20250001, 1, 1, 1301, '2025-10-12 08:30:00', 1, '2025-10-13'),
+    (2, 20250002, 2, 2, 1301, '2025-11-03 16:00:00', 4, '2025-11-04');
 INSERT IGNORE INTO INF_ProcessosPropriedades (IDProcesso, Propriedade, Valor) VALUES (1, 'ValorCoima', '250.00'), (2, 'Tribunal', 'Tribunal Judicial da Comarca do Porto');
 
 -- Workflow dos processos de infracção (tabelas da secção 11): o pedido de cada processo.

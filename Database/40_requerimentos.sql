@@ -305,11 +305,25 @@ BEGIN
     ORDER BY Distrito;
 END //
 
+-- Acerta o último número de carta atribuído no distrito (não abaixo de um número já dado); 1 quando mudou.
+DROP PROCEDURE IF EXISTS `GEC_ActualizaCartaNumeraçao` //
+CREATE PROCEDURE `GEC_ActualizaCartaNumeraçao`(IN p_Cod_Distrito SMALLINT, IN p_NumeracaoCarta VARCHAR(20))
+BEGIN
+    UPDATE CartaNumeracaoDistrito d
+    SET d.NumeracaoCarta = CAST(p_NumeracaoCarta AS UNSIGNED)
+    WHERE d.CodDistrito = p_Cod_Distrito AND p_NumeracaoCarta REGEXP '^[0-9]+$'
+      AND CAST(p_NumeracaoCarta AS UNSIGNED) >= IFNULL((SELECT MAX(CAST(SUBSTRING(c.NCarta, CHAR_LENGTH(p_Cod_Distrito) + 1) AS UNSIGNED))
+                                                        FROM CartasCacador c WHERE c.CodDistrito = p_Cod_Distrito AND c.NCarta IS NOT NULL), 0);
+    SELECT ROW_COUNT() > 0 AS Resultado;
+END //
+
 -- Cartas (de requerimentos deferidos) que ainda não foram emitidas, com os filtros dados.
 DROP PROCEDURE IF EXISTS GetListaCartasPorEmitir //
 CREATE PROCEDURE GetListaCartasPorEmitir(IN p_NumTicket INT, IN p_Ncarta INT, IN p_DataInicio DATETIME, IN p_DataFim DATETIME,
                                          IN p_IDDI INT, IN p_NumDoc VARCHAR(30), IN p_NomeEntidade VARCHAR(200))
 BEGIN
+    DECLARE v_NCarta VARCHAR(20) DEFAULT p_Ncarta;
+    DECLARE v_NumTicket VARCHAR(30) DEFAULT p_NumTicket;
     SELECT c.IDCartaCacador, c.IDEntidade, en.NomeEntidade, en.IDDI, en.NDocDI AS NumDoc, c.NCarta, c.NVia,
            CAST(c.DataValidade AS DATETIME) AS DataValidade, c.IDRequerimento, r.NumRequerimento, r.DataPedido
     FROM CartasCacador c
@@ -317,8 +331,8 @@ BEGIN
     LEFT JOIN Requerimentos r ON r.IDRequerimento = c.IDRequerimento
     WHERE c.Emitida = 0
       AND (p_NumTicket IS NULL OR EXISTS (SELECT 1 FROM WFPedido w WHERE w.IDEntidade = c.IDRequerimento
-                                             AND (w.IDPedido = p_NumTicket OR w.NumTicket = CAST(p_NumTicket AS CHAR))))
-      AND (p_Ncarta IS NULL OR c.NCarta = CAST(p_Ncarta AS CHAR))
+                                             AND (w.IDPedido = p_NumTicket OR w.NumTicket = v_NumTicket)))
+      AND (p_Ncarta IS NULL OR c.NCarta = v_NCarta)
       AND (p_DataInicio IS NULL OR r.DataPedido >= p_DataInicio)
       AND (p_DataFim IS NULL OR r.DataPedido < DATE_ADD(DATE(p_DataFim), INTERVAL 1 DAY))
       AND (p_IDDI IS NULL OR p_IDDI <= 0 OR en.IDDI = p_IDDI)
@@ -368,9 +382,10 @@ END //
 DROP PROCEDURE IF EXISTS GetHistoricoImpressaoCartasByNCarta //
 CREATE PROCEDURE GetHistoricoImpressaoCartasByNCarta(IN p_Ncarta INT)
 BEGIN
+    DECLARE v_NCarta VARCHAR(20) DEFAULT p_Ncarta;
     SELECT i.IDImpressao AS ID, i.IDCartaCacador, i.NCarta, i.NVia, i.DataImpressao, a.Description AS Utilizador
     FROM CartaCacadorImpressoes i LEFT JOIN AdminAccount a ON a.IDAccount = i.IDAccount
-    WHERE i.NCarta = CAST(p_Ncarta AS CHAR)
+    WHERE i.NCarta = v_NCarta
     ORDER BY i.DataImpressao DESC;
 END //
 
@@ -464,12 +479,12 @@ DROP PROCEDURE IF EXISTS GCC_GetTiposDocumentoPorMotivoRequerimento //
 CREATE PROCEDURE GCC_GetTiposDocumentoPorMotivoRequerimento(IN p_IDTipoRequerimento INT, IN p_IDEntidade BIGINT,
                                                             IN p_rb2Via VARCHAR(20), IN p_rbRenovacao VARCHAR(20))
 BEGIN
-    SELECT d.IDTipoDocumento AS IdTipoDocumento, d.Nome, (td.Obrigatorio = 1) AS Obrigatorio, (d.PedeData = 1) AS PedeData
+    SELECT d.IDTipoDocumento AS IdTipoDocumento, d.Nome, td.Obrigatorio, d.PedeData
     FROM TiposRequerimentoDocumentos td JOIN TiposDocumentoRequerimento d ON d.IDTipoDocumento = td.IDTipoDocumento
     WHERE td.IDTipoRequerimento = p_IDTipoRequerimento AND td.Obrigatorio = 1
       AND td.SubMotivo IN ('', IFNULL(p_rb2Via, ''), IFNULL(p_rbRenovacao, ''))
     ORDER BY d.IDTipoDocumento;
-    SELECT d.IDTipoDocumento AS IdTipoDocumento, d.Nome, (td.Obrigatorio = 1) AS Obrigatorio, (d.PedeData = 1) AS PedeData
+    SELECT d.IDTipoDocumento AS IdTipoDocumento, d.Nome, td.Obrigatorio, d.PedeData
     FROM TiposRequerimentoDocumentos td JOIN TiposDocumentoRequerimento d ON d.IDTipoDocumento = td.IDTipoDocumento
     WHERE td.IDTipoRequerimento = p_IDTipoRequerimento AND td.Obrigatorio = 0
       AND td.SubMotivo IN ('', IFNULL(p_rb2Via, ''), IFNULL(p_rbRenovacao, ''))

@@ -47,12 +47,13 @@ BEGIN
     RETURN NULL;
 END //
 
--- Número de processos de infracção em curso da entidade.
+-- Número de processos de infracção em curso (estado não fechado) da entidade.
 DROP FUNCTION IF EXISTS INS_ProcessosInfracaoEmCurso //
 CREATE FUNCTION INS_ProcessosInfracaoEmCurso(p_IDEntidade BIGINT) RETURNS INT
 READS SQL DATA
 BEGIN
-    RETURN 0;
+    RETURN (SELECT COUNT(*) FROM INF_Processos p JOIN INF_EstadosProcesso e ON e.IDEstado = p.IDEstado
+            WHERE p.IDEntidadeInfractora = p_IDEntidade AND e.Fechado = 0);
 END //
 
 -- Preço de uma sessão sem imposto: o da sessão, senão o do produto do tipo de exame, senão o do produto dado.
@@ -521,7 +522,8 @@ BEGIN
 END //
 
 -- Estado das infracções para a inscrição: 1 regular; 2 regular com processos de infracção em curso
--- (pede confirmação); 3 carta cassada com inibição em curso (bloqueia); 4 carta cassada, já pode caçar.
+-- (pede confirmação); 3 carta cassada ou processo com inibição em curso (bloqueia); 4 carta cassada,
+-- inibição terminada (pode caçar).
 DROP PROCEDURE IF EXISTS sph_SELECT_VerificaProcessosInfracaoEmCurso //
 CREATE PROCEDURE sph_SELECT_VerificaProcessosInfracaoEmCurso(IN p_IdEntidade BIGINT, OUT p_RETURN_VALUE INT)
 BEGIN
@@ -529,13 +531,486 @@ BEGIN
     DECLARE v_Inibicao DATE;
     SELECT IDStatus, DataInibicao INTO v_Status, v_Inibicao FROM CartasCacador
     WHERE IDEntidade = p_IdEntidade ORDER BY IDCartaCacador DESC LIMIT 1;
-    IF v_Status = 4 THEN
+    IF EXISTS (SELECT 1 FROM INF_Processos WHERE IDEntidadeInfractora = p_IdEntidade AND Inibido = 1 AND DataInibicao >= CURDATE()) THEN
+        SET p_RETURN_VALUE = 3;
+    ELSEIF v_Status = 4 THEN
         SET p_RETURN_VALUE = IF(v_Inibicao IS NULL OR v_Inibicao >= CURDATE(), 3, 4);
     ELSEIF INS_ProcessosInfracaoEmCurso(p_IdEntidade) > 0 THEN
         SET p_RETURN_VALUE = 2;
     ELSE
         SET p_RETURN_VALUE = 1;
     END IF;
+END //
+
+-- Inscrição (cabeçalho), pelo id.
+DROP PROCEDURE IF EXISTS GEC_SELECT_DevolveInscricao //
+CREATE PROCEDURE GEC_SELECT_DevolveInscricao(IN p_IDInscricao BIGINT)
+BEGIN
+    SELECT i.*, e.NomeEntidade, e.NContribuinte, v.Epoca, v.Estado, v.EntidadeRecepcao, o.ValorTotal, o.IDStatus AS IDStatusPagamento
+    FROM Inscricoes i JOIN V_EntidadeInscricoes v ON v.IDInscricao = i.IDInscricao
+    LEFT JOIN Entidades e ON e.IDEntidade = i.IDEntidadeUtente
+    LEFT JOIN OrdensLiquidacao o ON o.IDNLiquidacao = i.IDNLiquidacao
+    WHERE i.IDInscricao = p_IDInscricao;
+END //
+
+-- Inscrições de uma entidade, a mais recente primeiro.
+DROP PROCEDURE IF EXISTS GEC_SELECT_DevolveInscricaoByIDEntidade //
+CREATE PROCEDURE GEC_SELECT_DevolveInscricaoByIDEntidade(IN p_IDEntidade BIGINT)
+BEGIN
+    SELECT v.*, o.ValorTotal, o.IDStatus AS IDStatusPagamento
+    FROM V_EntidadeInscricoes v LEFT JOIN OrdensLiquidacao o ON o.IDNLiquidacao = v.IDNLiquidacao
+    WHERE v.IDEntidade = p_IDEntidade ORDER BY v.IDInscricao DESC;
+END //
+
+-- Sessões de uma inscrição.
+DROP PROCEDURE IF EXISTS USPSelectInscricoesItems //
+CREATE PROCEDURE USPSelectInscricoesItems(IN p_IDInscricao BIGINT)
+BEGIN
+    SELECT * FROM V_EntidadeInscricoesSessoes WHERE IDInscricao = p_IDInscricao ORDER BY DataHoraExame;
+END //
+
+-- Histórico de inscrições (sessões) de uma entidade.
+DROP PROCEDURE IF EXISTS GEC_GetHistoricoInscricoes //
+CREATE PROCEDURE GEC_GetHistoricoInscricoes(IN p_IDEntidade BIGINT)
+BEGIN
+    SELECT s.*, i.RefInscricaoNum AS RefInscricao, i.DataInscricao
+    FROM V_EntidadeInscricoesSessoes s JOIN Inscricoes i ON i.IDInscricao = s.IDInscricao
+    WHERE s.IDEntidade = p_IDEntidade ORDER BY s.DataHoraExame DESC;
+END //
+
+-- Informação do exame (sessões) de uma inscrição.
+DROP PROCEDURE IF EXISTS GEC_SELECT_InfoExame //
+CREATE PROCEDURE GEC_SELECT_InfoExame(IN p_IdInscricao BIGINT)
+BEGIN
+    SELECT s.IDInscricao, s.IDPlanoExame, s.TipoExame, s.TipoProva, s.Ano, s.Epoca, s.Chamada, s.Distrito, s.LocalExame,
+           s.MoradaExame, s.DataHoraExame, s.DataExame, s.Estado
+    FROM V_EntidadeInscricoesSessoes s WHERE s.IDInscricao = p_IdInscricao;
+END //
+
+-- Números de convocatória das sessões de uma inscrição: a ordem de inscrição na sessão (atribuído uma vez).
+DROP PROCEDURE IF EXISTS USPDevolveNumeroConvocatoria //
+CREATE PROCEDURE USPDevolveNumeroConvocatoria(IN p_IDInscricao BIGINT)
+BEGIN
+    UPDATE InscricoesItems ii
+    JOIN (SELECT x.IDInscricaoExames,
+                 (SELECT IFNULL(MAX(y.NumeroConvocatoria), 0) FROM InscricoesItems y WHERE y.IDPlanoExame = x.IDPlanoExame) AS Ultimo
+          FROM InscricoesItems x WHERE x.IDInscricao = p_IDInscricao AND x.NumeroConvocatoria IS NULL AND x.IDStatus <> 5) n
+      ON n.IDInscricaoExames = ii.IDInscricaoExames
+    SET ii.NumeroConvocatoria = n.Ultimo + 1;
+    SELECT ii.IDInscricaoExames, ii.IDPlanoExame, ii.NumeroConvocatoria
+    FROM InscricoesItems ii WHERE ii.IDInscricao = p_IDInscricao AND ii.IDStatus <> 5;
+END //
+
+-- Dados da convocatória de uma inscrição: candidato, sessão e número.
+DROP PROCEDURE IF EXISTS GEC_SELECT_DadosConvocatoriaInscricao_New //
+CREATE PROCEDURE GEC_SELECT_DadosConvocatoriaInscricao_New(IN p_IDInscricao BIGINT)
+BEGIN
+    SELECT i.IDInscricao, i.RefInscricaoNum AS RefInscricao, e.NomeEntidade, e.NDocDI, di.Descricao AS TipoDocumento,
+           e.MoradaP, e.LocalidadeP, s.TipoExame, s.TipoProva, s.Epoca, s.Chamada, s.Distrito, s.LocalExame, s.MoradaExame,
+           s.DataHoraExame, s.DataExame, ii.NumeroConvocatoria
+    FROM Inscricoes i JOIN Entidades e ON e.IDEntidade = i.IDEntidadeUtente
+    JOIN V_EntidadeInscricoesSessoes s ON s.IDInscricao = i.IDInscricao
+    JOIN InscricoesItems ii ON ii.IDInscricaoExames = s.IDInscricaoExames
+    LEFT JOIN DocumentosIdentificacao di ON di.IDDI = e.IDDI
+    WHERE i.IDInscricao = p_IDInscricao AND ii.IDStatus <> 5;
+END //
+
+-- Comprovativo de inscrição: candidato, sessões, valores e referência de pagamento.
+DROP PROCEDURE IF EXISTS USPRepComprovativoInscricao //
+CREATE PROCEDURE USPRepComprovativoInscricao(IN p_IDInscricao BIGINT)
+BEGIN
+    SELECT i.IDInscricao, i.RefInscricaoNum AS RefInscricao, i.DataInscricao, e.NomeEntidade, e.NContribuinte, e.NDocDI,
+           s.TipoExame, s.TipoProva, s.Epoca, s.Distrito, s.LocalExame, s.MoradaExame, s.DataExame, s.Valor,
+           o.IDNLiquidacao, o.ValorSemImposto, o.ValorImposto, o.ValorTotal, o.EntidadeMB, o.ReferenciaMB,
+           v.Estado AS EstadoInscricao
+    FROM Inscricoes i JOIN Entidades e ON e.IDEntidade = i.IDEntidadeUtente
+    JOIN V_EntidadeInscricoes v ON v.IDInscricao = i.IDInscricao
+    JOIN V_EntidadeInscricoesSessoes s ON s.IDInscricao = i.IDInscricao
+    LEFT JOIN OrdensLiquidacao o ON o.IDNLiquidacao = i.IDNLiquidacao
+    WHERE i.IDInscricao = p_IDInscricao;
+END //
+
+-- Valor a pagar de uma inscrição (ordem de pagamento).
+DROP PROCEDURE IF EXISTS EX_GetValorPagarExame //
+CREATE PROCEDURE EX_GetValorPagarExame(IN p_idInscricao BIGINT)
+BEGIN
+    SELECT i.IDInscricao, o.IDNLiquidacao, o.ValorSemImposto, o.ValorImposto, o.ValorTotal AS ValorPagar, o.EntidadeMB,
+           o.ReferenciaMB, o.IDStatus, o.PrestServDataVencimento AS DataLimite
+    FROM Inscricoes i JOIN OrdensLiquidacao o ON o.IDNLiquidacao = i.IDNLiquidacao
+    WHERE i.IDInscricao = p_idInscricao;
+END //
+
+-- Pagamento ao balcão: a ordem de pagamento fica paga e a inscrição passa a paga.
+DROP PROCEDURE IF EXISTS EX_PagaInscricaoBalcao //
+CREATE PROCEDURE EX_PagaInscricaoBalcao(IN p_idInscricao BIGINT, IN p_IDEntidadeReceptora INT, IN p_UtenteIDModoPagamento INT,
+    IN p_UtenteNumeroDocPagamento VARCHAR(50), IN p_IDUser INT)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM Inscricoes i JOIN OrdensLiquidacao o ON o.IDNLiquidacao = i.IDNLiquidacao
+                   WHERE i.IDInscricao = p_idInscricao AND i.IDStatus = 1 AND o.IDStatus = 1) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'A inscrição não tem pagamento pendente.';
+    END IF;
+    UPDATE OrdensLiquidacao o JOIN Inscricoes i ON i.IDNLiquidacao = o.IDNLiquidacao
+    SET o.IDStatus = 2, o.UtenteDataPagamento = NOW(), o.UtenteIDModoPagamento = p_UtenteIDModoPagamento,
+        o.UtenteNumeroDocPagamento = p_UtenteNumeroDocPagamento, o.PrestServDataRecebimento = NOW(),
+        o.IDEntidadeReceptora = IFNULL(p_IDEntidadeReceptora, o.IDEntidadeReceptora)
+    WHERE i.IDInscricao = p_idInscricao;
+    UPDATE Inscricoes SET IDStatus = 2, IDMetodo = p_UtenteIDModoPagamento, NDocPagamento = p_UtenteNumeroDocPagamento,
+           IDUserAlteracao = p_IDUser, DataAlteracao = NOW()
+    WHERE IDInscricao = p_idInscricao;
+END //
+
+-- Pesquisa de inscrições (filtros NULL/'' ou <= 0 não filtram); p_StatusEI: estado da inscrição.
+DROP PROCEDURE IF EXISTS EX_GEC_SELECT_PesquisaInscricoes //
+CREATE PROCEDURE EX_GEC_SELECT_PesquisaInscricoes(IN p_RefInscricao VARCHAR(30), IN p_NContribuinte VARCHAR(20),
+    IN p_NomeEntidade VARCHAR(200), IN p_IDDI INT, IN p_NDocDI VARCHAR(30), IN p_BICD VARCHAR(5), IN p_Ano INT, IN p_IDEpoca INT,
+    IN p_IDDistrito INT, IN p_IDConcelho INT, IN p_StatusEI INT)
+BEGIN
+    SELECT i.IDInscricao, i.RefInscricaoNum AS RefInscricao, i.IDEntidadeUtente AS IDEntidade, e.NomeEntidade, e.NContribuinte,
+           e.IDDI, e.NDocDI, i.Ano, v.Epoca, d.Texto AS Distrito, i.DataInscricao, i.IDStatus, v.Estado, o.ValorTotal
+    FROM Inscricoes i JOIN Entidades e ON e.IDEntidade = i.IDEntidadeUtente
+    JOIN V_EntidadeInscricoes v ON v.IDInscricao = i.IDInscricao
+    LEFT JOIN DropDowns d ON d.TipoDados = 1 AND d.ID = i.IDDistrito
+    LEFT JOIN DivisaoAdministrativa f ON f.IDDivisaoAdministrativa = e.IDDA
+    LEFT JOIN OrdensLiquidacao o ON o.IDNLiquidacao = i.IDNLiquidacao
+    WHERE (IFNULL(p_RefInscricao, '') = '' OR i.RefInscricaoNum LIKE CONCAT('%', p_RefInscricao, '%'))
+      AND (IFNULL(p_NContribuinte, '') = '' OR e.NContribuinte = p_NContribuinte)
+      AND (IFNULL(p_NomeEntidade, '') = '' OR e.NomeEntidade LIKE CONCAT('%', p_NomeEntidade, '%'))
+      AND (IFNULL(p_IDDI, 0) <= 0 OR e.IDDI = p_IDDI)
+      AND (IFNULL(p_NDocDI, '') = '' OR e.NDocDI = p_NDocDI)
+      AND (IFNULL(p_BICD, '') = '' OR e.BICheckDigit = p_BICD)
+      AND (IFNULL(p_Ano, 0) <= 0 OR i.Ano = p_Ano)
+      AND (IFNULL(p_IDEpoca, 0) <= 0 OR i.IDEpoca = p_IDEpoca)
+      AND (IFNULL(p_IDDistrito, 0) <= 0 OR i.IDDistrito = p_IDDistrito)
+      AND (IFNULL(p_IDConcelho, 0) <= 0 OR f.IDParent = p_IDConcelho)
+      AND (IFNULL(p_StatusEI, 0) <= 0 OR i.IDStatus = p_StatusEI)
+    ORDER BY i.IDInscricao DESC;
+END //
+
+DROP PROCEDURE IF EXISTS GEC_SELECT_PesquisaInscricoes //
+CREATE PROCEDURE GEC_SELECT_PesquisaInscricoes(IN p_RefInscricao VARCHAR(30), IN p_NContribuinte VARCHAR(20),
+    IN p_NomeEntidade VARCHAR(200), IN p_IDDI INT, IN p_NDocDI VARCHAR(30), IN p_Ano INT, IN p_IDEpoca INT,
+    IN p_IDDistrito INT, IN p_IDConcelho INT)
+BEGIN
+    CALL EX_GEC_SELECT_PesquisaInscricoes(p_RefInscricao, p_NContribuinte, p_NomeEntidade, p_IDDI, p_NDocDI, NULL, p_Ano, p_IDEpoca,
+                                          p_IDDistrito, p_IDConcelho, NULL);
+END //
+
+-- Sessões de uma fase (plano nacional de exames), com os inscritos.
+DROP PROCEDURE IF EXISTS DevolveSessoesPlanoFase //
+CREATE PROCEDURE DevolveSessoesPlanoFase(IN p_IDPlanoNacionalExames INT)
+BEGIN
+    SELECT pe.IDPlanoExame, pe.IDDistrito, d.Texto AS Distrito, pe.LocalExame, pe.MoradaExame, pe.DataHoraExame,
+           te.Descricao AS TipoExame, tp.Descricao AS TipoProva, pe.Vagas, pe.Status,
+           (SELECT COUNT(*) FROM InscricoesItems ii JOIN Inscricoes i ON i.IDInscricao = ii.IDInscricao
+            WHERE ii.IDPlanoExame = pe.IDPlanoExame AND i.IDStatus IN (1, 2, 3) AND ii.IDStatus <> 5) AS Inscritos
+    FROM PlanoExame pe
+    LEFT JOIN DropDowns d ON d.TipoDados = 1 AND d.ID = pe.IDDistrito
+    LEFT JOIN TiposExame te ON te.IDTipoExame = pe.IDTipoExame
+    LEFT JOIN TiposProva tp ON tp.IDTipoProva = pe.IDTipoProva
+    WHERE pe.IDPlanoNacionalExames = p_IDPlanoNacionalExames
+    ORDER BY pe.DataHoraExame;
+END //
+
+-- Sessões já planeadas para um ano, época, tipo de exame, prova e chamada.
+DROP PROCEDURE IF EXISTS GEC_VerificaExisteSessaoExame //
+CREATE PROCEDURE GEC_VerificaExisteSessaoExame(IN p_Ano INT, IN p_IDEpoca INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT, IN p_IDChamada INT)
+BEGIN
+    SELECT IDPlanoExame, IDDistrito, LocalExame, MoradaExame, DataHoraExame, Status FROM PlanoExame
+    WHERE Ano = p_Ano AND IDEpoca = p_IDEpoca AND IDTipoExame = p_IDTipoExame AND IDTipoProva = p_IDTipoProva
+      AND IDChamada = p_IDChamada AND Status <> 0;
+END //
+
+-- Uma sessão de exame planeada passa a realizada.
+DROP PROCEDURE IF EXISTS EX_AlteraEstadoExamePlaneado //
+CREATE PROCEDURE EX_AlteraEstadoExamePlaneado(IN p_IDPlanoExame INT)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM PlanoExame WHERE IDPlanoExame = p_IDPlanoExame AND Status = 1) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'A sessão de exame não está planeada.';
+    END IF;
+    UPDATE PlanoExame SET Status = 2 WHERE IDPlanoExame = p_IDPlanoExame;
+END //
+
+-- Sessões de exame em curso: planeadas, com inscrições abertas ou exame por realizar.
+DROP PROCEDURE IF EXISTS EX_GetPlanoExameCurso //
+CREATE PROCEDURE EX_GetPlanoExameCurso()
+BEGIN
+    SELECT pe.IDPlanoExame AS ID, CONCAT(d.Texto, ' - ', pe.LocalExame, ' - ', DATE_FORMAT(pe.DataHoraExame, '%d-%m-%Y %H:%i')) AS Texto,
+           pe.IDDistrito, pe.DataHoraExame, pe.IDTipoExame, pe.IDTipoProva
+    FROM PlanoExame pe LEFT JOIN DropDowns d ON d.TipoDados = 1 AND d.ID = pe.IDDistrito
+    WHERE pe.Status = 1 AND pe.DataHoraExame >= CURDATE()
+    ORDER BY pe.DataHoraExame;
+END //
+
+-- Sessões em que a entidade se pode inscrever (tipo de exame e prova; p_TipoExameString: lista "1,2"
+-- de tipos de exame, em vez do tipo).
+DROP PROCEDURE IF EXISTS EX_GET_DropDownsInscricao //
+CREATE PROCEDURE EX_GET_DropDownsInscricao(IN p_IDEntidade INT, IN p_TipoExame INT, IN p_TipoProva INT, IN p_TipoExameString VARCHAR(200))
+BEGIN
+    SELECT pe.IDPlanoExame AS ID, CONCAT(d.Texto, ' - ', pe.LocalExame, ' - ', DATE_FORMAT(pe.DataHoraExame, '%d-%m-%Y %H:%i')) AS Texto
+    FROM PlanoExame pe LEFT JOIN DropDowns d ON d.TipoDados = 1 AND d.ID = pe.IDDistrito
+    WHERE pe.Status = 1 AND CURDATE() >= pe.DataInscricaoInicio AND CURDATE() < pe.DataInscricaoFim
+      AND (IFNULL(p_TipoExame, 0) <= 0 OR pe.IDTipoExame = p_TipoExame)
+      AND (IFNULL(p_TipoExameString, '') = '' OR FIND_IN_SET(pe.IDTipoExame, REPLACE(p_TipoExameString, ' ', '')) > 0)
+      AND (IFNULL(p_TipoProva, 0) <= 0 OR pe.IDTipoProva = p_TipoProva)
+      AND INS_VagasLivres(pe.IDPlanoExame) > 0
+      AND NOT EXISTS (SELECT 1 FROM InscricoesItems ii JOIN Inscricoes i ON i.IDInscricao = ii.IDInscricao
+                      WHERE ii.IDPlanoExame = pe.IDPlanoExame AND i.IDEntidadeUtente = p_IDEntidade AND i.IDStatus IN (1, 2, 3) AND ii.IDStatus <> 5)
+    ORDER BY pe.DataHoraExame;
+END //
+
+-- Tipos de prova com sessões de um tipo de exame (id ou descrição).
+DROP PROCEDURE IF EXISTS EX_GET_TipoProvaPorTipoExame //
+CREATE PROCEDURE EX_GET_TipoProvaPorTipoExame(IN p_TipoExame VARCHAR(200))
+BEGIN
+    SELECT DISTINCT tp.IDTipoProva AS ID, tp.Descricao AS Texto
+    FROM PlanoExame pe JOIN TiposExame te ON te.IDTipoExame = pe.IDTipoExame
+    JOIN TiposProva tp ON tp.IDTipoProva = pe.IDTipoProva
+    WHERE CAST(te.IDTipoExame AS CHAR) = p_TipoExame OR te.Descricao = p_TipoExame
+    ORDER BY tp.IDTipoProva;
+END //
+
+-- A sessão aceita inscrições (planeada, dentro do prazo, com vagas).
+DROP PROCEDURE IF EXISTS EX_ValidaProvaParaInscricao //
+CREATE PROCEDURE EX_ValidaProvaParaInscricao(IN p_IDPlanoExame INT)
+BEGIN
+    SELECT EXISTS (SELECT 1 FROM PlanoExame WHERE IDPlanoExame = p_IDPlanoExame AND Status = 1
+                   AND CURDATE() >= DataInscricaoInicio AND CURDATE() < DataInscricaoFim) AND IFNULL(INS_VagasLivres(p_IDPlanoExame), 0) > 0 AS Valida;
+END //
+
+-- Há uma fase de inscrições aberta (alguma sessão planeada dentro do prazo de inscrição).
+DROP PROCEDURE IF EXISTS GEC_VerificaSeFaseInscricaoActiva //
+CREATE PROCEDURE GEC_VerificaSeFaseInscricaoActiva()
+BEGIN
+    SELECT EXISTS (SELECT 1 FROM PlanoExame WHERE Status = 1 AND CURDATE() >= DataInscricaoInicio AND CURDATE() < DataInscricaoFim) AS Activa;
+END //
+
+-- Ano e época da fase de inscrições aberta (NULL quando não há).
+DROP PROCEDURE IF EXISTS USPDevolveInscricoesActiva //
+CREATE PROCEDURE USPDevolveInscricoesActiva(OUT p_Ano INT, OUT p_IDEpoca INT)
+BEGIN
+    SET p_Ano = NULL, p_IDEpoca = NULL;
+    SELECT Ano, IDEpoca INTO p_Ano, p_IDEpoca FROM PlanoExame
+    WHERE Status = 1 AND CURDATE() >= DataInscricaoInicio AND CURDATE() < DataInscricaoFim
+    ORDER BY DataInscricaoFim LIMIT 1;
+END //
+
+-- Valor de um parâmetro da aplicação.
+DROP PROCEDURE IF EXISTS GetParameterValue //
+CREATE PROCEDURE GetParameterValue(IN p_CodParameter VARCHAR(50), OUT p_ParameterValue VARCHAR(255))
+BEGIN
+    SET p_ParameterValue = (SELECT ParameterValue FROM AdminParameter WHERE CodParameter = p_CodParameter ORDER BY IDParameter LIMIT 1);
+END //
+
+-- Entidades receptoras (entidades colectivas/internas) pelo nome ou NIF.
+DROP PROCEDURE IF EXISTS PesquisarEntidadeReceptora //
+CREATE PROCEDURE PesquisarEntidadeReceptora(IN p_Pesquisa VARCHAR(200))
+BEGIN
+    SELECT e.IDEntidade, e.NomeEntidade, e.NContribuinte
+    FROM Entidades e
+    WHERE e.Eliminado = 0
+      AND NOT EXISTS (SELECT 1 FROM EntidadesTipoRelacao r JOIN TiposEntidade t ON t.IDTiposEntidade = r.IDTiposEntidade
+                      WHERE r.IDEntidade = e.IDEntidade AND t.Singular = 1)
+      AND (IFNULL(p_Pesquisa, '') = '' OR e.NomeEntidade LIKE CONCAT('%', p_Pesquisa, '%') OR e.NContribuinte = p_Pesquisa)
+    ORDER BY e.NomeEntidade;
+END //
+
+-- Actualiza a morada de contacto e os contactos de uma entidade (valores NULL mantêm os actuais).
+DROP PROCEDURE IF EXISTS GEC_UPDATE_MoradaContacto //
+CREATE PROCEDURE GEC_UPDATE_MoradaContacto(IN p_IDEntidade BIGINT, IN p_Morada VARCHAR(200), IN p_Localidade VARCHAR(100),
+    IN p_IDCodigoPostal INT, IN p_IDPaisMorada INT, IN p_CPEstrangeiro VARCHAR(20), IN p_CPEstgDesc VARCHAR(100),
+    IN p_Telefone1 VARCHAR(30), IN p_Telefone2 VARCHAR(30), IN p_Email VARCHAR(200), IN p_UserName BIGINT, IN p_IDDA2 BIGINT)
+BEGIN
+    UPDATE Entidades SET MoradaA = IFNULL(p_Morada, MoradaA), LocalidadeA = IFNULL(p_Localidade, LocalidadeA),
+           IDCodigoPostalA = IFNULL(p_IDCodigoPostal, IDCodigoPostalA), IDPaisMoradaA = IFNULL(p_IDPaisMorada, IDPaisMoradaA),
+           CPEstrangeiroA = IFNULL(p_CPEstrangeiro, CPEstrangeiroA), CPEstgADesc = IFNULL(p_CPEstgDesc, CPEstgADesc),
+           Telefone1 = IFNULL(p_Telefone1, Telefone1), Telefone2 = IFNULL(p_Telefone2, Telefone2), Email = IFNULL(p_Email, Email),
+           IDDA2 = IFNULL(p_IDDA2, IDDA2), IDUserAlteracao = p_UserName, DataAlteracao = NOW()
+    WHERE IDEntidade = p_IDEntidade;
+END //
+
+-- Guarda um documento de uma inscrição (p_id: tipo do documento na tabela p_table).
+DROP PROCEDURE IF EXISTS UploadFileInscricao //
+CREATE PROCEDURE UploadFileInscricao(IN p_FileName VARCHAR(255), IN p_myData LONGBLOB, IN p_id INT, IN p_table VARCHAR(50),
+    IN p_resIDExameInscricao BIGINT, IN p_IDEntidade BIGINT, IN p_DataEmissao DATETIME, IN p_FileType VARCHAR(20))
+BEGIN
+    IF p_myData IS NULL OR LENGTH(p_myData) = 0 THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'O ficheiro está vazio.';
+    END IF;
+    INSERT INTO InscricoesDocumentos (IDInscricao, IDEntidade, TabelaTipoDoc, IDTipoDocumento, FileName, FileType, Ficheiro, DataEmissao)
+    VALUES (NULLIF(p_resIDExameInscricao, 0), p_IDEntidade, p_table, p_id, p_FileName, p_FileType, p_myData, p_DataEmissao);
+END //
+
+-- Guarda um documento de um requerimento (nova versão quando o tipo já existe).
+DROP PROCEDURE IF EXISTS UploadFileReqDocs //
+CREATE PROCEDURE UploadFileReqDocs(IN p_myData LONGBLOB, IN p_id INT, IN p_table VARCHAR(50), IN p_resIDReq INT, IN p_IDEntidade INT,
+    IN p_DataEmissao DATETIME)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM Requerimentos WHERE IDRequerimento = p_resIDReq AND IDEntidade = p_IDEntidade) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'O requerimento não existe para esta entidade.';
+    END IF;
+    INSERT INTO RequerimentoDocumentos (IDRequerimento, IDTipoDocumento, Ficheiro, NBytes, DataEmissao, Versao, DataRegisto)
+    SELECT p_resIDReq, p_id, p_myData, IFNULL(LENGTH(p_myData), 0), p_DataEmissao, IFNULL(MAX(Versao), 0) + 1, NOW()
+    FROM RequerimentoDocumentos WHERE IDRequerimento = p_resIDReq AND IDTipoDocumento = p_id;
+END //
+
+-- Imagem da pauta de uma sessão de exame.
+DROP PROCEDURE IF EXISTS UploadImagePauta //
+CREATE PROCEDURE UploadImagePauta(IN p_myData LONGBLOB, IN p_IDPlanoExame BIGINT, IN p_IDUser BIGINT, IN p_FileType VARCHAR(20))
+BEGIN
+    UPDATE PlanoExame SET Pauta = p_myData, PautaFileType = p_FileType, IDUser = p_IDUser WHERE IDPlanoExame = p_IDPlanoExame;
+END //
+
+-- Substitui o ficheiro de um documento de inscrição (volta a ficar por apreciar).
+DROP PROCEDURE IF EXISTS sph_UPDATE_DocumentoInscricao //
+CREATE PROCEDURE sph_UPDATE_DocumentoInscricao(IN p_IdDocumento BIGINT, IN p_File LONGBLOB, IN p_FileExtension VARCHAR(20), IN p_IDUser BIGINT)
+BEGIN
+    UPDATE InscricoesDocumentos SET Ficheiro = p_File, FileType = p_FileExtension, Validado = NULL, Observacoes = NULL,
+           IDUser = p_IDUser, DataRegisto = NOW(), IDUserValidacao = NULL, DataValidacao = NULL
+    WHERE IDDocumento = p_IdDocumento;
+END //
+
+-- Ficheiro de um documento.
+DROP PROCEDURE IF EXISTS GEC_SELECT_DocumentosFile //
+CREATE PROCEDURE GEC_SELECT_DocumentosFile(IN p_IDDocumento BIGINT)
+BEGIN
+    SELECT Ficheiro FROM InscricoesDocumentos WHERE IDDocumento = p_IDDocumento;
+END //
+
+-- Um documento (dados e ficheiro).
+DROP PROCEDURE IF EXISTS EX_GetDocuments //
+CREATE PROCEDURE EX_GetDocuments(IN p_idDocumento BIGINT)
+BEGIN
+    SELECT IDDocumento, IDInscricao, IDEntidade, TabelaTipoDoc, IDTipoDocumento, FileName, FileType, Ficheiro, DataEmissao,
+           Validado, Observacoes
+    FROM InscricoesDocumentos WHERE IDDocumento = p_idDocumento;
+END //
+
+-- Documento mais recente de um tipo de uma entidade (na inscrição dada, quando > 0).
+DROP PROCEDURE IF EXISTS EX_GetIDDocumentEntidade //
+CREATE PROCEDURE EX_GetIDDocumentEntidade(IN p_idTipoDocumento INT, IN p_strTabelaTipoDoc VARCHAR(50), IN p_idEntidade INT, IN p_idInscricao INT)
+BEGIN
+    SELECT IDDocumento, IDInscricao, FileName, DataEmissao, Validado FROM InscricoesDocumentos
+    WHERE IDTipoDocumento = p_idTipoDocumento AND TabelaTipoDoc = p_strTabelaTipoDoc AND IDEntidade = p_idEntidade
+      AND (IFNULL(p_idInscricao, 0) <= 0 OR IDInscricao = p_idInscricao)
+    ORDER BY IDDocumento DESC LIMIT 1;
+END //
+
+-- Nome do tipo de um documento de inscrição.
+DROP FUNCTION IF EXISTS INS_TipoDocumento //
+CREATE FUNCTION INS_TipoDocumento(p_Tabela VARCHAR(50), p_IDTipo INT) RETURNS VARCHAR(200)
+READS SQL DATA
+BEGIN
+    RETURN (SELECT Texto FROM DropDowns WHERE TipoDados = IF(p_Tabela = 'DocumentosIdentificacao', 69, 32) AND ID = p_IDTipo);
+END //
+
+-- Documentos de uma inscrição com a apreciação (validado e observações).
+DROP PROCEDURE IF EXISTS EX_ObterDocumentosAApreciarERespostas //
+CREATE PROCEDURE EX_ObterDocumentosAApreciarERespostas(IN p_IDInscricao BIGINT)
+BEGIN
+    SELECT IDDocumento, INS_TipoDocumento(TabelaTipoDoc, IDTipoDocumento) AS TipoDocumento, FileName, DataEmissao, Validado, Observacoes
+    FROM InscricoesDocumentos WHERE IDInscricao = p_IDInscricao ORDER BY IDDocumento;
+END //
+
+-- Documentos por apreciar de uma entidade (de uma inscrição, quando > 0).
+DROP PROCEDURE IF EXISTS GEC_SELECT_DocumentosParaValidar //
+CREATE PROCEDURE GEC_SELECT_DocumentosParaValidar(IN p_IDEntidade BIGINT, IN p_IdInscricao BIGINT)
+BEGIN
+    SELECT d.IDDocumento, d.IDInscricao, INS_TipoDocumento(d.TabelaTipoDoc, d.IDTipoDocumento) AS TipoDocumento, d.FileName,
+           d.FileType, d.DataEmissao, d.Validado
+    FROM InscricoesDocumentos d JOIN Inscricoes i ON i.IDInscricao = d.IDInscricao
+    WHERE d.IDEntidade = p_IDEntidade AND d.Validado IS NULL AND i.IDStatus <> 4
+      AND (IFNULL(p_IdInscricao, 0) <= 0 OR d.IDInscricao = p_IdInscricao)
+    ORDER BY d.IDDocumento;
+END //
+
+DROP PROCEDURE IF EXISTS EX_VerificaExistenciaDocsParaValidacao //
+CREATE PROCEDURE EX_VerificaExistenciaDocsParaValidacao(IN p_IDEntidade BIGINT)
+BEGIN
+    SELECT EXISTS (SELECT 1 FROM InscricoesDocumentos d JOIN Inscricoes i ON i.IDInscricao = d.IDInscricao
+                   WHERE d.IDEntidade = p_IDEntidade AND d.Validado IS NULL AND i.IDStatus <> 4) AS Existem;
+END //
+
+-- Documentos de uma inscrição (T0) e se já foram todos apreciados / aceites (T1).
+DROP PROCEDURE IF EXISTS sph_SELECT_VerificaSeDocsJaValidados //
+CREATE PROCEDURE sph_SELECT_VerificaSeDocsJaValidados(IN p_IDEntidade BIGINT, IN p_IdInscricao BIGINT)
+BEGIN
+    SELECT IDDocumento, INS_TipoDocumento(TabelaTipoDoc, IDTipoDocumento) AS TipoDocumento, FileName, Validado, Observacoes
+    FROM InscricoesDocumentos WHERE IDEntidade = p_IDEntidade AND IDInscricao = p_IdInscricao ORDER BY IDDocumento;
+    SELECT COUNT(*) > 0 AND SUM(Validado IS NULL) = 0 AS Apreciados, COUNT(*) > 0 AND SUM(IFNULL(Validado, 0) = 0) = 0 AS Validados
+    FROM InscricoesDocumentos WHERE IDEntidade = p_IDEntidade AND IDInscricao = p_IdInscricao;
+END //
+
+-- Observações-tipo da validação documental.
+DROP PROCEDURE IF EXISTS EX_GetObservValidDocumento //
+CREATE PROCEDURE EX_GetObservValidDocumento()
+BEGIN
+    SELECT IDObservacao AS ID, Observacao AS Texto FROM ObservacoesValidacaoDocumento ORDER BY IDObservacao;
+END //
+
+-- Data de validade do documento de identificação de uma entidade: não caducado.
+DROP PROCEDURE IF EXISTS EX_ValidaDataDocumentoIdent //
+CREATE PROCEDURE EX_ValidaDataDocumentoIdent(IN p_DataDocIdent DATETIME, IN p_IDEntidade INT)
+BEGIN
+    SELECT DATE(p_DataDocIdent) >= CURDATE() AND EXISTS (SELECT 1 FROM Entidades WHERE IDEntidade = p_IDEntidade) AS Valida;
+END //
+
+-- Apreciação documental: cada documento do XML (<...><IDDocumento/><Validado/><Observacoes/></...>)
+-- fica aceite/recusado (sem Validado: p_StatusInscricao); as inscrições desses documentos ficam com
+-- DocsValidados = p_StatusInscricao e, aceites e pagas, validadas.
+DROP PROCEDURE IF EXISTS GEC_UPDATE_StatusDocumentos_StatusInscricao //
+CREATE PROCEDURE GEC_UPDATE_StatusDocumentos_StatusInscricao(IN p_StatusInscricao TINYINT, IN p_XmlDocumentos LONGTEXT,
+    IN p_Descricao VARCHAR(1000), IN p_IDUser BIGINT)
+BEGIN
+    DECLARE v_n, v_i INT;
+    DECLARE v_Val VARCHAR(10);
+    SET v_n = ExtractValue(p_XmlDocumentos, 'count(//IDDocumento)');
+    DROP TEMPORARY TABLE IF EXISTS tmp_ins_docs;
+    CREATE TEMPORARY TABLE tmp_ins_docs (IDInscricao BIGINT PRIMARY KEY);
+    SET v_i = 1;
+    WHILE v_i <= v_n DO
+        SET v_Val = LOWER(ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/Validado')));
+        UPDATE InscricoesDocumentos
+        SET Validado = IF(v_Val = '', p_StatusInscricao, v_Val IN ('1', 'true')),
+            Observacoes = NULLIF(ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/Observacoes')), ''),
+            IDUserValidacao = p_IDUser, DataValidacao = NOW()
+        WHERE IDDocumento = ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/IDDocumento'));
+        INSERT IGNORE INTO tmp_ins_docs SELECT IDInscricao FROM InscricoesDocumentos
+        WHERE IDDocumento = ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/IDDocumento')) AND IDInscricao IS NOT NULL;
+        SET v_i = v_i + 1;
+    END WHILE;
+    UPDATE Inscricoes i JOIN tmp_ins_docs t ON t.IDInscricao = i.IDInscricao
+    SET i.DocsValidados = p_StatusInscricao, i.Observacoes = IFNULL(p_Descricao, i.Observacoes),
+        i.IDStatus = IF(p_StatusInscricao = 1 AND i.IDStatus = 2, 3, i.IDStatus), i.IDUserAlteracao = p_IDUser, i.DataAlteracao = NOW();
+    DROP TEMPORARY TABLE tmp_ins_docs;
+END //
+
+-- Validação da inscrição pelos serviços: as inscrições pagas da entidade nas sessões do XML (IDPlanoExame)
+-- passam a validadas com a recepção indicada. Devolve se validou alguma.
+DROP PROCEDURE IF EXISTS EX_ValidaInscricao //
+CREATE PROCEDURE EX_ValidaInscricao(IN p_IDEntidade INT, IN p_DataRecepcao DATETIME, IN p_IDEntidadeRecepcao INT,
+    IN p_DataRegisto DATETIME, IN p_SabeLer TINYINT, IN p_XmlIDPlano LONGTEXT)
+BEGIN
+    DECLARE v_n, v_i, v_Total INT DEFAULT 0;
+    SET v_n = ExtractValue(p_XmlIDPlano, 'count(//IDPlanoExame)');
+    SET v_i = 1;
+    WHILE v_i <= v_n DO
+        UPDATE Inscricoes i JOIN InscricoesItems ii ON ii.IDInscricao = i.IDInscricao
+        SET i.IDStatus = 3, i.DataRecepcao = IFNULL(p_DataRecepcao, i.DataRecepcao),
+            i.IDEntidadeRecepcao = IFNULL(p_IDEntidadeRecepcao, i.IDEntidadeRecepcao), i.DataRecolhaDados = IFNULL(p_DataRegisto, i.DataRecolhaDados),
+            i.SabeLer = IFNULL(p_SabeLer, i.SabeLer), i.DataAlteracao = NOW()
+        WHERE i.IDEntidadeUtente = p_IDEntidade AND i.IDStatus = 2 AND ii.IDStatus <> 5
+          AND ii.IDPlanoExame = ExtractValue(p_XmlIDPlano, CONCAT('//IDPlanoExame[', v_i, ']'));
+        SET v_Total = v_Total + ROW_COUNT();
+        SET v_i = v_i + 1;
+    END WHILE;
+    SELECT v_Total > 0 AS Validada;
+END //
+
+DROP PROCEDURE IF EXISTS ValidaInscricao //
+CREATE PROCEDURE ValidaInscricao(IN p_IDEntidade INT, IN p_DataRecepcao DATETIME, IN p_IDEntidadeRecepcao INT,
+    IN p_DataRegisto DATETIME, IN p_SabeLer TINYINT, IN p_XmlIDPlano LONGTEXT)
+BEGIN
+    CALL EX_ValidaInscricao(p_IDEntidade, p_DataRecepcao, p_IDEntidadeRecepcao, p_DataRegisto, p_SabeLer, p_XmlIDPlano);
 END //
 
 DELIMITER ;

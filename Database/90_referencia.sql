@@ -605,4 +605,340 @@ BEGIN
     ORDER BY DataHoraExame;
 END //
 
+-- ---------------------------------------------------------------------------------------------
+-- Relatórios (ReportsFactory) e listagens (ListagemConsultasFactory), sobre V_CandidatosSessoes.
+-- Um filtro numérico NULL ou <= 0 (as combos mandam -1) quer dizer "todos".
+-- ---------------------------------------------------------------------------------------------
+
+-- Convocatórias: inscrições pagas ou validadas ainda inscritas nas sessões pedidas; @All = todos os distritos.
+DROP PROCEDURE IF EXISTS USPDevolveInscricoesConvocatorias //
+CREATE PROCEDURE USPDevolveInscricoesConvocatorias(IN p_IDDistrito INT, IN p_All TINYINT(1), IN p_Ano INT, IN p_IDEpoca INT, IN p_IDChamada INT,
+                                                   IN p_IDTipoExame INT, IN p_SabeLer TINYINT(1), IN p_NSessao INT)
+BEGIN
+    SELECT IDInscricaoExames, IDInscricao, RefInscricao, NumeroConvocatoria, IDEntidade, NomeEntidade, DocIdentificacao, NDocDI,
+           Morada, Localidade, CodigoPostal, DesignacaoPostal, Ano, Epoca, Chamada, TipoExame, TipoProva, Distrito, NumeroSessao,
+           LocalExame, MoradaExame, DataHoraExame
+    FROM V_CandidatosSessoes
+    WHERE IDStatusInscricao IN (2, 3) AND IDStatus = 1
+      AND (IFNULL(p_All, 0) = 1 OR p_IDDistrito IS NULL OR p_IDDistrito <= 0 OR IDDistrito = p_IDDistrito)
+      AND Ano = p_Ano AND (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR IDEpoca = p_IDEpoca)
+      AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR IDChamada = p_IDChamada)
+      AND IDTipoExame = p_IDTipoExame AND (p_SabeLer IS NULL OR SabeLer = p_SabeLer)
+      AND (p_NSessao IS NULL OR p_NSessao <= 0 OR NumeroSessao = p_NSessao)
+    ORDER BY Distrito, DataHoraExame, NomeEntidade;
+END //
+
+-- Inscrição específica de um ano/época/chamada/exame: @TPPESQUISA 1 referência da inscrição,
+-- 2 número do documento de identificação, 3 NIF.
+DROP PROCEDURE IF EXISTS GEC_SELECT_InscricaoEspecifica //
+CREATE PROCEDURE GEC_SELECT_InscricaoEspecifica(IN p_TPPESQUISA INT, IN p_NPESQUISA VARCHAR(50), IN p_ANO INT, IN p_IDEPOCA INT,
+                                                IN p_IDCHAMADA INT, IN p_IDTIPOEXAME INT, IN p_IDUser BIGINT)
+BEGIN
+    IF p_TPPESQUISA NOT IN (1, 2, 3) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Tipo de pesquisa desconhecido: 1 referência, 2 documento de identificação, 3 NIF.';
+    END IF;
+    SELECT IDInscricaoExames, IDInscricao, RefInscricao, NumeroConvocatoria, IDEntidade, NomeEntidade, DocIdentificacao, NDocDI, NContribuinte,
+           Morada, Localidade, CodigoPostal, DesignacaoPostal, Ano, Epoca, Chamada, TipoExame, TipoProva, Distrito, NumeroSessao,
+           LocalExame, MoradaExame, DataHoraExame, Estado
+    FROM V_CandidatosSessoes
+    WHERE CASE p_TPPESQUISA WHEN 1 THEN RefInscricao WHEN 2 THEN NDocDI ELSE NContribuinte END = p_NPESQUISA
+      AND Ano = p_ANO AND (p_IDEPOCA IS NULL OR p_IDEPOCA <= 0 OR IDEpoca = p_IDEPOCA)
+      AND (p_IDCHAMADA IS NULL OR p_IDCHAMADA <= 0 OR IDChamada = p_IDCHAMADA)
+      AND (p_IDTIPOEXAME IS NULL OR p_IDTIPOEXAME <= 0 OR IDTipoExame = p_IDTIPOEXAME)
+      AND IDStatusInscricao <> 4
+    ORDER BY DataHoraExame;
+END //
+
+-- Convocatória de uma inscrição pela referência (ou pelo número da inscrição).
+DROP PROCEDURE IF EXISTS GEC_SELECT_InscricaoConvocatoria //
+CREATE PROCEDURE GEC_SELECT_InscricaoConvocatoria(IN p_NPESQUISA VARCHAR(50), IN p_IDUser BIGINT)
+BEGIN
+    SELECT IDInscricaoExames, IDInscricao, RefInscricao, NumeroConvocatoria, IDEntidade, NomeEntidade, DocIdentificacao, NDocDI,
+           Morada, Localidade, CodigoPostal, DesignacaoPostal, Ano, Epoca, Chamada, TipoExame, TipoProva, Distrito, NumeroSessao,
+           LocalExame, MoradaExame, DataHoraExame
+    FROM V_CandidatosSessoes
+    WHERE (RefInscricao = p_NPESQUISA OR CAST(IDInscricao AS CHAR) = p_NPESQUISA) AND IDStatusInscricao <> 4 AND IDStatus = 1
+    ORDER BY DataHoraExame;
+END //
+
+-- Pauta de uma sessão (candidatos por nome, com o resultado); sem @MostraFaltas = 1 os que faltaram não aparecem.
+DROP PROCEDURE IF EXISTS USPRepPauta //
+CREATE PROCEDURE USPRepPauta(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDEpoca INT, IN p_IDChamada INT, IN p_IDTipoExame INT,
+                             IN p_IDTipoProva INT, IN p_NSessao INT, IN p_MostraFaltas INT)
+BEGIN
+    SELECT ROW_NUMBER() OVER (ORDER BY NomeEntidade, IDInscricaoExames) AS NumOrdem, IDInscricaoExames, NomeEntidade, DocIdentificacao,
+           NDocDI, NumeroConvocatoria, RespostasCertas, RespostasErradas, Falta, ResultadoTeorico, ResultadoPratico, Estado,
+           Ano, Epoca, Chamada, TipoExame, TipoProva, Distrito, NumeroSessao, LocalExame, DataHoraExame
+    FROM V_CandidatosSessoes
+    WHERE IDDistrito = p_IDDistrito AND Ano = p_Ano AND IDEpoca = p_IDEpoca AND IDChamada = p_IDChamada AND IDTipoExame = p_IDTipoExame
+      AND IDTipoProva = p_IDTipoProva AND (p_NSessao IS NULL OR p_NSessao <= 0 OR NumeroSessao = p_NSessao)
+      AND IDStatusInscricao <> 4 AND IDStatus <> 5 AND (IFNULL(p_MostraFaltas, 0) = 1 OR (Falta = 0 AND IDStatus <> 4))
+    ORDER BY NumOrdem;
+END //
+
+DROP PROCEDURE IF EXISTS EX_USPRepPauta //
+CREATE PROCEDURE EX_USPRepPauta(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDTipoExame INT, IN p_IDEpoca INT, IN p_IDPlanoExame INT,
+                                IN p_IDTipoProva INT, IN p_MostraFaltas INT)
+BEGIN
+    SELECT ROW_NUMBER() OVER (ORDER BY NomeEntidade, IDInscricaoExames) AS NumOrdem, IDInscricaoExames, NomeEntidade, DocIdentificacao,
+           NDocDI, NumeroConvocatoria, RespostasCertas, RespostasErradas, Falta, ResultadoTeorico, ResultadoPratico, Estado,
+           Ano, Epoca, Chamada, TipoExame, TipoProva, Distrito, NumeroSessao, LocalExame, DataHoraExame
+    FROM V_CandidatosSessoes
+    WHERE IDPlanoExame = p_IDPlanoExame AND IDDistrito = p_IDDistrito AND Ano = p_Ano AND IDEpoca = p_IDEpoca
+      AND IDTipoExame = p_IDTipoExame AND IDTipoProva = p_IDTipoProva
+      AND IDStatusInscricao <> 4 AND IDStatus <> 5 AND (IFNULL(p_MostraFaltas, 0) = 1 OR (Falta = 0 AND IDStatus <> 4))
+    ORDER BY NumOrdem;
+END //
+
+-- Lista de resultados: @IDResultadoExame filtra o estado (2 aprovado, 3 reprovado, 4 faltou); @Infraccao
+-- 'S' só quem tem processos de infracção, 'N' só quem não tem, outro valor todos.
+DROP PROCEDURE IF EXISTS GEC_ListagemExameResultados //
+CREATE PROCEDURE GEC_ListagemExameResultados(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDEpoca INT, IN p_IDChamada INT, IN p_IDTipoExame INT,
+                                             IN p_Infraccao VARCHAR(10), IN p_IDResultadoExame INT)
+BEGIN
+    SELECT * FROM (
+        SELECT v.IDInscricaoExames, v.NomeEntidade, v.DocIdentificacao, v.NDocDI, v.NContribuinte, v.Distrito, v.NumeroSessao, v.DataHoraExame,
+               v.TipoExame, v.TipoProva, v.RespostasCertas, v.RespostasErradas, v.ResultadoTeorico, v.ResultadoPratico, v.IDStatus, v.Estado,
+               IF(EXISTS (SELECT 1 FROM INF_Processos p WHERE p.IDEntidadeInfractora = v.IDEntidade), 'S', 'N') AS Infraccao
+        FROM V_CandidatosSessoes v
+        WHERE (p_IDDistrito IS NULL OR p_IDDistrito <= 0 OR v.IDDistrito = p_IDDistrito) AND v.Ano = p_Ano
+          AND (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR v.IDEpoca = p_IDEpoca) AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR v.IDChamada = p_IDChamada)
+          AND (p_IDTipoExame IS NULL OR p_IDTipoExame <= 0 OR v.IDTipoExame = p_IDTipoExame)
+          AND (p_IDResultadoExame IS NULL OR p_IDResultadoExame <= 0 OR v.IDStatus = p_IDResultadoExame)
+          AND v.IDStatusInscricao <> 4 AND v.IDStatus <> 5) r
+    WHERE IFNULL(p_Infraccao, '') NOT IN ('S', 'N') OR Infraccao = p_Infraccao
+    ORDER BY Distrito, DataHoraExame, NomeEntidade;
+END //
+
+DROP PROCEDURE IF EXISTS EX_GEC_ListagemExameResultados //
+CREATE PROCEDURE EX_GEC_ListagemExameResultados(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDEpoca INT, IN p_IDChamada INT, IN p_IDTipoExame INT,
+                                                IN p_Infraccao VARCHAR(10), IN p_IDResultadoExame INT, IN p_IDPlanoExame INT)
+BEGIN
+    SELECT * FROM (
+        SELECT v.IDInscricaoExames, v.IDPlanoExame, v.NomeEntidade, v.DocIdentificacao, v.NDocDI, v.NContribuinte, v.Distrito, v.NumeroSessao,
+               v.DataHoraExame, v.TipoExame, v.TipoProva, v.RespostasCertas, v.RespostasErradas, v.ResultadoTeorico, v.ResultadoPratico,
+               v.IDStatus, v.Estado, IF(EXISTS (SELECT 1 FROM INF_Processos p WHERE p.IDEntidadeInfractora = v.IDEntidade), 'S', 'N') AS Infraccao
+        FROM V_CandidatosSessoes v
+        WHERE (p_IDPlanoExame IS NULL OR p_IDPlanoExame <= 0 OR v.IDPlanoExame = p_IDPlanoExame)
+          AND (p_IDDistrito IS NULL OR p_IDDistrito <= 0 OR v.IDDistrito = p_IDDistrito) AND v.Ano = p_Ano
+          AND (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR v.IDEpoca = p_IDEpoca) AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR v.IDChamada = p_IDChamada)
+          AND (p_IDTipoExame IS NULL OR p_IDTipoExame <= 0 OR v.IDTipoExame = p_IDTipoExame)
+          AND (p_IDResultadoExame IS NULL OR p_IDResultadoExame <= 0 OR v.IDStatus = p_IDResultadoExame)
+          AND v.IDStatusInscricao <> 4 AND v.IDStatus <> 5) r
+    WHERE IFNULL(p_Infraccao, '') NOT IN ('S', 'N') OR Infraccao = p_Infraccao
+    ORDER BY Distrito, DataHoraExame, NomeEntidade;
+END //
+
+-- Imagem da pauta assinada de uma sessão (carregada por UploadImagePauta).
+DROP PROCEDURE IF EXISTS EX_GetPautaAssinImage //
+CREATE PROCEDURE EX_GetPautaAssinImage(IN p_IDPlanoExame INT)
+BEGIN
+    SELECT IDPlanoExame, Pauta AS Imagem, PautaFileType AS FileType FROM PlanoExame WHERE IDPlanoExame = p_IDPlanoExame AND Pauta IS NOT NULL;
+END //
+
+-- Júri de uma sessão (@NSessao <= 0: o da própria sessão @IDPlanoExame; senão o da sessão com esse número
+-- no mesmo ano/época/chamada/exame/prova/distrito).
+DROP PROCEDURE IF EXISTS GEC_ListaDeJuris //
+CREATE PROCEDURE GEC_ListaDeJuris(IN p_IDPlanoExame INT, IN p_NSessao INT)
+BEGIN
+    SELECT j.IDPlanoExameJuri, j.IDPlanoExame, j.NomeJuri, j.IDEntidadeRepresentante, j.EntidadeRepresentante, j.Presidente, j.Presente,
+           pe.NumeroSessao, pe.LocalExame, pe.DataHoraExame
+    FROM PlanoExame p0
+    JOIN PlanoExame pe ON pe.Ano = p0.Ano AND pe.IDEpoca = p0.IDEpoca AND pe.IDChamada = p0.IDChamada AND pe.IDTipoExame = p0.IDTipoExame
+                      AND pe.IDTipoProva = p0.IDTipoProva AND pe.IDDistrito = p0.IDDistrito
+                      AND (CASE WHEN IFNULL(p_NSessao, 0) <= 0 THEN pe.IDPlanoExame = p0.IDPlanoExame ELSE pe.NumeroSessao = p_NSessao END)
+    JOIN PlanosExamesInscricoesJuri j ON j.IDPlanoExame = pe.IDPlanoExame
+    WHERE p0.IDPlanoExame = p_IDPlanoExame
+    ORDER BY j.Presidente DESC, j.NomeJuri;
+END //
+
+DROP PROCEDURE IF EXISTS EX_GEC_ListaDeJuris //
+CREATE PROCEDURE EX_GEC_ListaDeJuris(IN p_IDPlanoExame INT, IN p_NSessao INT)
+BEGIN
+    SELECT j.IDPlanoExameJuri, j.IDPlanoExame, j.NomeJuri, j.IDEntidadeRepresentante, j.EntidadeRepresentante, j.Presidente, j.Presente,
+           pe.NumeroSessao, pe.LocalExame, pe.DataHoraExame
+    FROM PlanoExame p0
+    JOIN PlanoExame pe ON pe.Ano = p0.Ano AND pe.IDEpoca = p0.IDEpoca AND pe.IDChamada = p0.IDChamada AND pe.IDTipoExame = p0.IDTipoExame
+                      AND pe.IDTipoProva = p0.IDTipoProva AND pe.IDDistrito = p0.IDDistrito
+                      AND (CASE WHEN IFNULL(p_NSessao, 0) <= 0 THEN pe.IDPlanoExame = p0.IDPlanoExame ELSE pe.NumeroSessao = p_NSessao END)
+    JOIN PlanosExamesInscricoesJuri j ON j.IDPlanoExame = pe.IDPlanoExame
+    WHERE p0.IDPlanoExame = p_IDPlanoExame
+    ORDER BY j.Presidente DESC, j.NomeJuri;
+END //
+
+-- Comprovativo de exame de uma inscrição: as sessões, com o resultado de cada uma.
+DROP PROCEDURE IF EXISTS EX_rptComprovativoExame //
+CREATE PROCEDURE EX_rptComprovativoExame(IN p_IDInscricao INT)
+BEGIN
+    SELECT IDInscricao, RefInscricao, DataInscricao, IDEntidade, NomeEntidade, DocIdentificacao, NDocDI, NContribuinte, Morada, Localidade,
+           CodigoPostal, DesignacaoPostal, IDInscricaoExames, Ano, Epoca, Chamada, TipoExame, TipoProva, Distrito, LocalExame, MoradaExame,
+           DataHoraExame, Valor, ResultadoTeorico, ResultadoPratico, Estado
+    FROM V_CandidatosSessoes WHERE IDInscricao = p_IDInscricao ORDER BY DataHoraExame;
+END //
+
+-- Inscrições introduzidas entre duas datas (DataInscricao), por utilizador e entidade receptora.
+DROP PROCEDURE IF EXISTS GEC_SELECT_ListagemInscricoes //
+CREATE PROCEDURE GEC_SELECT_ListagemInscricoes(IN p_DataInicio DATETIME, IN p_DataFim DATETIME, IN p_IDUser BIGINT, IN p_IDEntidadeRecepcao INT)
+BEGIN
+    SELECT i.IDInscricao, i.RefInscricaoNum AS RefInscricao, i.DataInscricao, i.IDEntidadeUtente AS IDEntidade, e.NomeEntidade, e.NDocDI,
+           i.IDEntidadeRecepcao, er.NomeEntidade AS EntidadeRecepcao, i.IDUser, a.Description AS Utilizador, i.IDStatus, st.Texto AS Estado,
+           (SELECT COUNT(*) FROM InscricoesItems ii WHERE ii.IDInscricao = i.IDInscricao) AS NumExames,
+           (SELECT IFNULL(SUM(ii.Valor), 0) FROM InscricoesItems ii WHERE ii.IDInscricao = i.IDInscricao) AS Valor
+    FROM Inscricoes i
+    LEFT JOIN Entidades e ON e.IDEntidade = i.IDEntidadeUtente
+    LEFT JOIN Entidades er ON er.IDEntidade = i.IDEntidadeRecepcao
+    LEFT JOIN AdminAccount a ON a.IDAccount = i.IDUser
+    LEFT JOIN DropDowns st ON st.TipoDados = 70 AND st.ID = i.IDStatus
+    WHERE (p_DataInicio IS NULL OR i.DataInscricao >= p_DataInicio)
+      AND (p_DataFim IS NULL OR i.DataInscricao < DATE(p_DataFim) + INTERVAL 1 DAY)
+      AND (p_IDUser IS NULL OR i.IDUser = p_IDUser)
+      AND (p_IDEntidadeRecepcao IS NULL OR p_IDEntidadeRecepcao <= 0 OR i.IDEntidadeRecepcao = p_IDEntidadeRecepcao)
+    ORDER BY i.DataInscricao, i.IDInscricao;
+END //
+
+-- Totais de candidatos por concelho de residência (inscritos, aprovados, reprovados, faltas).
+DROP PROCEDURE IF EXISTS GEC_SELECT_TotaisCandidatosPConcelho //
+CREATE PROCEDURE GEC_SELECT_TotaisCandidatosPConcelho(IN p_IDEpoca INT, IN p_Ano INT, IN p_IDChamada INT, IN p_IDTipoProva INT, IN p_IDTipoExame INT)
+BEGIN
+    SELECT IDDistritoResidencia AS IDDistrito, DistritoResidencia AS Distrito, IDConcelhoResidencia AS IDConcelho, ConcelhoResidencia AS Concelho,
+           COUNT(*) AS Inscritos, SUM(IDStatus = 2) AS Aprovados, SUM(IDStatus = 3) AS Reprovados, SUM(IDStatus = 4 OR Falta = 1) AS Faltas
+    FROM V_CandidatosSessoes
+    WHERE (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR IDEpoca = p_IDEpoca) AND (p_Ano IS NULL OR p_Ano <= 0 OR Ano = p_Ano)
+      AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR IDChamada = p_IDChamada) AND (p_IDTipoProva IS NULL OR p_IDTipoProva <= 0 OR IDTipoProva = p_IDTipoProva)
+      AND (p_IDTipoExame IS NULL OR p_IDTipoExame <= 0 OR IDTipoExame = p_IDTipoExame) AND IDStatusInscricao <> 4 AND IDStatus <> 5
+    GROUP BY IDDistritoResidencia, DistritoResidencia, IDConcelhoResidencia, ConcelhoResidencia
+    ORDER BY Distrito, Concelho;
+END //
+
+DROP PROCEDURE IF EXISTS EX_GEC_SELECT_TotaisCandidatosPConcelho //
+CREATE PROCEDURE EX_GEC_SELECT_TotaisCandidatosPConcelho(IN p_IDEpoca INT, IN p_Ano INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT)
+BEGIN
+    CALL GEC_SELECT_TotaisCandidatosPConcelho(p_IDEpoca, p_Ano, NULL, p_IDTipoProva, p_IDTipoExame);
+END //
+
+-- Totais de candidatos por distrito do exame.
+DROP PROCEDURE IF EXISTS GEC_SELECT_TotaisCandidatos //
+CREATE PROCEDURE GEC_SELECT_TotaisCandidatos(IN p_IDEpoca INT, IN p_Ano INT, IN p_IDChamada INT, IN p_IDTipoProva INT, IN p_IDTipoExame INT)
+BEGIN
+    SELECT IDDistrito, Distrito, COUNT(*) AS Inscritos, SUM(IDStatus = 2) AS Aprovados, SUM(IDStatus = 3) AS Reprovados,
+           SUM(IDStatus = 4 OR Falta = 1) AS Faltas
+    FROM V_CandidatosSessoes
+    WHERE (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR IDEpoca = p_IDEpoca) AND (p_Ano IS NULL OR p_Ano <= 0 OR Ano = p_Ano)
+      AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR IDChamada = p_IDChamada) AND (p_IDTipoProva IS NULL OR p_IDTipoProva <= 0 OR IDTipoProva = p_IDTipoProva)
+      AND (p_IDTipoExame IS NULL OR p_IDTipoExame <= 0 OR IDTipoExame = p_IDTipoExame) AND IDStatusInscricao <> 4 AND IDStatus <> 5
+    GROUP BY IDDistrito, Distrito
+    ORDER BY Distrito;
+END //
+
+DROP PROCEDURE IF EXISTS EX_GEC_SELECT_TotaisCandidatos //
+CREATE PROCEDURE EX_GEC_SELECT_TotaisCandidatos(IN p_IDEpoca INT, IN p_Ano INT, IN p_IDChamada INT, IN p_IDTipoProva INT, IN p_IDTipoExame INT)
+BEGIN
+    CALL GEC_SELECT_TotaisCandidatos(p_IDEpoca, p_Ano, p_IDChamada, p_IDTipoProva, p_IDTipoExame);
+END //
+
+-- Lista para a PSP: candidatos das sessões pedidas com o resultado ('A'/'R' filtram, NULL todos) e, com
+-- @MostrarEstadoCarta, o número e o estado da carta de caçador.
+DROP PROCEDURE IF EXISTS GetListagemPSP //
+CREATE PROCEDURE GetListagemPSP(IN p_IDDistrito INT, IN p_ResultadoTeorico VARCHAR(1), IN p_ResultadoPratico VARCHAR(1), IN p_Ano INT,
+                                IN p_IDChamada INT, IN p_IDEpoca INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT,
+                                IN p_MostrarEstadoCarta TINYINT(1), IN p_IDDistritoResidencia INT)
+BEGIN
+    SELECT v.IDEntidade, v.NomeEntidade, v.DocIdentificacao, v.NDocDI, v.NContribuinte, v.DtNascimento, v.Morada, v.Localidade, v.CodigoPostal,
+           v.DesignacaoPostal, v.DistritoResidencia, v.Distrito, v.DataHoraExame, v.TipoExame, v.TipoProva, v.ResultadoTeorico, v.ResultadoPratico,
+           IF(IFNULL(p_MostrarEstadoCarta, 0) = 1, c.NCarta, NULL) AS NCarta, IF(IFNULL(p_MostrarEstadoCarta, 0) = 1, ec.Descricao, NULL) AS EstadoCarta
+    FROM V_CandidatosSessoes v
+    LEFT JOIN CartasCacador c ON c.IDCartaCacador = (SELECT MAX(c2.IDCartaCacador) FROM CartasCacador c2 WHERE c2.IDEntidade = v.IDEntidade)
+    LEFT JOIN EstadosCarta ec ON ec.IDStatus = c.IDStatus
+    WHERE (p_IDDistrito IS NULL OR p_IDDistrito <= 0 OR v.IDDistrito = p_IDDistrito)
+      AND (p_IDDistritoResidencia IS NULL OR p_IDDistritoResidencia <= 0 OR v.IDDistritoResidencia = p_IDDistritoResidencia)
+      AND (p_ResultadoTeorico IS NULL OR v.ResultadoTeorico = p_ResultadoTeorico) AND (p_ResultadoPratico IS NULL OR v.ResultadoPratico = p_ResultadoPratico)
+      AND v.Ano = p_Ano AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR v.IDChamada = p_IDChamada)
+      AND (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR v.IDEpoca = p_IDEpoca) AND (p_IDTipoExame IS NULL OR p_IDTipoExame <= 0 OR v.IDTipoExame = p_IDTipoExame)
+      AND (p_IDTipoProva IS NULL OR p_IDTipoProva <= 0 OR v.IDTipoProva = p_IDTipoProva) AND v.IDStatusInscricao <> 4 AND v.IDStatus <> 5
+    ORDER BY v.Distrito, v.NomeEntidade;
+END //
+
+DROP PROCEDURE IF EXISTS EX_GetListagemPSP //
+CREATE PROCEDURE EX_GetListagemPSP(IN p_IDDistritoResidencia INT, IN p_IDDistrito INT, IN p_ResultadoTeorico VARCHAR(1), IN p_ResultadoPratico VARCHAR(1),
+                                   IN p_Ano INT, IN p_IDEpoca INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT, IN p_MostrarEstadoCarta TINYINT(1))
+BEGIN
+    CALL GetListagemPSP(p_IDDistrito, p_ResultadoTeorico, p_ResultadoPratico, p_Ano, NULL, p_IDEpoca, p_IDTipoExame, p_IDTipoProva,
+                        p_MostrarEstadoCarta, p_IDDistritoResidencia);
+END //
+
+-- Candidatos de cada sessão de exame.
+DROP PROCEDURE IF EXISTS GEC_ListagensCandidatosExames //
+CREATE PROCEDURE GEC_ListagensCandidatosExames(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDEpoca INT, IN p_IDChamada INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT)
+BEGIN
+    SELECT IDPlanoExame, Distrito, NumeroSessao, LocalExame, MoradaExame, DataHoraExame, TipoExame, TipoProva, Chamada,
+           IDInscricaoExames, IDEntidade, NomeEntidade, DocIdentificacao, NDocDI, NumeroConvocatoria, Estado
+    FROM V_CandidatosSessoes
+    WHERE (p_IDDistrito IS NULL OR p_IDDistrito <= 0 OR IDDistrito = p_IDDistrito) AND (p_Ano IS NULL OR p_Ano <= 0 OR Ano = p_Ano)
+      AND (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR IDEpoca = p_IDEpoca) AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR IDChamada = p_IDChamada)
+      AND (p_IDTipoExame IS NULL OR p_IDTipoExame <= 0 OR IDTipoExame = p_IDTipoExame) AND (p_IDTipoProva IS NULL OR p_IDTipoProva <= 0 OR IDTipoProva = p_IDTipoProva)
+      AND IDStatusInscricao <> 4 AND IDStatus <> 5
+    ORDER BY Distrito, DataHoraExame, IDPlanoExame, NomeEntidade;
+END //
+
+DROP PROCEDURE IF EXISTS EX_GEC_ListagensCandidatosExames //
+CREATE PROCEDURE EX_GEC_ListagensCandidatosExames(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDEpoca INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT)
+BEGIN
+    CALL GEC_ListagensCandidatosExames(p_IDDistrito, p_Ano, p_IDEpoca, NULL, p_IDTipoExame, p_IDTipoProva);
+END //
+
+-- Candidatos que reprovaram ou faltaram numa chamada anterior e não estão inscritos na chamada @IDChamada
+-- (2ª chamada quando não é dada) do mesmo ano, época, exame e prova.
+DROP PROCEDURE IF EXISTS GEC_SELECT_EntidadesFaltam2Chamada //
+CREATE PROCEDURE GEC_SELECT_EntidadesFaltam2Chamada(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDEpoca INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT, IN p_IDChamada INT)
+BEGIN
+    DECLARE v_Chamada INT DEFAULT IF(IFNULL(p_IDChamada, 0) <= 0, 2, p_IDChamada);
+    SELECT v.IDEntidade, v.NomeEntidade, v.DocIdentificacao, v.NDocDI, v.Morada, v.Localidade, v.CodigoPostal, v.Distrito, v.Chamada,
+           v.DataHoraExame, v.Estado
+    FROM V_CandidatosSessoes v
+    WHERE (p_IDDistrito IS NULL OR p_IDDistrito <= 0 OR v.IDDistrito = p_IDDistrito) AND v.Ano = p_Ano AND v.IDEpoca = p_IDEpoca
+      AND v.IDTipoExame = p_IDTipoExame AND v.IDTipoProva = p_IDTipoProva AND v.IDChamada < v_Chamada
+      AND (v.IDStatus IN (3, 4) OR v.Falta = 1) AND v.IDStatusInscricao <> 4
+      AND NOT EXISTS (SELECT 1 FROM V_CandidatosSessoes w
+                      WHERE w.IDEntidade = v.IDEntidade AND w.Ano = v.Ano AND w.IDEpoca = v.IDEpoca AND w.IDTipoExame = v.IDTipoExame
+                        AND w.IDTipoProva = v.IDTipoProva AND w.IDChamada = v_Chamada AND w.IDStatusInscricao <> 4 AND w.IDStatus <> 5)
+    ORDER BY v.Distrito, v.NomeEntidade;
+END //
+
+DROP PROCEDURE IF EXISTS EX_GEC_SELECT_EntidadesFaltam2Chamada //
+CREATE PROCEDURE EX_GEC_SELECT_EntidadesFaltam2Chamada(IN p_IDDistrito INT, IN p_Ano INT, IN p_IDEpoca INT, IN p_IDTipoExame INT, IN p_IDTipoProva INT)
+BEGIN
+    CALL GEC_SELECT_EntidadesFaltam2Chamada(p_IDDistrito, p_Ano, p_IDEpoca, p_IDTipoExame, p_IDTipoProva, NULL);
+END //
+
+-- Marca a falta de um candidato numa sessão ainda sem resultados confirmados.
+DROP PROCEDURE IF EXISTS GEC_UPDATE_AdicionarFalta //
+CREATE PROCEDURE GEC_UPDATE_AdicionarFalta(IN p_IDInscricaoExames INT, IN p_IDUser INT)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM InscricoesItems WHERE IDInscricaoExames = p_IDInscricaoExames) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'A inscrição na sessão não existe.';
+    END IF;
+    IF EXISTS (SELECT 1 FROM InscricoesItems WHERE IDInscricaoExames = p_IDInscricaoExames AND ResultadoConfirmado = 1) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Os resultados desta sessão já foram confirmados: a falta não pode ser marcada.';
+    END IF;
+    UPDATE InscricoesItems SET Falta = 1, IDStatus = 4, RespostasCertas = NULL, RespostasErradas = NULL, DataResultado = NOW()
+    WHERE IDInscricaoExames = p_IDInscricaoExames;
+    INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('InscricoesItems.Falta', p_IDInscricaoExames, 3, p_IDUser, NOW());
+END //
+
+-- Configuração de permissões de um exame (ConfigExamePermissao, issue 10) com as descrições.
+DROP PROCEDURE IF EXISTS GEC_SELECT_ConfigExame //
+CREATE PROCEDURE GEC_SELECT_ConfigExame(IN p_IDEpoca INT, IN p_IDTipoProva INT, IN p_IDChamada INT, IN p_IDTipoExame INT)
+BEGIN
+    SELECT c.IDConfiguracao, c.IDEpoca, ep.Texto AS Epoca, c.IDTipoProva, tp.Descricao AS TipoProva, c.IDChamada, ch.Texto AS Chamada,
+           c.IDTipoExame, te.Descricao AS TipoExame, c.CartaValida, c.TeoricaAprovado, c.PraticaAprovado, c.SabeLer
+    FROM ConfigExamePermissao c
+    LEFT JOIN DropDowns ep ON ep.TipoDados = 13 AND ep.ID = c.IDEpoca
+    LEFT JOIN DropDowns ch ON ch.TipoDados = 14 AND ch.ID = c.IDChamada
+    LEFT JOIN TiposProva tp ON tp.IDTipoProva = c.IDTipoProva
+    LEFT JOIN TiposExame te ON te.IDTipoExame = c.IDTipoExame
+    WHERE (p_IDEpoca IS NULL OR p_IDEpoca <= 0 OR c.IDEpoca = p_IDEpoca) AND (p_IDTipoProva IS NULL OR p_IDTipoProva <= 0 OR c.IDTipoProva = p_IDTipoProva)
+      AND (p_IDChamada IS NULL OR p_IDChamada <= 0 OR c.IDChamada = p_IDChamada) AND (p_IDTipoExame IS NULL OR p_IDTipoExame <= 0 OR c.IDTipoExame = p_IDTipoExame)
+    ORDER BY c.IDConfiguracao;
+END //
+
 DELIMITER ;

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Layout" %>
+<%@ Register TagPrefix="uc" TagName="BarraTitulo" Src="~/Ctls/Home/BarraTitulo.ascx" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -17,6 +18,9 @@
             </tr>
             <tr>
                 <td colspan="3" id="ButtonsMenu" runat="server"></td>
+            </tr>
+            <tr>
+                <td colspan="3"><uc:BarraTitulo ID="BarraTitulo" runat="server" /></td>
             </tr>
         </table>
         <div id="BarraMenu" runat="server"></div>

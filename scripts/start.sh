@@ -9,7 +9,7 @@ run="$top/.run"
 bash scripts/install.sh
 dotnet build WFlow.sln -nologo -v quiet
 bash scripts/stop.sh
-mkdir -p "$run" /tmp/portal-inscricoes-mail
+mkdir -p "$run" /tmp/portal-inscricoes-mail Site/Upload/Reports
 
 sock="$run/mysqld.sock"
 if [ ! -d "$run/mariadb" ]; then

@@ -71,23 +71,30 @@ public class PermissoesDAO
     #region Mapeia Navegação e Permissões
 
 
-    public static void MapeiaNavegacaoEPermissoes()
+    public static System.Collections.Generic.List<Permissoes> MapeiaNavegacaoEPermissoes()
     {
         DataTable dtAllChildren_1 = Aplicacao.APP_GetTodaNavegacao();
         DataTable dtAcessos = Aplicacao.APP_GetAcessosNavegacao();
+        System.Collections.Generic.List<Permissoes> mapa = new System.Collections.Generic.List<Permissoes>();
 
         if (dtAllChildren_1 != null && dtAllChildren_1.Rows.Count > 0)
         {
             foreach (DataRow dr in dtAllChildren_1.Rows)
             {
                 int idChild = Convert.ToInt32(dr["ID"]);
-                string descricao = dr["Descricao"].ToString();
-                int tipo = Convert.ToInt32(dr["TipoMenu"]);
-
+                // Each group's access to this navigation entry.
+                foreach (DataRow acesso in dtAcessos.Select("P = " + idChild))
+                {
+                    Permissoes p = new Permissoes();
+                    p.IDGrupo = Convert.ToInt32(acesso["IDGrupo"]);
+                    p.Perms = idChild;
+                    p.Acesso = Convert.ToBoolean(acesso["Acesso"]);
+                    mapa.Add(p);
+                }
             }
 
         }
-
+        return mapa;
     }
 
     #endregion

@@ -166,7 +166,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
 
             // info adicional ao exame
             idtdinfo.Visible = false;
-            idTableInscricaoValidacao.Visible = false;
+            idTableInscricaoValidacao.Visible = gridExamesValidar.Rows.Count > 0;
             tableDocNecessarios.Visible = false;
             idTableTaxas.Visible = false;
         

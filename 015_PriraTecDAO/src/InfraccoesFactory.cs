@@ -65,33 +65,18 @@ namespace PriraTec.DAO
 
         public static DataTable PesquisaAutos()
         {
-            DataTable DT = new DataTable();
-
-            DT.Columns.Add("IDProcesso", typeof(long));
-            DT.Columns.Add("NProcesso", typeof(string));
-            DT.Columns.Add("dtOcorrencia", typeof(string));
-            DT.Columns.Add("concelho", typeof(string));
-            DT.Columns.Add("tipoInfraccao", typeof(string));
-            DT.Columns.Add("tipoProcesso", typeof(string));
-            DT.Columns.Add("situacao", typeof(string));
-            DT.Columns.Add("dtSituacao", typeof(string));
-
-            for (int i = 0; i < 6; i++)
+            try
             {
-                DataRow row = DT.NewRow();
-                row["IDProcesso"] = "123456" + i;
-                row["NProcesso"] = "987654" + i;
-                row["dtOcorrencia"] = "20/05/200" + i;
-                row["concelho"] = "Setúbal" + i;
-                row["tipoInfraccao"] = "Matar pássaros" + i;
-                row["tipoProcesso"] = "crime" + i;
-                row["situacao"] = "por Resolver " + i;
-                row["dtSituacao"] = "04/06/200" + i;
-
-                DT.Rows.Add(row);
+                ((DbConnection)HttpContext.Current.Session["conn"]).Open();
+                // Columns IDProcesso, NProcesso, dtOcorrencia, concelho, tipoInfraccao, tipoProcesso,
+                // situacao and dtSituacao, one row per stored case.
+                DbCommand dbCom = UtilsDB.GetCommand((DbConnection)HttpContext.Current.Session["conn"], "INF_PesquisaAutos");
+                return UtilsDB.GetDataTable(dbCom);
             }
-
-            return DT;
+            finally
+            {
+                ((DbConnection)HttpContext.Current.Session["conn"]).Close();
+            }
         }
 
     }

@@ -82,7 +82,7 @@ namespace PriraTec.DAO
                 dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@EntidadeRepresentante", peij.EntidadeRepresentante, 100));
                 dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Boolean, "@Presente", peij.Presente));
                 dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Boolean, "@Presidente", peij.Presidente));
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@IDUser", peij.EntidadeRepresentante, 20));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDUser", peij.IDUser));
                 dbCommand.ExecuteNonQuery();
             }
             finally
@@ -104,7 +104,7 @@ namespace PriraTec.DAO
             {
                 ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
                 System.Data.Common.DbCommand dbCommand = UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"],"GEC_Select_PlanosExamesInscricoesJuri");
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int16, "@IDPlanoExame", IDPlanoExame));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDPlanoExame", IDPlanoExame));
                 // The return value is built before finally runs, so the table is filled while the
                 // connection is still open.
                 return UtilsDB.GetDataTable(dbCommand);

@@ -166,7 +166,7 @@ namespace VELRIVEXUtils
                 MN.ID = Convert.ToInt32(nd.Attributes[1].InnerText);
                 XmlNodeList itens = nd.ChildNodes;
                 MN.Items = new List<ItemMenu>();
-                // Every child of a menu is taken as an item. Its first attribute is the ID, and
+                // Every child element of a menu is an item. Its first attribute is the ID, and
                 // its first three children are Nome, Tooltip and Controlo.
                 foreach (XmlNode it in itens)
                 {

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="Ctls_Requerimentos_RequerimentoImpressao" %>
+<%@ Register TagPrefix="uc" TagName="Observacoes" Src="~/Ctls/Requerimentos/Observacoes.ascx" %>
 <script runat="server">
     // O relatório (rep2) recebe as colunas de Session["dtsrc"] e é exportado em PDF para ~/Upload/Reports.
     protected void Page_PreRender(object sender, EventArgs e)
@@ -15,3 +16,4 @@
 </script>
 <h3>Impressão do Requerimento</h3>
 <asp:Label ID="lblSemDados" runat="server" Text="O requerimento não existe." />
+<p>Observações<br /><uc:Observacoes ID="Observacoes1" runat="server" /></p>

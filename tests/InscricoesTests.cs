@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using PriraTec.DAO;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Exam enrolment (S15), pending payments (S16) and the enrolment library calls (L9).</summary>
+    public class InscricoesTests
+    {
+        const string Ecra = "~/Ctls/PedidoInscricao.ascx";
+
+        /// <summary>
+        /// Posts the page's form as multipart (hidden fields, the given fields by id, raw fields by
+        /// full name and one small file per file field), raising the named button or postback target.
+        /// </summary>
+        static string Enviar(SiteClient site, string button, Dictionary<string, string> fields = null,
+            string[] files = null, string argument = null, Dictionary<string, string> raw = null)
+        {
+            var form = new MultipartFormDataContent();
+            var valores = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(site.Html, "<input[^>]*type=\"hidden\"[^>]*>"))
+                valores[Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value] = WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+            foreach (Match m in Regex.Matches(site.Html, "<input[^>]*type=\"checkbox\"[^>]*checked[^>]*>"))
+                valores[Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value] = "on";
+            foreach (var f in fields ?? new Dictionary<string, string>())
+                valores[site.Name(f.Key)] = f.Value;
+            foreach (var f in raw ?? new Dictionary<string, string>())
+                valores[f.Key] = f.Value;
+            if (argument != null)
+            {
+                Match alvo = Regex.Match(site.Html, "name=\"([^\"]*\\$" + button + ")\"");
+                valores["__EVENTTARGET"] = alvo.Success ? alvo.Groups[1].Value : Regex.Match(site.Html, "__doPostBack\\('([^']*\\$" + button + ")'").Groups[1].Value;
+                valores["__EVENTARGUMENT"] = argument;
+            }
+            else
+                valores[site.Name(button)] = "OK";
+            foreach (var v in valores)
+                form.Add(new StringContent(v.Value), v.Key);
+            foreach (string f in files ?? new string[0])
+                form.Add(new ByteArrayContent(new byte[] { 37, 80, 68, 70 }), site.Name(f), "doc.pdf");
+            var http = (HttpClient)typeof(SiteClient).GetField("http", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(site);
+            var resposta = http.PostAsync(site.Address, form).Result;
+            string r = (string)typeof(SiteClient).GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(site, new object[] { resposta });
+            return r;
+        }
+
+        /// <summary>The enrolment screen of entity 901 with the first Lisbon session chosen and its three documents attached.</summary>
+        static SiteClient Preparar()
+        {
+            SiteClient site = SiteClient.NewSession();
+            site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
+            Enviar(site, "cbDistritoExame", new Dictionary<string, string> { { "cbDistritoExame", "11" } }, argument: "");
+            Enviar(site, "GridViewExames", argument: "Select$0");
+            string hoje = DateTime.Today.ToString("yyyy-MM-dd");
+            Enviar(site, "btnAnexarDocIdent", new Dictionary<string, string> { { "txtDataValidadeCC", DateTime.Today.AddYears(2).ToString("yyyy-MM-dd") }, { "cbDocumentosDocIdentificacao", "2" } }, new[] { "FileDocumentosDocIdentificacao" });
+            Enviar(site, "btnAnexarRC", new Dictionary<string, string> { { "txtDataEmissaoRC", hoje } }, new[] { "FileRegistoCriminal" });
+            Enviar(site, "btnAnexarAM", new Dictionary<string, string> { { "txtDataEmissaoAM", hoje } }, new[] { "FileAtestadoMedico" });
+            return site;
+        }
+
+        static long Pendente(int idEntidade)
+        {
+            return Convert.ToInt64(Database.Scalar("SELECT IFNULL(MAX(IDInscricao), 0) FROM Inscricoes WHERE IDEntidadeUtente = @p0 AND IDStatus IN (1, 2)", idEntidade));
+        }
+
+        /// <summary>Cancels what a test left pending for entity 901.</summary>
+        static void Limpar()
+        {
+            long id;
+            while ((id = Pendente(901)) > 0)
+                Database.Procedure("GEC_UPDATE_AnulaInscricao", "@IDInscricao", id);
+        }
+
+        /// <summary>An enrolment of entity 901 in session 1 stored in-process, as the screen's save does, with its workflow request.</summary>
+        static long InscreverEmProcesso()
+        {
+            var sessao = InProcess.NewSession(901);
+            var user = (LorsaNia.User.User)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
+            typeof(LorsaNia.User.User).GetField("idAccount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(user, 901);
+            sessao["User"] = user;
+            string xml = ExameInscricao.ConvertInXml(ExameInscricao.getNewInscricao(1, 901, 1, 1, 901, null, DateTime.Now, null, true, 1, 4, 1));
+            var ficheiro = new ObjectSaveFile { IdEntidade = 901, id = 2, fileName = "bi.pdf", tableName = "DocumentosIdentificacao", dataEmissao = DateTime.Today.AddYears(1), fileData = new byte[] { 1, 2 }, fileType = ".pdf" };
+            string ficheiros = ListObjectSaveFile.ConvertInXml(new ListObjectSaveFile { lista = new List<ObjectSaveFile> { ficheiro, null } });
+            long id = InscricoesFactory.InsertInscricaoExameWithFiles(901, xml, ficheiros);
+            WFlow.WF.AttatchToProcess("Inscrição Exame", id);
+            return id;
+        }
+
+        [Fact]
+        public void An_enrolment_stored_in_process_has_its_payment_order_and_a_second_one_is_refused()
+        {
+            Limpar();
+            try
+            {
+                long id = InscreverEmProcesso();
+                Assert.Equal(id, Pendente(901));
+                Assert.Equal(1L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM InscricoesDocumentos WHERE IDInscricao = @p0", id)));
+                Assert.Equal(41.00m * 1.23m, (decimal)Database.Scalar("SELECT o.ValorTotal FROM OrdensLiquidacao o JOIN Inscricoes i ON i.IDNLiquidacao = o.IDNLiquidacao WHERE i.IDInscricao = @p0", id));
+                Exception e = Assert.ThrowsAny<Exception>(() => InscreverEmProcesso());
+                Assert.StartsWith("100", e.Message);
+                Assert.True(InscricoesFactory.EliminarInscricao(id));
+                Assert.Equal(0L, Pendente(901));
+            }
+            finally { Limpar(); }
+        }
+
+        [Fact]
+        public void A_pending_enrolment_is_cancelled_from_the_screen()
+        {
+            Limpar();
+            try
+            {
+                long id = InscreverEmProcesso();
+                SiteClient site = SiteClient.NewSession();
+                site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
+                Assert.Contains("Inscrições por validar", site.Html);
+                Assert.Contains((string)Database.Scalar("SELECT RefInscricaoNum FROM Inscricoes WHERE IDInscricao = @p0", id), site.Html);
+
+                Enviar(site, "btnCancelarInscricao", raw: new Dictionary<string, string> { { "confirm_value", "Sim" } });
+                Assert.Equal(4, Convert.ToInt32(Database.Scalar("SELECT IDStatus FROM Inscricoes WHERE IDInscricao = @p0", id)));
+                Assert.Equal(3, Convert.ToInt32(Database.Scalar("SELECT o.IDStatus FROM OrdensLiquidacao o JOIN Inscricoes i ON i.IDNLiquidacao = o.IDNLiquidacao WHERE i.IDInscricao = @p0", id)));
+                Assert.Contains("Seleccionar", site.Html);
+            }
+            finally { Limpar(); }
+        }
+
+        [Fact]
+        public void The_price_of_an_exam_chosen_on_page_2_is_its_own()
+        {
+            SiteClient site = SiteClient.NewSession();
+            site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
+            Enviar(site, "cbDistritoExame", new Dictionary<string, string> { { "cbDistritoExame", "11" } }, argument: "");
+            Enviar(site, "GridViewExames", argument: "Page$2");
+            Enviar(site, "GridViewExames", argument: "Select$0");
+
+            decimal preco = (decimal)Database.Scalar("SELECT INS_PrecoSessao(IDPlanoExame, 2) FROM PlanoExame WHERE IDDistrito = 11 AND Status = 1 AND IDTipoExame = 11 AND IDTipoProva = 1 AND DataHoraExame > NOW() ORDER BY DataHoraExame, IDPlanoExame LIMIT 10, 1");
+            var pt = new System.Globalization.CultureInfo("pt-PT");
+            Assert.Equal(preco.ToString("###,###.00", pt) + "€", Regex.Match(site.Html, "lbltxtSubTotal\">([^<]*)<").Groups[1].Value);
+            Assert.Equal(Math.Round(preco * 1.23m, 2).ToString("###,###.00", pt) + "€", Regex.Match(site.Html, "lblValorPagar\">([^<]*)<").Groups[1].Value);
+        }
+
+        [Theory]
+        [InlineData(2)]
+        [InlineData(3)]
+        [InlineData(4)]
+        public void The_infraction_status_decides_whether_the_enrolment_is_saved(int codigo)
+        {
+            Limpar();
+            try
+            {
+                if (codigo == 2)
+                    Database.Scalar("INSERT INTO INF_Processos (NumProcesso, IDAuto, IDTipoProcesso, IDEntidadeInfractora, DataInfraccao, IDEstado, DataEstado) SELECT 900000000 + IFNULL(MAX(IDProcesso), 0), 1, 1, 901, NOW(), 1, NOW() FROM INF_Processos");
+                else
+                    Database.Scalar("INSERT INTO CartasCacador (IDEntidade, IDStatus, DataInibicao) VALUES (901, 4, @p0)", DateTime.Today.AddDays(codigo == 3 ? 30 : -1));
+                SiteClient site = Preparar();
+                Enviar(site, "btnGuardarInscricao");
+                if (codigo == 2)
+                {
+                    Assert.Contains("ConfirmaInscricaoComInfracao();", site.Html);
+                    Assert.Equal(0L, Pendente(901));
+                    Enviar(site, "btnProsseguirInscricao");
+                }
+                if (codigo == 3)
+                    Assert.Contains("Existem Infrações que impedem a sua inscrição", site.Html);
+                Assert.Equal(codigo != 3, Pendente(901) > 0);
+            }
+            finally
+            {
+                Database.Scalar("DELETE FROM INF_Processos WHERE IDEntidadeInfractora = 901");
+                Database.Scalar("DELETE FROM CartasCacador WHERE IDEntidade = 901");
+                Limpar();
+            }
+        }
+
+        [Fact]
+        public void A_criminal_record_older_than_three_months_is_refused()
+        {
+            SiteClient site = SiteClient.NewSession();
+            site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
+            Enviar(site, "btnAnexarRC", new Dictionary<string, string> { { "txtDataEmissaoRC", DateTime.Today.AddMonths(-4).ToString("yyyy-MM-dd") } }, new[] { "FileRegistoCriminal" });
+            Assert.Contains("Data do Registo Criminal Invalida!", site.Html);
+            Assert.Contains("FileRegistoCriminal", site.Html);
+        }
+
+        [Fact]
+        public void An_enrolment_with_documents_starts_its_workflow_and_its_payment_is_pending()
+        {
+            Limpar();
+            try
+            {
+                SiteClient site = Preparar();
+                Enviar(site, "btnGuardarInscricao");
+                Assert.Contains("Operação efectuada com sucesso.", site.Html);
+
+                long id = Pendente(901);
+                Assert.True(id > 0);
+                Assert.Equal(3L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM InscricoesDocumentos WHERE IDInscricao = @p0 AND LENGTH(Ficheiro) = 4", id)));
+                Assert.Equal(1L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM WFPedido p JOIN WFTipoEntidade t ON t.IDTipoEntidade = p.IDTipoEntidade WHERE t.Descricao = 'Inscrição Exame' AND p.IDEntidade = @p0", id)));
+                string referencia = (string)Database.Scalar("SELECT ReferenciaMB FROM OrdensLiquidacao o JOIN Inscricoes i ON i.IDNLiquidacao = o.IDNLiquidacao WHERE i.IDInscricao = @p0 AND o.IDStatus = 1", id);
+
+                site.Get("Layout.aspx?ctrl=~/Ctls/PagamentosPendentes.ascx");
+                Assert.Contains(referencia, site.Html);
+            }
+            finally { Limpar(); }
+        }
+    }
+}

@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using PriraTec.DAO;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Licence requests (S12 new request, S13 its print, L7) and hunting licences (L6). Seeds:
+    /// Manuel (entity 101) holds licence 1105400, in its last 12 months; Ana (entity 102) has none.
+    /// </summary>
+    public class RequerimentosTests
+    {
+        private const string Novo = "~/Ctls/Requerimentos/RequerimentoNovo.ascx";
+
+        [Fact]
+        public void A_request_with_documents_is_saved_mailed_and_printed()
+        {
+            Navegador site = NovoRequerimento(102, "1");
+            Assert.Contains("30,00 €", site.Html);
+            site.Anexar("Documento de identificação", null, "primeira versão");
+            site.Post(new Dictionary<string, string>(), site.Id("Documento de identificação", "ckfileUpload"), true);
+            site.Anexar("Documento de identificação", null, "segunda versão");
+            site.Anexar("Atestado médico", DateTime.Today.AddDays(-3), "atestado");
+            site.Anexar("Certificado de aprovação em exame", DateTime.Today.AddDays(-30), "certificado");
+            site.Post(new Dictionary<string, string> { { "txtObservacoes", "Primeira carta." } }, "btnFinalizar", false);
+            Assert.Contains("Requerimento Gravado com Sucesso", site.Html);
+
+            long id = Convert.ToInt64(Database.Scalar("SELECT MAX(IDRequerimento) FROM Requerimentos WHERE IDEntidade = 102"));
+            Assert.Equal(3L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM RequerimentoDocumentos WHERE IDRequerimento = @p0", id)));
+            Assert.Equal("segunda versão", Encoding.UTF8.GetString((byte[])Database.Scalar(
+                "SELECT Ficheiro FROM RequerimentoDocumentos WHERE IDRequerimento = @p0 AND IDTipoDocumento = 1", id)));
+            Assert.NotNull(Database.Scalar("SELECT XmlChangeEntidade FROM Requerimentos WHERE IDRequerimento = @p0", id) as string);
+            Assert.Equal("ana.martins@localhost", Database.Scalar(
+                "SELECT Destinatario FROM EmailsOutbox WHERE IDRequerimento = @p0 AND Origem = 'sph_SendEmail_SubmitSucess'", id));
+
+            site.Get("Layout.aspx?ctrl=~/Ctls/Requerimentos/RequerimentoImpressao.ascx");
+            Match pdf = Regex.Match(site.Html, "window.open\\('(Upload/Reports/Requerimento\\d+\\.pdf)'");
+            Assert.True(pdf.Success, site.Html);
+            string texto = Encoding.GetEncoding(28591).GetString(site.Bytes(pdf.Groups[1].Value));
+            Assert.StartsWith("%PDF", texto);
+            Assert.Contains("NumRequerimento = " + Database.Scalar("SELECT NumRequerimento FROM Requerimentos WHERE IDRequerimento = @p0", id), texto);
+            site.Get("Layout.aspx?ctrl=~/Ctls/Requerimentos/RequerimentoImpressao.ascx&id=" + id);
+            Assert.Contains("Primeira carta.</textarea>", site.Html);
+        }
+
+        [Fact]
+        public void A_missing_required_document_stops_the_request()
+        {
+            Navegador site = NovoRequerimento(102, "1");
+            site.Post(new Dictionary<string, string> { { "txtObservacoes", "Sem documentos." } }, "btnFinalizar", false);
+            Assert.Contains("Falta o Documento Documento de identificação", site.Html);
+        }
+
+        [Fact]
+        public void A_document_issued_in_the_future_is_refused()
+        {
+            Navegador site = NovoRequerimento(102, "1");
+            site.Anexar("Atestado médico", DateTime.Today.AddDays(1), "atestado");
+            Assert.Contains("Inserir data válida e depois o Documento", site.Html);
+        }
+
+        [Fact]
+        public void Licence_lookup_and_the_renewal_window_rule()
+        {
+            InProcess.NewSession(101);
+            CartaCacador carta = CartaCacador.LoadCarta(101).Single();
+            Assert.Equal("1105400", carta.NCarta);
+            Assert.Equal(101, CartaCacador.GetIDEntidade("1105400"));
+            Assert.True(CartaCacador.CartaValidaEValidadeDentroDosUltimos12Meses("101"));
+            Assert.False(CartaCacador.CartaExpiradaValidaDentroDos5Anos("101"));
+            Assert.True(CartaCacador.DataActualPosteriorValidadeCartaMais5Anos("101", carta.DataValidade.AddYears(5).AddDays(1)));
+        }
+
+        [Fact]
+        public void An_entity_with_no_licence_is_offered_only_first_licence_reasons()
+        {
+            InProcess.NewSession(102);
+            Assert.Empty(CartaCacador.LoadCarta(102));
+            Assert.Equal(string.Empty, CartasCacadorFactory.GetNumeroCartaCacador(102));
+            DataSet ds = RequerimentoFactory.GetMotivosRequerimentoPorEntidade(102, 1, 102);
+            Assert.Equal(new[] { "1", "5" }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => r["Value"].ToString()));
+            Assert.False(Convert.ToBoolean(ds.Tables[2].Rows[0]["EntregaCarta"]));
+        }
+
+        [Fact]
+        public void Second_copy_and_renewal_fees_depend_on_the_sub_reason()
+        {
+            InProcess.NewSession(101);
+            Assert.Equal(25.00m, Licencas.SELECT_ValorAPagar(4, 101, DateTime.Now, "Extravio", ""));
+            Assert.Equal(15.00m, Licencas.SELECT_ValorAPagar(4, 101, DateTime.Now, "Outros", ""));
+            Assert.Equal(20.00m, Licencas.SELECT_ValorAPagar(5, 101, DateTime.Now, "", "S"));
+            Assert.Equal(25.00m, Licencas.SELECT_ValorAPagar(5, 101, DateTime.Now, "", "N"));
+        }
+
+        [Fact]
+        public void A_saved_request_is_listed_for_validation_and_renewed_from()
+        {
+            var session = InProcess.NewSession(101);
+            var user = (LorsaNia.User.User)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
+            typeof(LorsaNia.User.User).GetField("idAccount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(user, 101);
+            session["User"] = user;
+            var docs = new ListDocumentosRequerimento();
+            docs.lista.Add(new DocumentoRequerimento { IdTipoDocumento = 1, Nome = "CC", Ficheiro = new byte[] { 1, 2 }, NBytes = 2, Obrigatorio = true, FileExtension = ".pdf" });
+            long id = ModelRequerimento.Save(new ModelRequerimento { IdEntidade = 101, IdTipoRequerimento = 2, IdProduto = 4, ValorLiquidar = 30m, Observacoes = "Extravio." }, docs, "");
+
+            DataTable lista = RequerimentoFactory.EX_GCC_ListaReqParaValidacao((int)id);
+            Assert.Equal(id, Convert.ToInt64(lista.Rows.Cast<DataRow>().Single()["IDRequerimento"]));
+
+            var conn = (System.Data.Common.DbConnection)session["conn"];
+            conn.Open();
+            int novo = 0, expirado = (int)id, conta = 101;
+            bool erro = true;
+            Assert.True(RequerimentoFactory.EX_NovoRequerimentoCarta(ref novo, ref expirado, ref conta, ref erro) > id);
+            Assert.False(erro);
+            Assert.Equal(ConnectionState.Open, conn.State);
+            expirado = -1;
+            RequerimentoFactory.EX_NovoRequerimentoCarta(ref novo, ref expirado, ref conta, ref erro);
+            Assert.True(erro);
+            conn.Close();
+        }
+
+        /// <summary>A session of the entity on the new-request screen with the reason chosen.</summary>
+        private static Navegador NovoRequerimento(int ide, string motivo)
+        {
+            Navegador site = new Navegador();
+            site.Get("Registo.aspx");
+            site.Get("TestSessao.aspx?ide=" + ide + "&idu=" + ide + "&account=" + (ide == 102 ? "ana.martins@localhost" : "manuel.ferreira@localhost") + "&ctrl=" + Novo);
+            site.Post(new Dictionary<string, string> { { "cbMotivoRequerimento", motivo } }, "cbMotivoRequerimento", true);
+            return site;
+        }
+
+        /// <summary>
+        /// A browser session that posts the whole form (every field as the page shows it) as
+        /// multipart/form-data, so that files can be uploaded.
+        /// </summary>
+        private class Navegador
+        {
+            private readonly HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(SiteClient.Url) };
+            public string Html;
+            private Uri address;
+
+            public void Get(string path)
+            {
+                Read(http.GetAsync(path).Result);
+            }
+
+            public byte[] Bytes(string path)
+            {
+                return http.GetByteArrayAsync(path).Result;
+            }
+
+            /// <summary>The name of the field whose name ends with the id, in the repeater row of the document.</summary>
+            public string Id(string documento, string id)
+            {
+                Match m = Regex.Match(Html, "id=\"([^\"]*)_FileName\">" + Regex.Escape(documento) + "<");
+                Assert.True(m.Success, "no document " + documento);
+                return m.Groups[1].Value.Replace('_', '$') + "$" + id;
+            }
+
+            /// <summary>Uploads a file for the document, with its issue date when given.</summary>
+            public void Anexar(string documento, DateTime? data, string conteudo)
+            {
+                var fields = new Dictionary<string, string>();
+                if (data.HasValue)
+                    fields[Id(documento, "txtDataEmissao")] = data.Value.ToString("dd-MM-yyyy");
+                Post(fields, Id(documento, "btnHidenFU"), false, Id(documento, "fileUpload"), Encoding.UTF8.GetBytes(conteudo));
+            }
+
+            public void Post(IDictionary<string, string> fields, string control, bool postBack, string fileField = null, byte[] file = null)
+            {
+                var form = new Dictionary<string, string>();
+                foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
+                {
+                    string type = Attr(m.Value, "type") ?? "text", name = Attr(m.Value, "name");
+                    if (name != null && (type == "hidden" || type == "text" || (type == "checkbox" || type == "radio") && m.Value.Contains("checked")))
+                        form[name] = WebUtility.HtmlDecode(Attr(m.Value, "value") ?? (type == "checkbox" ? "on" : ""));
+                }
+                foreach (Match m in Regex.Matches(Html, "<select[^>]* name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+                {
+                    Match sel = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                    form[m.Groups[1].Value] = sel.Success ? WebUtility.HtmlDecode(sel.Groups[1].Value) : "";
+                }
+                foreach (Match m in Regex.Matches(Html, "<textarea[^>]* name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+                    form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value.TrimStart('\r', '\n'));
+                foreach (var f in fields)
+                    form[f.Key.Contains("$") ? f.Key : form.Keys.Single(k => k.EndsWith("$" + f.Key))] = f.Value;
+                if (postBack)
+                    form["__EVENTTARGET"] = control.Contains("$") ? control : form.Keys.Single(k => k.EndsWith("$" + control));
+                else
+                    form[control.Contains("$") ? control : Regex.Match(Html, "name=\"([^\"]*\\$" + control + ")\"").Groups[1].Value] = "x";
+                if (postBack && control.EndsWith("ckfileUpload"))
+                    form.Remove(control);
+
+                var content = new MultipartFormDataContent();
+                foreach (var f in form)
+                    content.Add(new StringContent(f.Value, Encoding.UTF8), f.Key);
+                if (fileField != null)
+                    content.Add(new ByteArrayContent(file), fileField, "documento.pdf");
+                Read(http.PostAsync(address, content).Result);
+            }
+
+            private static string Attr(string tag, string name)
+            {
+                Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
+                return m.Success ? m.Groups[1].Value : null;
+            }
+
+            private void Read(HttpResponseMessage response)
+            {
+                address = response.RequestMessage.RequestUri;
+                Html = WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result);
+            }
+        }
+    }
+}
