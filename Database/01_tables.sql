@@ -1367,8 +1367,10 @@ INSERT IGNORE INTO TiposRequerimentoDocumentos (IDTipoRequerimento, IDTipoDocume
 
 INSERT IGNORE INTO EstadosCarta (IDStatus, Descricao, DescricaoAbreviada) VALUES
     (1, 'Válida', 'Válida'), (2, 'Caducada', 'Caducada'), (3, 'Suspensa', 'Suspensa'),
-    (4, 'Cassada', 'Cassada'), (5, 'Apreendida', 'Apreendida');
-INSERT IGNORE INTO DropDowns (TipoDados, ID, Texto, IDPai) VALUES (25, 5, 'Apreendida', NULL);
+    (4, 'Cassada', 'Cassada'), (5, 'Apreendida', 'Apreendida'), (6, 'Anulada (DNC)', 'Anulada (DNC)'),
+    (7, 'Caducada por doença', 'Caducada por doença');
+INSERT IGNORE INTO DropDowns (TipoDados, ID, Texto, IDPai) VALUES (25, 5, 'Apreendida', NULL), (25, 6, 'Anulada (DNC)', NULL),
+    (25, 7, 'Caducada por doença', NULL);
 
 INSERT IGNORE INTO EspecificacoesCarta (IDEspecificacao, Descricao) VALUES
     (1, 'Armas de fogo'), (2, 'Arco e besta'), (3, 'Aves de presa');

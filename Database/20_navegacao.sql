@@ -1,4 +1,5 @@
--- Procedimentos da moldura dos ecrãs com login (Layout.aspx): navegação permitida ao utilizador.
+-- Procedimentos da navegação: menus permitidos ao utilizador (Layout.aspx), navegação e permissões dos grupos,
+-- direito de deferir um requerimento e parâmetros da aplicação.
 USE inscricoes;
 SET NAMES utf8mb4;
 

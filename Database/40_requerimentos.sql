@@ -330,7 +330,7 @@ BEGIN
     JOIN Entidades en ON en.IDEntidade = c.IDEntidade
     LEFT JOIN Requerimentos r ON r.IDRequerimento = c.IDRequerimento
     WHERE c.Emitida = 0
-      AND (p_NumTicket IS NULL OR EXISTS (SELECT 1 FROM WFPedido w WHERE w.IDEntidade = c.IDRequerimento
+      AND (p_NumTicket IS NULL OR EXISTS (SELECT 1 FROM WFPedido w WHERE w.IDTipoEntidade = 2 AND w.IDEntidade = c.IDRequerimento
                                              AND (w.IDPedido = p_NumTicket OR w.NumTicket = v_NumTicket)))
       AND (p_Ncarta IS NULL OR c.NCarta = v_NCarta)
       AND (p_DataInicio IS NULL OR r.DataPedido >= p_DataInicio)
@@ -508,6 +508,7 @@ BEGIN
     DECLARE v_N INT;
     DECLARE v_I INT DEFAULT 1;
     DECLARE v_DataDoc VARCHAR(40);
+    DECLARE v_rv INT;
     DECLARE EXIT HANDLER FOR SQLEXCEPTION BEGIN ROLLBACK; RESIGNAL; END;
 
     SET v_IDEntidade = NULLIF(ExtractValue(p_XML, '/Requerimento/IdEntidade'), '');
@@ -564,6 +565,10 @@ BEGIN
 
     INSERT INTO RequerimentoHistorico (IDRequerimento, Data, IDStatus, IDPasso, Descricao, IDAccount)
     VALUES (v_ID, NOW(), 1, 1, CONCAT('Requerimento submetido com ', v_N, ' documento(s).'), p_IdUser);
+    -- A alteração de dados da entidade fica registada com o requerimento (issue 7: EntidadesAlteracaoDados).
+    IF NULLIF(p_XmlChangeEntidade, '') IS NOT NULL THEN
+        CALL sph_UPSERT_DadosEntidade(p_XmlChangeEntidade, v_ID, p_IdUser, v_rv);
+    END IF;
     COMMIT;
     SET p_RETURN_VALUE = v_ID;
 END //
@@ -854,6 +859,19 @@ BEGIN
     SET Status = IFNULL(p_StatusRequerimento, 0), IDStatus = IF(p_StatusRequerimento = 1, 3, 2), IDPasso = IF(p_StatusRequerimento = 1, 3, 2),
         Incompleto = IF(p_StatusRequerimento = 1, 0, 1), DataAlteracao = NOW()
     WHERE IDRequerimento = v_IDReq;
+    -- Deferido: a carta a emitir (o mesmo número e a via seguinte se a entidade já tem carta; a
+    -- emissão e a renovação valem 10 anos).
+    IF p_StatusRequerimento = 1 AND NOT EXISTS (SELECT 1 FROM CartasCacador WHERE IDRequerimento = v_IDReq) THEN
+        INSERT INTO CartasCacador (IDEntidade, NCarta, NVia, CodDistrito, DataSituacao, DataValidade, IDStatus, IDRequerimento, PorEquivalencia, Emitida)
+        SELECT r.IDEntidade, c.NCarta, IFNULL(c.NVia + 1, 1),
+               IFNULL(c.CodDistrito, (SELECT co.IDParent FROM Entidades en JOIN DivisaoAdministrativa fr ON fr.IDDivisaoAdministrativa = en.IDDA
+                                      JOIN DivisaoAdministrativa co ON co.IDDivisaoAdministrativa = fr.IDParent WHERE en.IDEntidade = r.IDEntidade)),
+               NOW(), IF(r.IDTipoRequerimento IN (2, 4) AND c.DataValidade IS NOT NULL, c.DataValidade, DATE_ADD(CURDATE(), INTERVAL 10 YEAR)),
+               1, r.IDRequerimento, r.IDTipoRequerimento = 5, 0
+        FROM Requerimentos r
+        LEFT JOIN CartasCacador c ON c.IDCartaCacador = (SELECT MAX(IDCartaCacador) FROM CartasCacador WHERE IDEntidade = r.IDEntidade)
+        WHERE r.IDRequerimento = v_IDReq;
+    END IF;
     INSERT INTO RequerimentoHistorico (IDRequerimento, Data, IDStatus, IDPasso, Descricao, IDAccount)
     SELECT IDRequerimento, NOW(), IDStatus, IDPasso, p_Descricao, p_IDUser FROM Requerimentos WHERE IDRequerimento = v_IDReq;
 END //

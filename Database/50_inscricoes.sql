@@ -765,7 +765,7 @@ BEGIN
     SELECT DISTINCT tp.IDTipoProva AS ID, tp.Descricao AS Texto
     FROM PlanoExame pe JOIN TiposExame te ON te.IDTipoExame = pe.IDTipoExame
     JOIN TiposProva tp ON tp.IDTipoProva = pe.IDTipoProva
-    WHERE CAST(te.IDTipoExame AS CHAR) = p_TipoExame OR te.Descricao = p_TipoExame
+    WHERE te.IDTipoExame = IF(p_TipoExame REGEXP '^[0-9]+$', p_TipoExame, NULL) OR te.Descricao = p_TipoExame
     ORDER BY tp.IDTipoProva;
 END //
 

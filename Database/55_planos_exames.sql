@@ -606,7 +606,10 @@ BEGIN
                                     LocalExame, MoradaExame, DataHoraExame, DataInscricaoInicio, DataInscricaoFim, Vagas, Valor, Status, IDUser)
             SELECT (SELECT f.IDPlanoNacionalExames FROM PlanosNacionaisExames f WHERE f.Ano = o.Ano AND f.IDEpoca = o.IDEpoca AND f.IDChamada = 2
                     ORDER BY f.IDFase DESC LIMIT 1),
-                   o.Ano, o.IDEpoca, 2, o.IDTipoExame, o.IDTipoProva, o.IDDistrito, 1, o.LocalExame, o.MoradaExame,
+                   o.Ano, o.IDEpoca, 2, o.IDTipoExame, o.IDTipoProva, o.IDDistrito,
+                   (SELECT COALESCE(MAX(x.NumeroSessao), 0) + 1 FROM PlanoExame x
+                    WHERE x.Ano = o.Ano AND x.IDEpoca = o.IDEpoca AND x.IDChamada = 2 AND x.IDTipoExame = o.IDTipoExame
+                      AND x.IDTipoProva = o.IDTipoProva AND x.IDDistrito = o.IDDistrito), o.LocalExame, o.MoradaExame,
                    o.DataHoraExame + INTERVAL 14 DAY, o.DataInscricaoInicio, o.DataInscricaoFim, o.Vagas, o.Valor, 1, p_IDAccount
             FROM PlanoExame o WHERE o.IDPlanoExame = p_IDPlanoExame;
             SET v_Segunda = LAST_INSERT_ID();

@@ -119,8 +119,8 @@ BEGIN
         SET v_ID = LAST_INSERT_ID();
     ELSE
         UPDATE INF_Processos
-        SET IDTipoProcesso = p_IDTipoProcesso, DataInfraccao = p_DataInfraccao, NumProcesso = IFNULL(p_NumProcesso, NumProcesso),
-            IDEstado = IF(IDTipoProcesso = p_IDTipoProcesso, IDEstado, v_Estado), IDAccount = p_IDAccount
+        SET IDEstado = IF(IDTipoProcesso = p_IDTipoProcesso, IDEstado, v_Estado), IDTipoProcesso = p_IDTipoProcesso,
+            DataInfraccao = p_DataInfraccao, NumProcesso = IFNULL(p_NumProcesso, NumProcesso), IDAccount = p_IDAccount
         WHERE IDProcesso = v_ID;
     END IF;
     SELECT v_ID AS IDProcesso;

@@ -106,6 +106,19 @@ namespace Tests
             Assert.Single(PlanosExamesInscricoesFactory.GetDadosInscritosExame(plano).Rows);
         }
 
+        [Fact]
+        public void An_enrolment_moves_only_to_a_session_of_the_same_exam_and_test()
+        {
+            InProcess.NewSession();
+            int origem = NovaSessao(), destino = NovaSessao();
+            long item = Inscreve(origem, 101);
+            Exception erro = Assert.ThrowsAny<Exception>(() => FasesCustomFactory.AlteraInscricaoItem(destino, item, Ano, 1, 1, 2, 11, 1));
+            Assert.Contains("não é do mesmo exame e prova", erro.Message);
+            Assert.True(FasesCustomFactory.EX_AlteraInscricaoItem(destino, item, 1));
+            Assert.Empty(PlanosExamesInscricoesFactory.GetDadosInscritosExame(origem).Rows);
+            Assert.Equal(new[] { "Manuel Joaquim Ferreira" }, Nomes(PlanosExamesInscricoesFactory.GetDadosInscritosExame(destino)));
+        }
+
         /// <summary>A new session of this year's first call (exam 11, theory) in Coimbra, found by its unique place.</summary>
         private static int NovaSessao()
         {

@@ -70,8 +70,8 @@ namespace Tests
         public void Licence_lookup_and_the_renewal_window_rule()
         {
             InProcess.NewSession(101);
-            CartaCacador carta = CartaCacador.LoadCarta(101).Single();
-            Assert.Equal("1105400", carta.NCarta);
+            CartaCacador carta = CartaCacador.LoadCarta(101).Single(c => c.NCarta == "1105400");
+            Assert.Equal(1, carta.IDStatus);
             Assert.Equal(101, CartaCacador.GetIDEntidade("1105400"));
             Assert.True(CartaCacador.CartaValidaEValidadeDentroDosUltimos12Meses("101"));
             Assert.False(CartaCacador.CartaExpiradaValidaDentroDos5Anos("101"));

@@ -36,6 +36,6 @@ public partial class Ctls_Requerimentos_RequerimentoImpressao : System.Web.UI.Us
     public void SetTitles()
     {
         Utils.ControlTitle      = "Impressão do Requerimento";
-        Utils.ControlSubTitle   = "Impressão do requerimento para obtenção da carta de caçador";
+        Utils.ControlSubTitle   = "Processo de requerimento para obtenção da carta de caçador";
     }
 }

@@ -14,7 +14,7 @@ sealed class TdsType
     public const byte Image = 0x22, Text = 0x23, Guid = 0x24, IntN = 0x26, DateN = 0x28, TimeN = 0x29,
         DateTime2N = 0x2A, DateTimeOffsetN = 0x2B, NText = 0x63, BitN = 0x68, DecimalN = 0x6A, NumericN = 0x6C,
         FltN = 0x6D, MoneyN = 0x6E, DateTimeN = 0x6F, BigVarBinary = 0xA5, BigVarChar = 0xA7, BigBinary = 0xAD,
-        BigChar = 0xAF, NVarChar = 0xE7, NChar = 0xEF;
+        BigChar = 0xAF, NVarChar = 0xE7, NChar = 0xEF, Xml = 0xF1;
 
     /// <summary>SQL_Latin1_General_CP1_CI_AS: LCID 0x0409, case/kana/width-insensitive, sort id 52 (code page 1252).</summary>
     public static readonly byte[] DefaultCollation = [0x09, 0x04, 0xD0, 0x00, 0x34];
@@ -35,9 +35,9 @@ sealed class TdsType
 
     bool IsVar => Type is BigVarBinary or BigVarChar or BigBinary or BigChar or NVarChar or NChar;
     bool IsLob => Type is Image or Text or NText;
-    bool IsPlp => IsVar && Length == 0xFFFF;
+    bool IsPlp => (IsVar && Length == 0xFFFF) || Type == Xml;
     bool HasCollation => Type is BigVarChar or BigChar or NVarChar or NChar or Text or NText;
-    bool IsUnicode => Type is NVarChar or NChar or NText;
+    bool IsUnicode => Type is NVarChar or NChar or NText or Xml;
     bool IsAnsi => Type is BigVarChar or BigChar or Text;
 
     public static TdsType Of(byte type, int length = 0, byte precision = 0, byte scale = 0) =>
@@ -55,6 +55,7 @@ sealed class TdsType
             case DateN: break;
             case TimeN or DateTime2N or DateTimeOffsetN: t.Scale = r.U8(); break;
             case Image or Text or NText: t.Length = r.I32(); break;
+            case Xml: if (r.U8() != 0) throw new NotSupportedException("typed XML is not supported by the stand-in"); break;   // untyped: no schema
             default:
                 if (!t.IsVar) throw new NotSupportedException($"TDS data type 0x{t.Type:X2} is not supported by the stand-in");
                 t.Length = r.U16();
