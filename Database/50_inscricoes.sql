@@ -401,8 +401,8 @@ BEGIN
     ORDER BY ds.Texto, pe.DataHoraExame, pe.IDPlanoExame;
 END //
 
--- Valor a pagar (sem imposto) das sessões do XML (<ItemsExame><IDPlanoExame>); as sessões em que a
--- entidade já está inscrita não se pagam outra vez.
+-- Valor a pagar (com o imposto do produto p_IDProduto) das sessões do XML (<ItemsExame><IDPlanoExame>);
+-- as sessões em que a entidade já está inscrita não se pagam outra vez.
 DROP PROCEDURE IF EXISTS DevolveValorProduto //
 CREATE PROCEDURE DevolveValorProduto(IN p_XML LONGTEXT, IN p_IDProduto INT, IN p_IdEntidade BIGINT, OUT p_ValorPagar DOUBLE)
 BEGIN
@@ -417,7 +417,8 @@ BEGIN
         SET v_Plano = ExtractValue(p_XML, CONCAT('//IDPlanoExame[', v_i, ']'));
         IF NOT EXISTS (SELECT 1 FROM InscricoesItems ii JOIN Inscricoes i ON i.IDInscricao = ii.IDInscricao
                        WHERE ii.IDPlanoExame = v_Plano AND i.IDEntidadeUtente = p_IdEntidade AND i.IDStatus IN (1, 2, 3) AND ii.IDStatus <> 5) THEN
-            SET p_ValorPagar = p_ValorPagar + INS_PrecoSessao(v_Plano, p_IDProduto);
+            SET p_ValorPagar = p_ValorPagar + INS_PrecoSessao(v_Plano, p_IDProduto)
+                             + ROUND(INS_PrecoSessao(v_Plano, p_IDProduto) * INS_TaxaProduto(p_IDProduto) / 100, 2);
         END IF;
         SET v_i = v_i + 1;
     END WHILE;

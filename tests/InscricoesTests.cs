@@ -45,8 +45,7 @@ namespace Tests
                 form.Add(new ByteArrayContent(new byte[] { 37, 80, 68, 70 }), site.Name(f), "doc.pdf");
             var http = (HttpClient)typeof(SiteClient).GetField("http", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(site);
             var resposta = http.PostAsync(site.Address, form).Result;
-            string r = (string)typeof(SiteClient).GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(site, new object[] { resposta });
-            return r;
+            return (string)typeof(SiteClient).GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(site, new object[] { resposta });
         }
 
         /// <summary>The enrolment screen of entity 901 with the first Lisbon session chosen and its three documents attached.</summary>

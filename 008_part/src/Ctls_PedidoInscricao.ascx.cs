@@ -733,15 +733,16 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         Double valorPagar = InscricoesFactory.CalculaValorItems(ds.GetXml(), idProduto, idEntidade);
         double iva_produto = InscricoesFactory.GetTaxaProduto(idProduto);
 
-        // valorPagar is the amount before tax; the tax is added to it. For example, 50.00 at 23%
-        // gives iva 11.50: lbltxtSubTotal shows the 50.00 and lblValorPagar the 61.50.
-        double iva = Math.Round(valorPagar * (iva_produto / 100), 2);
-        double total = valorPagar + iva;
+        // valorPagar is the amount to pay, tax included, and the tax is taken out of it. For
+        // example, 61.50 at 23% gives iva 11.50 and subTotal 50.00. lblValorPagar shows the 61.50
+        // and lbltxtSubTotal shows the 50.00.
+        double iva = Math.Round(valorPagar - valorPagar / (1 + iva_produto / 100), 2);
+        double subTotal = valorPagar - iva;
 
-        lblValorPagar.Text = ((double) Math.Round(total, 2)).ToString("###,###.00" + (String)Session["SimboloMoeda"]);
+        lblValorPagar.Text = ((double) Math.Round(valorPagar, 2)).ToString("###,###.00" + (String)Session["SimboloMoeda"]);
 
         lblTaxa.Text = iva_produto.ToString() + "%";
-        lbltxtSubTotal.Text = ((double)Math.Round(valorPagar, 2)).ToString("###,###.00" + (String)Session["SimboloMoeda"]);
+        lbltxtSubTotal.Text = ((double)Math.Round(subTotal, 2)).ToString("###,###.00" + (String)Session["SimboloMoeda"]);
     }
 
     private System.Data.DataSet SplitRow(System.Data.DataTable source, int index)
