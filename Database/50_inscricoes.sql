@@ -1015,3 +1015,17 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- Dados do workflow de que as inscrições dependem (as tabelas WF* são da secção 11, que carrega depois
+-- da 09): o passo final "Cancelada" do processo 1 "Inscrição Exame" e o pedido da inscrição pendente
+-- semeada (1, entidade 102).
+INSERT IGNORE INTO WFPasso (IDProcesso, Descricao, Inicial, Final, Activo)
+SELECT IDProcesso, 'Cancelada', 0, 1, 1 FROM WFTipoEntidade WHERE Descricao = 'Inscrição Exame';
+INSERT INTO WFPedido (IDTipoEntidade, IDEntidade, IDProcesso, IDPassoActual, IDAccountCriacao)
+SELECT t.IDTipoEntidade, i.IDInscricao, t.IDProcesso, p.IDPasso, i.IDUser
+FROM Inscricoes i JOIN WFTipoEntidade t ON t.Descricao = 'Inscrição Exame'
+JOIN WFPasso p ON p.IDProcesso = t.IDProcesso AND p.Inicial = 1
+WHERE i.IDInscricao = 1 AND i.IDStatus = 1
+  AND NOT EXISTS (SELECT 1 FROM WFPedido x WHERE x.IDTipoEntidade = t.IDTipoEntidade AND x.IDEntidade = i.IDInscricao);
+UPDATE WFPedido p JOIN WFTipoEntidade t ON t.IDTipoEntidade = p.IDTipoEntidade AND t.Descricao = 'Inscrição Exame'
+SET p.NumTicket = CONCAT(YEAR(p.DataCriacao), '/', LPAD(p.IDPedido, 6, '0')) WHERE p.IDEntidade = 1 AND p.NumTicket IS NULL;

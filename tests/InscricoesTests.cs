@@ -122,6 +122,7 @@ namespace Tests
 
                 Enviar(site, "btnCancelarInscricao", raw: new Dictionary<string, string> { { "confirm_value", "Sim" } });
                 Assert.Equal(4, Convert.ToInt32(Database.Scalar("SELECT IDStatus FROM Inscricoes WHERE IDInscricao = @p0", id)));
+                Assert.Equal("Cancelada", Database.Scalar("SELECT s.Descricao FROM WFPedido p JOIN WFTipoEntidade t ON t.IDTipoEntidade = p.IDTipoEntidade AND t.Descricao = 'Inscrição Exame' JOIN WFPasso s ON s.IDPasso = p.IDPassoActual WHERE p.IDEntidade = @p0", id));
                 Assert.Equal(3, Convert.ToInt32(Database.Scalar("SELECT o.IDStatus FROM OrdensLiquidacao o JOIN Inscricoes i ON i.IDNLiquidacao = o.IDNLiquidacao WHERE i.IDInscricao = @p0", id)));
                 Assert.Contains("Seleccionar", site.Html);
             }
