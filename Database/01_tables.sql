@@ -156,6 +156,7 @@ CREATE TABLE IF NOT EXISTS PedidoResetPassword (
     IDAccount INT NOT NULL,
     Token VARCHAR(64) NOT NULL,
     DataPedido DATETIME NOT NULL,
+    DataUso DATETIME NULL,
     PRIMARY KEY (IDAccount),
     UNIQUE KEY UK_PedidoResetPassword_Token (Token),
     CONSTRAINT FK_PedidoResetPassword_Account FOREIGN KEY (IDAccount) REFERENCES AdminAccount (IDAccount) ON DELETE CASCADE
@@ -240,7 +241,8 @@ INSERT IGNORE INTO Helper (HelperName, HelperHTML) VALUES
     ('Home', '<h3>Página inicial</h3><p>Mostra os dados do candidato associado à sua conta. Use o menu para as inscrições em exame, os requerimentos e os pagamentos.</p>'),
     ('Alteração de dados do Utilizador', '<h3>Dados do utilizador</h3><p>Altere o login, o nome ou o e-mail da sua conta, ou defina uma nova password, e grave.</p>'),
     ('Ajuda', '<h3>Ajuda</h3><p>O botão de ajuda da barra de título abre o texto de ajuda do ecrã em que está.</p>'),
-    ('Em Construção', '<h3>Em construção</h3><p>Este ecrã ainda não está disponível. Volte à página inicial.</p>');
+    ('Em Construção', '<h3>Em construção</h3><p>Este ecrã ainda não está disponível. Volte à página inicial.</p>'),
+    ('Entidades', '<h3>Dados da entidade</h3><p>Marque a caixa de cada dado a alterar, corrija-o e carregue em <b>Gravar</b>. As alterações ficam associadas ao requerimento em curso.</p>');
 
 INSERT IGNORE INTO ValoresDefault (NomeDefault, ValorDefault) VALUES
     ('IDENTIDADEINTERNA', '1'),
@@ -925,6 +927,9 @@ INSERT IGNORE INTO AdminAccount (IDAccount, Account, Description, Password, IsGr
 VALUES (901, 'rui.exames@localhost', 'Rui Candidato Exames', '', 0, 'rui.exames@localhost', 0, 1, 1, NOW());
 INSERT IGNORE INTO AdminAccountGroup (IDAccount, IDGroup) VALUES (901, 17);
 INSERT IGNORE INTO AccountEntidade (IDAccount, IDEntidade) VALUES (901, 901);
+INSERT IGNORE INTO Helper (HelperName, HelperHTML) VALUES
+    ('Nova Inscrição', '<h3>Nova inscrição</h3><p>Escolha o distrito e o exame, anexe o documento de identificação, o registo criminal e o atestado médico (com as suas datas) e carregue em <b>Guardar Inscrição</b>.</p><p>Uma inscrição por validar pode ser cancelada neste ecrã.</p>'),
+    ('Pagamentos Pendentes', '<h3>Pagamentos pendentes</h3><p>Lista as referências Multibanco das suas inscrições por pagar, com o valor e a data limite.</p>');
 -- fim da secção 09
 
 -- ---------------------------------------------------------------------------------------------

@@ -148,7 +148,7 @@ BEGIN
     REPLACE INTO PedidoResetPassword (IDAccount, Token, DataPedido) VALUES (v_IDAccount, p_Token, NOW());
 END //
 
--- E-mail da conta de um pedido de nova password pendente.
+-- E-mail da conta de um pedido de nova password (a ligação continua a abrir o ecrã depois de usada).
 DROP PROCEDURE IF EXISTS EX_GetUserMail //
 CREATE PROCEDURE EX_GetUserMail(IN p_Token VARCHAR(64))
 BEGIN
@@ -157,14 +157,14 @@ BEGIN
     SET v_Email = (SELECT a.Email FROM PedidoResetPassword r JOIN AdminAccount a ON a.IDAccount = r.IDAccount
                    WHERE r.Token = p_Token);
     IF v_Email IS NULL THEN
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'A ligação para alterar a password é inválida ou já foi utilizada.';
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'A ligação para alterar a password é inválida.';
     END IF;
 
     SELECT v_Email AS Email;
 END //
 
 -- Alteração de password pelo e-mail: com a password antiga (cifrada) ou, com p_Estado 'Reset',
--- pelo pedido de nova password pendente, que fica usado.
+-- pelo pedido de nova password pendente, que fica marcado como usado.
 DROP PROCEDURE IF EXISTS EX_AlterarPassword //
 CREATE PROCEDURE EX_AlterarPassword(IN p_OldPassword VARCHAR(100), IN p_NewPassword VARCHAR(100),
                                     IN p_Email VARCHAR(200), IN p_Estado VARCHAR(20))
@@ -172,13 +172,13 @@ BEGIN
     DECLARE v_IDAccount INT;
 
     IF p_Estado = 'Reset' THEN
-        SET v_IDAccount = (SELECT a.IDAccount FROM AdminAccount a JOIN PedidoResetPassword r ON r.IDAccount = a.IDAccount
+        SET v_IDAccount = (SELECT a.IDAccount FROM AdminAccount a JOIN PedidoResetPassword r ON r.IDAccount = a.IDAccount AND r.DataUso IS NULL
                            WHERE a.Email = p_Email AND a.IsGroup = 0 AND a.Desactivado = 0
                            ORDER BY a.IDAccount LIMIT 1);
         IF v_IDAccount IS NULL THEN
             SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Não existe nenhum pedido de nova password pendente para este e-mail.';
         END IF;
-        DELETE FROM PedidoResetPassword WHERE IDAccount = v_IDAccount;
+        UPDATE PedidoResetPassword SET DataUso = NOW() WHERE IDAccount = v_IDAccount;
     ELSE
         SET v_IDAccount = (SELECT IDAccount FROM AdminAccount
                            WHERE Email = p_Email AND IsGroup = 0 AND Desactivado = 0

@@ -4,7 +4,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 trap 'bash scripts/stop.sh' EXIT
 bash scripts/start.sh
-cp tests/Site/TestSessao.aspx Site/
+cp tests/Site/*.aspx Site/
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
 mono "$runner" tests/bin/Tests.dll -noshadow | tee /tmp/xunit.out

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using PriraTec.DAO;
 using Xunit;
 
@@ -16,9 +15,7 @@ namespace Tests
     {
         private static SiteClient Ecra(int ide, long idu, string ctrl)
         {
-            SiteClient site = SiteClient.NewSession();
-            site.Get("TestSessao.aspx?ide=" + ide + "&idu=" + idu + "&ctrl=" + ctrl);
-            return site;
+            return SiteClient.NewSession("ide=" + ide + "&idu=" + idu + "&ctrl=" + ctrl);
         }
 
         /// <summary>A new candidate account (the tests change its name, mail and password).</summary>
@@ -32,8 +29,6 @@ namespace Tests
         /// <summary>The data change screen of the entity, inside a request of that entity (TestEntidades.aspx).</summary>
         private static SiteClient AlteracaoDados(int ide, long idr)
         {
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../Site/TestEntidades.aspx"),
-                      Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../Site/TestEntidades.aspx"), true);
             SiteClient site = Ecra(ide, ide, "~/Ctls/Home/Home.ascx");
             site.Get("TestEntidades.aspx?idr=" + idr + "&ide=" + ide);
             return site;

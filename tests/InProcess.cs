@@ -1,6 +1,8 @@
 using System;
 using System.Data.SqlClient;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Web;
 using System.Web.SessionState;
 
@@ -30,6 +32,16 @@ namespace Tests
             ctx.Session["conn"] = new SqlConnection(Database.ConnectionString);
             ctx.Session["IDEntidade"] = idEntidade;
             return ctx.Session;
+        }
+
+        /// <summary>A new session as above whose Session["User"] (for Utils.GetIDAccount) is the given account, as the login leaves it.</summary>
+        public static HttpSessionState NewSession(int idEntidade, int idAccount)
+        {
+            HttpSessionState session = NewSession(idEntidade);
+            var user = (LorsaNia.User.User)FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
+            typeof(LorsaNia.User.User).GetField("idAccount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(user, idAccount);
+            session["User"] = user;
+            return session;
         }
     }
 }

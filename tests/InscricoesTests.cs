@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Http;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using PriraTec.DAO;
 using Xunit;
@@ -14,51 +11,16 @@ namespace Tests
     {
         const string Ecra = "~/Ctls/PedidoInscricao.ascx";
 
-        /// <summary>
-        /// Posts the page's form as multipart (hidden fields, the given fields by id, raw fields by
-        /// full name and one small file per file field), raising the named button or postback target.
-        /// </summary>
-        static string Enviar(SiteClient site, string button, Dictionary<string, string> fields = null,
-            string[] files = null, string argument = null, Dictionary<string, string> raw = null)
-        {
-            var form = new MultipartFormDataContent();
-            var valores = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(site.Html, "<input[^>]*type=\"hidden\"[^>]*>"))
-                valores[Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value] = WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value);
-            foreach (Match m in Regex.Matches(site.Html, "<input[^>]*type=\"checkbox\"[^>]*checked[^>]*>"))
-                valores[Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value] = "on";
-            foreach (var f in fields ?? new Dictionary<string, string>())
-                valores[site.Name(f.Key)] = f.Value;
-            foreach (var f in raw ?? new Dictionary<string, string>())
-                valores[f.Key] = f.Value;
-            if (argument != null)
-            {
-                Match alvo = Regex.Match(site.Html, "name=\"([^\"]*\\$" + button + ")\"");
-                valores["__EVENTTARGET"] = alvo.Success ? alvo.Groups[1].Value : Regex.Match(site.Html, "__doPostBack\\('([^']*\\$" + button + ")'").Groups[1].Value;
-                valores["__EVENTARGUMENT"] = argument;
-            }
-            else
-                valores[site.Name(button)] = "OK";
-            foreach (var v in valores)
-                form.Add(new StringContent(v.Value), v.Key);
-            foreach (string f in files ?? new string[0])
-                form.Add(new ByteArrayContent(new byte[] { 37, 80, 68, 70 }), site.Name(f), "doc.pdf");
-            var http = (HttpClient)typeof(SiteClient).GetField("http", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(site);
-            var resposta = http.PostAsync(site.Address, form).Result;
-            return (string)typeof(SiteClient).GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(site, new object[] { resposta });
-        }
-
         /// <summary>The enrolment screen of entity 901 with the first Lisbon session chosen and its three documents attached.</summary>
         static SiteClient Preparar()
         {
-            SiteClient site = SiteClient.NewSession();
-            site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
-            Enviar(site, "cbDistritoExame", new Dictionary<string, string> { { "cbDistritoExame", "11" } }, argument: "");
-            Enviar(site, "GridViewExames", argument: "Select$0");
+            SiteClient site = SiteClient.NewSession("ide=901&idu=901&ctrl=" + Ecra);
+            site.Post(new Dictionary<string, string> { { "cbDistritoExame", "11" } }, "cbDistritoExame", "");
+            site.Post(null, "GridViewExames", "Select$0");
             string hoje = DateTime.Today.ToString("yyyy-MM-dd");
-            Enviar(site, "btnAnexarDocIdent", new Dictionary<string, string> { { "txtDataValidadeCC", DateTime.Today.AddYears(2).ToString("yyyy-MM-dd") }, { "cbDocumentosDocIdentificacao", "2" } }, new[] { "FileDocumentosDocIdentificacao" });
-            Enviar(site, "btnAnexarRC", new Dictionary<string, string> { { "txtDataEmissaoRC", hoje } }, new[] { "FileRegistoCriminal" });
-            Enviar(site, "btnAnexarAM", new Dictionary<string, string> { { "txtDataEmissaoAM", hoje } }, new[] { "FileAtestadoMedico" });
+            site.Post(new Dictionary<string, string> { { "txtDataValidadeCC", DateTime.Today.AddYears(2).ToString("yyyy-MM-dd") }, { "cbDocumentosDocIdentificacao", "2" } }, "btnAnexarDocIdent", null, "FileDocumentosDocIdentificacao");
+            site.Post(new Dictionary<string, string> { { "txtDataEmissaoRC", hoje } }, "btnAnexarRC", null, "FileRegistoCriminal");
+            site.Post(new Dictionary<string, string> { { "txtDataEmissaoAM", hoje } }, "btnAnexarAM", null, "FileAtestadoMedico");
             return site;
         }
 
@@ -78,10 +40,7 @@ namespace Tests
         /// <summary>An enrolment of entity 901 in session 1 stored in-process, as the screen's save does, with its workflow request.</summary>
         static long InscreverEmProcesso()
         {
-            var sessao = InProcess.NewSession(901);
-            var user = (LorsaNia.User.User)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
-            typeof(LorsaNia.User.User).GetField("idAccount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(user, 901);
-            sessao["User"] = user;
+            InProcess.NewSession(901, 901);
             string xml = ExameInscricao.ConvertInXml(ExameInscricao.getNewInscricao(1, 901, 1, 1, 901, null, DateTime.Now, null, true, 1, 4, 1));
             var ficheiro = new ObjectSaveFile { IdEntidade = 901, id = 2, fileName = "bi.pdf", tableName = "DocumentosIdentificacao", dataEmissao = DateTime.Today.AddYears(1), fileData = new byte[] { 1, 2 }, fileType = ".pdf" };
             string ficheiros = ListObjectSaveFile.ConvertInXml(new ListObjectSaveFile { lista = new List<ObjectSaveFile> { ficheiro, null } });
@@ -115,12 +74,11 @@ namespace Tests
             try
             {
                 long id = InscreverEmProcesso();
-                SiteClient site = SiteClient.NewSession();
-                site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
+                SiteClient site = SiteClient.NewSession("ide=901&idu=901&ctrl=" + Ecra);
                 Assert.Contains("Inscrições por validar", site.Html);
                 Assert.Contains((string)Database.Scalar("SELECT RefInscricaoNum FROM Inscricoes WHERE IDInscricao = @p0", id), site.Html);
 
-                Enviar(site, "btnCancelarInscricao", raw: new Dictionary<string, string> { { "confirm_value", "Sim" } });
+                site.Post(new Dictionary<string, string> { { "confirm_value", "Sim" } }, "btnCancelarInscricao", null);
                 Assert.Equal(4, Convert.ToInt32(Database.Scalar("SELECT IDStatus FROM Inscricoes WHERE IDInscricao = @p0", id)));
                 Assert.Equal("Cancelada", Database.Scalar("SELECT s.Descricao FROM WFPedido p JOIN WFTipoEntidade t ON t.IDTipoEntidade = p.IDTipoEntidade AND t.Descricao = 'Inscrição Exame' JOIN WFPasso s ON s.IDPasso = p.IDPassoActual WHERE p.IDEntidade = @p0", id));
                 Assert.Equal(3, Convert.ToInt32(Database.Scalar("SELECT o.IDStatus FROM OrdensLiquidacao o JOIN Inscricoes i ON i.IDNLiquidacao = o.IDNLiquidacao WHERE i.IDInscricao = @p0", id)));
@@ -132,11 +90,10 @@ namespace Tests
         [Fact]
         public void The_price_of_an_exam_chosen_on_page_2_is_its_own()
         {
-            SiteClient site = SiteClient.NewSession();
-            site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
-            Enviar(site, "cbDistritoExame", new Dictionary<string, string> { { "cbDistritoExame", "11" } }, argument: "");
-            Enviar(site, "GridViewExames", argument: "Page$2");
-            Enviar(site, "GridViewExames", argument: "Select$0");
+            SiteClient site = SiteClient.NewSession("ide=901&idu=901&ctrl=" + Ecra);
+            site.Post(new Dictionary<string, string> { { "cbDistritoExame", "11" } }, "cbDistritoExame", "");
+            site.Post(null, "GridViewExames", "Page$2");
+            site.Post(null, "GridViewExames", "Select$0");
 
             decimal preco = (decimal)Database.Scalar("SELECT INS_PrecoSessao(IDPlanoExame, 2) FROM PlanoExame WHERE IDDistrito = 11 AND Status = 1 AND IDTipoExame = 11 AND IDTipoProva = 1 AND DataHoraExame > NOW() ORDER BY DataHoraExame, IDPlanoExame LIMIT 10, 1");
             var pt = new System.Globalization.CultureInfo("pt-PT");
@@ -158,12 +115,12 @@ namespace Tests
                 else
                     Database.Scalar("INSERT INTO CartasCacador (IDEntidade, IDStatus, DataInibicao) VALUES (901, 4, @p0)", DateTime.Today.AddDays(codigo == 3 ? 30 : -1));
                 SiteClient site = Preparar();
-                Enviar(site, "btnGuardarInscricao");
+                site.Post(null, "btnGuardarInscricao", null);
                 if (codigo == 2)
                 {
                     Assert.Contains("ConfirmaInscricaoComInfracao();", site.Html);
                     Assert.Equal(0L, Pendente(901));
-                    Enviar(site, "btnProsseguirInscricao");
+                    site.Post(null, "btnProsseguirInscricao", null);
                 }
                 if (codigo == 3)
                     Assert.Contains("Existem Infrações que impedem a sua inscrição", site.Html);
@@ -180,9 +137,8 @@ namespace Tests
         [Fact]
         public void A_criminal_record_older_than_three_months_is_refused()
         {
-            SiteClient site = SiteClient.NewSession();
-            site.Get("TestSessao.aspx?ide=901&idu=901&ctrl=" + Ecra);
-            Enviar(site, "btnAnexarRC", new Dictionary<string, string> { { "txtDataEmissaoRC", DateTime.Today.AddMonths(-4).ToString("yyyy-MM-dd") } }, new[] { "FileRegistoCriminal" });
+            SiteClient site = SiteClient.NewSession("ide=901&idu=901&ctrl=" + Ecra);
+            site.Post(new Dictionary<string, string> { { "txtDataEmissaoRC", DateTime.Today.AddMonths(-4).ToString("yyyy-MM-dd") } }, "btnAnexarRC", null, "FileRegistoCriminal");
             Assert.Contains("Data do Registo Criminal Invalida!", site.Html);
             Assert.Contains("FileRegistoCriminal", site.Html);
         }
@@ -194,7 +150,7 @@ namespace Tests
             try
             {
                 SiteClient site = Preparar();
-                Enviar(site, "btnGuardarInscricao");
+                site.Post(null, "btnGuardarInscricao", null);
                 Assert.Contains("Operação efectuada com sucesso.", site.Html);
 
                 long id = Pendente(901);

@@ -14,44 +14,6 @@ namespace Tests
     /// </summary>
     public class NavegacaoTests
     {
-        /// <summary>
-        /// Test-only page, written into the site here (never shipped): the calls that read App_Data
-        /// through Server.MapPath (side menu of the session's menu bar, Navegacao.xml), and a workflow
-        /// action run by name, as plain text.
-        /// </summary>
-        private const string Pagina = @"<%@ Page Language=""C#"" %>
-<script runat=""server"">
-    protected void Page_Load(object sender, EventArgs e)
-    {
-        Response.ContentType = ""text/plain"";
-        if (Request[""op""] == ""menu"")
-        {
-            MenuLoader ldr = new MenuLoader();
-            ldr.InitializeMenuLateral(Request[""nome""]);
-            Response.Write(ldr.DefaultLoadedMenu + ""|"" + ldr.Menu.Grupos[0].Items[0].Visivel + ""\n"");
-            foreach (MenuLateralGrupo g in MenuLoader.GetMenuLateral(Request[""nome""]).Grupos)
-                foreach (MenuLateralItem i in g.Items)
-                    Response.Write(g.Nome + ""|"" + g.Visivel + ""|"" + i.Ctrl + ""|"" + i.Visivel + ""\n"");
-        }
-        else if (Request[""op""] == ""nav"")
-        {
-            VELRIVEXUtils.Modulo modulo = VELRIVEXUtils.Modulo.ReadInfoOwnModule();
-            Response.Write(modulo.Abrev + ""|"" + modulo.Perms + ""\n"");
-            foreach (VELRIVEXUtils.NavegMenu m in VELRIVEXUtils.Navegacao.GetNavigation().MNS)
-                foreach (VELRIVEXUtils.ItemMenu i in m.Items)
-                    Response.Write(m.ID + ""|"" + i.ID + ""|"" + i.Controlo + ""\n"");
-        }
-        else
-            WFlow.WF.RunClass(Server.MapPath(""~/bin/WFAccoes.dll""), ""WFAccoes.Accoes"", Request[""accao""]);
-    }
-</script>
-";
-
-        static NavegacaoTests()
-        {
-            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../Site/TestNavegacao.aspx"), Pagina);
-        }
-
         private static readonly string[] Botoes = { "Início", "Novo Requerimento", "Inscrição em Exame", "Pagamentos Pendentes", "Dados do Utilizador", "Dados da Entidade" };
 
         private static List<string> BotoesDoMenu(string html)
@@ -65,23 +27,13 @@ namespace Tests
             return Convert.ToInt64(Database.Scalar("INSERT INTO INF_Autos (NumAuto, DataAuto, IDTipoInfraccao, IDConcelho) VALUES ('AN-TESTE', NOW(), 1, 1106); SELECT LAST_INSERT_ID()"));
         }
 
-        /// <summary>An in-process session whose user (for Utils.GetIDAccount) is the given account.</summary>
-        private static void SessaoCom(int idAccount)
-        {
-            var user = (LorsaNia.User.User)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
-            typeof(LorsaNia.User.User).GetField("idAccount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(user, idAccount);
-            InProcess.NewSession()["User"] = user;
-        }
-
         [Fact]
         public void Frame_shows_only_the_buttons_of_the_users_group_and_logout_lands_on_the_landing_screen()
         {
-            SiteClient candidato = SiteClient.NewSession();
-            candidato.Get("TestSessao.aspx?ide=101&idu=101&account=manuel.ferreira@localhost");
+            SiteClient candidato = SiteClient.NewSession("ide=101&idu=101&account=manuel.ferreira@localhost");
             Assert.Equal(Botoes, BotoesDoMenu(candidato.Html));
 
-            SiteClient consulta = SiteClient.NewSession();
-            consulta.Get("TestSessao.aspx?ide=102&idu=1302&account=consulta@localhost");
+            SiteClient consulta = SiteClient.NewSession("ide=102&idu=1302&account=consulta@localhost");
             Assert.Contains("consulta@localhost", consulta.Html);
             Assert.Equal(new[] { "Início", "Dados do Utilizador" }, BotoesDoMenu(consulta.Html));
 
@@ -96,8 +48,7 @@ namespace Tests
         [Fact]
         public void User_without_navigation_permissions_sees_no_menu_button()
         {
-            SiteClient site = SiteClient.NewSession();
-            site.Get("TestSessao.aspx?ide=101&idu=1303&account=sem.acessos@localhost");
+            SiteClient site = SiteClient.NewSession("ide=101&idu=1303&account=sem.acessos@localhost");
             Assert.Contains("sem.acessos@localhost", site.Html);
             Assert.Empty(BotoesDoMenu(site.Html));
         }
@@ -105,8 +56,7 @@ namespace Tests
         [Fact]
         public void Error_redirect_lands_on_the_frame_showing_the_message()
         {
-            SiteClient site = SiteClient.NewSession();
-            site.Get("TestSessao.aspx?ide=101&idu=101");
+            SiteClient site = SiteClient.NewSession("ide=101&idu=101");
             site.Get("TestNavegacao.aspx?accao=AccaoInexistente");
             Assert.Equal("/Layout.aspx", site.Address.AbsolutePath);
             Assert.Contains("Ocorreu um erro:", site.Html);
@@ -128,8 +78,7 @@ namespace Tests
                 Assert.Equal(132, Convert.ToInt32(Aplicacao.APP_GetItemsPorGrupoMenu(131).Rows[0]["ID"]));
 
 
-                SiteClient site = SiteClient.NewSession();
-                site.Get("TestSessao.aspx?ide=1301&idu=1302&account=consulta@localhost");
+                SiteClient site = SiteClient.NewSession("ide=1301&idu=1302&account=consulta@localhost");
                 Assert.Contains("\">Inscrição em Exame</a>", site.Html);
                 site.Get("TestNavegacao.aspx?op=menu&nome=Exames");
                 Assert.Equal("Inicio|True\nExames|True|~/Ctls/PedidoInscricao.ascx|True", site.Html.Trim());
@@ -147,8 +96,7 @@ namespace Tests
         [Fact]
         public void Module_info_and_navigation_xml_are_read_past_a_comment()
         {
-            SiteClient site = SiteClient.NewSession();
-            site.Get("TestSessao.aspx?ide=101&idu=101");
+            SiteClient site = SiteClient.NewSession("ide=101&idu=101");
             site.Get("TestNavegacao.aspx?op=nav");
             Assert.StartsWith("Inscricoes|100\n110|112|~/Ctls/Home/Home.ascx\n120|122|", site.Html);
             Assert.Equal(7, site.Html.Trim().Split('\n').Length);
@@ -157,7 +105,7 @@ namespace Tests
         [Fact]
         public void Infraction_case_saved_with_properties_is_read_back_by_its_request()
         {
-            SessaoCom(101);
+            InProcess.NewSession(1, 101);
             long idAuto = NovoAuto();
             long idProcesso = Infraccoes1.ProcessoGravaDadosGerais(idAuto, 2, 1301, new DateTime(2025, 10, 12, 8, 30, 0), null);
             long idPedido = WFlow.WF.AttatchToProcess("Processo de Infracção", idProcesso);
@@ -177,7 +125,7 @@ namespace Tests
         [Fact]
         public void Property_not_defined_for_the_case_type_is_refused()
         {
-            SessaoCom(101);
+            InProcess.NewSession(1, 101);
             long idPedido = WFlow.WF.AttatchToProcess("Processo de Infracção", 1);
             Exception erro = Assert.ThrowsAny<Exception>(() => Infraccoes1.ProcessoGravaPropriedades(idPedido, "<ROOT><P><N>Tribunal</N><V>X</V></P></ROOT>"));
             Assert.Contains("Propriedade não definida", erro.Message);
@@ -187,7 +135,7 @@ namespace Tests
         [Fact]
         public void Crime_decisions_close_the_case_and_inhibit_the_offender()
         {
-            SessaoCom(101);
+            InProcess.NewSession(1, 101);
             long idProcesso = Infraccoes1.ProcessoGravaDadosGerais(NovoAuto(), 2, 1301, new DateTime(2025, 11, 3), null);
             Infraccoes1.ProcessoCrime_GravaDecisoes(idProcesso, new List<int> { 1, 6 }, new DateTime(2025, 12, 1), new DateTime(2025, 12, 1), null, "Espingarda", null);
             Assert.Equal(new[] { 1, 6 }, Infraccoes1.GetDecisoesActivasPorProcesso(idProcesso).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["IDDecisao"])));

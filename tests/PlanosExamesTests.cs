@@ -12,9 +12,17 @@ namespace Tests
     /// makes its own session in Coimbra (district 6) of this year's seeded phase and enrols the seeded
     /// entities 101 (Manuel), 102 (Ana) and 2 (GNR) in it.
     /// </summary>
-    public class PlanosExamesTests
+    public class PlanosExamesTests : IDisposable
     {
         private static readonly int Ano = DateTime.Today.Year;
+
+        /// <summary>Removes the sessions made by NovaSessao (and their copies) with their enrolments, so the seeded candidates keep theirs only.</summary>
+        public void Dispose()
+        {
+            const string sessoes = "p.LocalExame LIKE 'Coimbra %' AND LENGTH(p.LocalExame) = 40";
+            Database.Scalar("DELETE i FROM Inscricoes i JOIN InscricoesItems ii ON ii.IDInscricao = i.IDInscricao " +
+                "JOIN PlanoExame p ON p.IDPlanoExame = ii.IDPlanoExame WHERE " + sessoes + "; DELETE p FROM PlanoExame p WHERE " + sessoes);
+        }
 
         [Fact]
         public void A_phase_is_saved_listed_dated_and_deleted()

@@ -13,18 +13,21 @@ namespace Tests
     /// <summary>
     /// Reference tables, drop-downs, defaults, reports and listings, custom controls and utilities:
     /// library calls in-process, the controls and the PDF export over HTTP on the test-only page
-    /// tests/Site/TestControlos.aspx (copied into Site/Testes/ here).
+    /// tests/Site/TestControlos.aspx.
     /// </summary>
-    public class ReferenciaTests
+    public class ReferenciaTests : IDisposable
     {
-        private const string Pagina = "Testes/TestControlos.aspx";
+        private const string Pagina = "TestControlos.aspx";
+
+        /// <summary>Removes the sessions of the test years (NovoAno) and their enrolments, so the seeded candidates keep theirs only.</summary>
+        public void Dispose()
+        {
+            Database.Scalar("DELETE i FROM Inscricoes i JOIN InscricoesItems ii ON ii.IDInscricao = i.IDInscricao " +
+                "JOIN PlanoExame p ON p.IDPlanoExame = ii.IDPlanoExame WHERE p.Ano >= 3000; DELETE FROM PlanoExame WHERE Ano >= 3000");
+        }
 
         private static SiteClient Controlos()
         {
-            string site = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../Site/Testes");
-            Directory.CreateDirectory(site);
-            Directory.CreateDirectory(Path.Combine(site, "../Upload/Reports"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../Site/TestControlos.aspx"), Path.Combine(site, "TestControlos.aspx"), true);
             SiteClient c = SiteClient.NewSession();
             c.Get(Pagina);
             return c;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
 using PriraTec.DAO;
@@ -22,14 +20,15 @@ namespace Tests
         [Fact]
         public void A_request_with_documents_is_saved_mailed_and_printed()
         {
-            Navegador site = NovoRequerimento(102, "1");
+            SiteClient site = NovoRequerimento(102, "1");
             Assert.Contains("30,00 €", site.Html);
-            site.Anexar("Documento de identificação", null, "primeira versão");
-            site.Post(new Dictionary<string, string>(), site.Id("Documento de identificação", "ckfileUpload"), true);
-            site.Anexar("Documento de identificação", null, "segunda versão");
-            site.Anexar("Atestado médico", DateTime.Today.AddDays(-3), "atestado");
-            site.Anexar("Certificado de aprovação em exame", DateTime.Today.AddDays(-30), "certificado");
-            site.Post(new Dictionary<string, string> { { "txtObservacoes", "Primeira carta." } }, "btnFinalizar", false);
+            Anexar(site, "Documento de identificação", null, "primeira versão");
+            string caixa = Id(site, "Documento de identificação", "ckfileUpload");
+            site.Post(new Dictionary<string, string> { { caixa, null } }, caixa, "");
+            Anexar(site, "Documento de identificação", null, "segunda versão");
+            Anexar(site, "Atestado médico", DateTime.Today.AddDays(-3), "atestado");
+            Anexar(site, "Certificado de aprovação em exame", DateTime.Today.AddDays(-30), "certificado");
+            site.Post(new Dictionary<string, string> { { "txtObservacoes", "Primeira carta." } }, "btnFinalizar", null);
             Assert.Contains("Requerimento Gravado com Sucesso", site.Html);
 
             long id = Convert.ToInt64(Database.Scalar("SELECT MAX(IDRequerimento) FROM Requerimentos WHERE IDEntidade = 102"));
@@ -53,16 +52,16 @@ namespace Tests
         [Fact]
         public void A_missing_required_document_stops_the_request()
         {
-            Navegador site = NovoRequerimento(102, "1");
-            site.Post(new Dictionary<string, string> { { "txtObservacoes", "Sem documentos." } }, "btnFinalizar", false);
+            SiteClient site = NovoRequerimento(102, "1");
+            site.Post(new Dictionary<string, string> { { "txtObservacoes", "Sem documentos." } }, "btnFinalizar", null);
             Assert.Contains("Falta o Documento Documento de identificação", site.Html);
         }
 
         [Fact]
         public void A_document_issued_in_the_future_is_refused()
         {
-            Navegador site = NovoRequerimento(102, "1");
-            site.Anexar("Atestado médico", DateTime.Today.AddDays(1), "atestado");
+            SiteClient site = NovoRequerimento(102, "1");
+            Anexar(site, "Atestado médico", DateTime.Today.AddDays(1), "atestado");
             Assert.Contains("Inserir data válida e depois o Documento", site.Html);
         }
 
@@ -102,10 +101,7 @@ namespace Tests
         [Fact]
         public void A_saved_request_is_listed_for_validation_and_renewed_from()
         {
-            var session = InProcess.NewSession(101);
-            var user = (LorsaNia.User.User)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
-            typeof(LorsaNia.User.User).GetField("idAccount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(user, 101);
-            session["User"] = user;
+            var session = InProcess.NewSession(101, 101);
             var docs = new ListDocumentosRequerimento();
             docs.lista.Add(new DocumentoRequerimento { IdTipoDocumento = 1, Nome = "CC", Ficheiro = new byte[] { 1, 2 }, NBytes = 2, Obrigatorio = true, FileExtension = ".pdf" });
             long id = ModelRequerimento.Save(new ModelRequerimento { IdEntidade = 101, IdTipoRequerimento = 2, IdProduto = 4, ValorLiquidar = 30m, Observacoes = "Extravio." }, docs, "");
@@ -127,96 +123,28 @@ namespace Tests
         }
 
         /// <summary>A session of the entity on the new-request screen with the reason chosen.</summary>
-        private static Navegador NovoRequerimento(int ide, string motivo)
+        private static SiteClient NovoRequerimento(int ide, string motivo)
         {
-            Navegador site = new Navegador();
-            site.Get("Registo.aspx");
-            site.Get("TestSessao.aspx?ide=" + ide + "&idu=" + ide + "&account=" + (ide == 102 ? "ana.martins@localhost" : "manuel.ferreira@localhost") + "&ctrl=" + Novo);
-            site.Post(new Dictionary<string, string> { { "cbMotivoRequerimento", motivo } }, "cbMotivoRequerimento", true);
+            SiteClient site = SiteClient.NewSession("ide=" + ide + "&idu=" + ide + "&account=" + (ide == 102 ? "ana.martins@localhost" : "manuel.ferreira@localhost") + "&ctrl=" + Novo);
+            site.Post(new Dictionary<string, string> { { "cbMotivoRequerimento", motivo } }, "cbMotivoRequerimento", "");
             return site;
         }
 
-        /// <summary>
-        /// A browser session that posts the whole form (every field as the page shows it) as
-        /// multipart/form-data, so that files can be uploaded.
-        /// </summary>
-        private class Navegador
+        /// <summary>The name of the field whose name ends with the id, in the repeater row of the document.</summary>
+        private static string Id(SiteClient site, string documento, string id)
         {
-            private readonly HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(SiteClient.Url) };
-            public string Html;
-            private Uri address;
+            Match m = Regex.Match(site.Html, "id=\"([^\"]*)_FileName\">" + Regex.Escape(documento) + "<");
+            Assert.True(m.Success, "no document " + documento);
+            return m.Groups[1].Value.Replace('_', '$') + "$" + id;
+        }
 
-            public void Get(string path)
-            {
-                Read(http.GetAsync(path).Result);
-            }
-
-            public byte[] Bytes(string path)
-            {
-                return http.GetByteArrayAsync(path).Result;
-            }
-
-            /// <summary>The name of the field whose name ends with the id, in the repeater row of the document.</summary>
-            public string Id(string documento, string id)
-            {
-                Match m = Regex.Match(Html, "id=\"([^\"]*)_FileName\">" + Regex.Escape(documento) + "<");
-                Assert.True(m.Success, "no document " + documento);
-                return m.Groups[1].Value.Replace('_', '$') + "$" + id;
-            }
-
-            /// <summary>Uploads a file for the document, with its issue date when given.</summary>
-            public void Anexar(string documento, DateTime? data, string conteudo)
-            {
-                var fields = new Dictionary<string, string>();
-                if (data.HasValue)
-                    fields[Id(documento, "txtDataEmissao")] = data.Value.ToString("dd-MM-yyyy");
-                Post(fields, Id(documento, "btnHidenFU"), false, Id(documento, "fileUpload"), Encoding.UTF8.GetBytes(conteudo));
-            }
-
-            public void Post(IDictionary<string, string> fields, string control, bool postBack, string fileField = null, byte[] file = null)
-            {
-                var form = new Dictionary<string, string>();
-                foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
-                {
-                    string type = Attr(m.Value, "type") ?? "text", name = Attr(m.Value, "name");
-                    if (name != null && (type == "hidden" || type == "text" || (type == "checkbox" || type == "radio") && m.Value.Contains("checked")))
-                        form[name] = WebUtility.HtmlDecode(Attr(m.Value, "value") ?? (type == "checkbox" ? "on" : ""));
-                }
-                foreach (Match m in Regex.Matches(Html, "<select[^>]* name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
-                {
-                    Match sel = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
-                    form[m.Groups[1].Value] = sel.Success ? WebUtility.HtmlDecode(sel.Groups[1].Value) : "";
-                }
-                foreach (Match m in Regex.Matches(Html, "<textarea[^>]* name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
-                    form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value.TrimStart('\r', '\n'));
-                foreach (var f in fields)
-                    form[f.Key.Contains("$") ? f.Key : form.Keys.Single(k => k.EndsWith("$" + f.Key))] = f.Value;
-                if (postBack)
-                    form["__EVENTTARGET"] = control.Contains("$") ? control : form.Keys.Single(k => k.EndsWith("$" + control));
-                else
-                    form[control.Contains("$") ? control : Regex.Match(Html, "name=\"([^\"]*\\$" + control + ")\"").Groups[1].Value] = "x";
-                if (postBack && control.EndsWith("ckfileUpload"))
-                    form.Remove(control);
-
-                var content = new MultipartFormDataContent();
-                foreach (var f in form)
-                    content.Add(new StringContent(f.Value, Encoding.UTF8), f.Key);
-                if (fileField != null)
-                    content.Add(new ByteArrayContent(file), fileField, "documento.pdf");
-                Read(http.PostAsync(address, content).Result);
-            }
-
-            private static string Attr(string tag, string name)
-            {
-                Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
-                return m.Success ? m.Groups[1].Value : null;
-            }
-
-            private void Read(HttpResponseMessage response)
-            {
-                address = response.RequestMessage.RequestUri;
-                Html = WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result);
-            }
+        /// <summary>Uploads a file for the document, with its issue date when given.</summary>
+        private static void Anexar(SiteClient site, string documento, DateTime? data, string conteudo)
+        {
+            var fields = new Dictionary<string, string>();
+            if (data.HasValue)
+                fields[Id(site, documento, "txtDataEmissao")] = data.Value.ToString("dd-MM-yyyy");
+            site.Post(fields, Id(site, documento, "btnHidenFU"), null, Id(site, documento, "fileUpload"), Encoding.UTF8.GetBytes(conteudo));
         }
     }
 }

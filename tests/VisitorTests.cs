@@ -109,9 +109,10 @@ namespace Tests
             Assert.Contains("Alteração de Password efectuada com Sucesso.", site.Html);
             Assert.Equal(Utilidades.Main.LorsaNiaSecEncryptTripleDES("Nova#2"), StoredPassword(email));
 
-            // The link serves once.
+            // The link serves once: opened again (as the screen's timer does), the screen shows but refuses a second change.
             site.Get(link);
-            Assert.DoesNotContain("value=\"" + email + "\"", site.Html);
+            site.Post(new Dictionary<string, string> { { "TxtBoxNewPass", "Outra#3" }, { "TxtBoxNewPassConfirm", "Outra#3" } }, "btnOK");
+            Assert.Contains("ERRO: Não existe nenhum pedido de nova password pendente para este e-mail.", site.Html);
         }
 
         [Fact]

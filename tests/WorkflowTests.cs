@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using WFlowMngr.Business;
 using WFlowMngr.MO;
 using Xunit;
@@ -10,20 +8,9 @@ namespace Tests
 {
     public class WorkflowTests
     {
-        /// <summary>An in-process session holding the user (as the login would) of account 101.</summary>
-        private static void Sessao()
-        {
-            var s = InProcess.NewSession(101);
-            var user = (LorsaNia.User.User)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LorsaNia.User.User));
-            typeof(LorsaNia.User.User).GetField("idAccount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(user, 101);
-            s["User"] = user;
-        }
-
         /// <summary>The site page that runs the workflow calls needing the site's paths (~/Bin, ~/Upload).</summary>
         private static string Pagina(string query)
         {
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../Site/TestWorkflow.aspx"),
-                      Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../Site/TestWorkflow.aspx"), true);
             var site = SiteClient.NewSession();
             return site.Get("TestWorkflow.aspx?idu=101&" + query).Trim();
         }
@@ -47,7 +34,7 @@ namespace Tests
         [Fact]
         public void Process_is_defined_with_steps_transition_action_and_condition()
         {
-            Sessao();
+            InProcess.NewSession(101, 101);
             int[] p = DefineProcesso();
             var cond = new MO_Condicao { Description = "Cond " + Guid.NewGuid().ToString("N"), Active = true, SPName = "sp_x" };
             cond.SubConditions.Add(new MO_Condicao { Description = "Sub A&B", Active = true, SPName = "sp_y" });
@@ -66,7 +53,7 @@ namespace Tests
         [Fact]
         public void Request_moved_by_a_transition_gets_the_licence_pdf_and_its_history()
         {
-            Sessao();
+            InProcess.NewSession(101, 101);
             int[] p = DefineProcesso();
             int tipo = WFlow.WF.CriaTipoEntidade("Tipo " + p[0], null, p[0], 101);
             long pedido = WFlow.WF.AttatchToProcess((long)tipo, 101);
@@ -84,7 +71,7 @@ namespace Tests
         [Fact]
         public void Ticket_search_by_xml_filter_finds_the_request()
         {
-            Sessao();
+            InProcess.NewSession(101, 101);
             long pedido = WFlow.WF.AttatchToProcess("Inscrição Exame", 777001);
             var dt = PriraTec.DAO.HDTicket.PesquisaTickets("<Filtro><IDTipoEntidade>1</IDTipoEntidade><IDEntidade>777001</IDEntidade><Abertos>1</Abertos></Filtro>");
             Assert.Contains(pedido, dt.Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt64(r["IDTicket"])));
@@ -94,7 +81,7 @@ namespace Tests
         [Fact]
         public void Duplicate_process_description_is_refused()
         {
-            Sessao();
+            InProcess.NewSession(101, 101);
             Assert.Throws<WFlowMngr.Exceptions.ExceptionDuplicateProcessDescription>(() =>
                 BS_Processo.SaveProcesso(101, new MO_Processo { Description = "Inscrição Exame", Activo = true }));
         }
@@ -102,7 +89,7 @@ namespace Tests
         [Fact]
         public void Process_with_open_requests_is_not_deleted()
         {
-            Sessao();
+            InProcess.NewSession(101, 101);
             int[] p = DefineProcesso();
             WFlow.WF.AttatchToProcess((long)WFlow.WF.CriaTipoEntidade("Tipo " + p[0], null, p[0], 101), 101);
             Assert.Throws<WFlowMngr.Exceptions.ExceptionProcessoHasPedidos>(() => BS_Processo.DeleteProcesso(p[0]));
@@ -112,7 +99,7 @@ namespace Tests
         [Fact]
         public void Condition_failure_routing_keeps_next_condition_and_step()
         {
-            Sessao();
+            InProcess.NewSession(101, 101);
             string n = Guid.NewGuid().ToString("N").Substring(0, 8);
             BS_Processo.ImportarXML("<Processo Descricao=\"Import " + n + "\"><Passo Ref=\"a\" Descricao=\"A\" Inicial=\"1\"/>"
                 + "<Passo Ref=\"b\" Descricao=\"B\" Final=\"1\"/><Passo Ref=\"c\" Descricao=\"C\" Final=\"1\"/><Transicao De=\"a\" Para=\"b\" Resposta=\"Sim\"/>"
@@ -131,7 +118,7 @@ namespace Tests
         [Fact]
         public void Attachment_outside_the_upload_folder_is_refused()
         {
-            Sessao();
+            InProcess.NewSession(101, 101);
             long pedido = WFlow.WF.AttatchToProcess("Inscrição Exame", 777002);
             Assert.StartsWith("UnauthorizedAccessException", Pagina("pedido=" + pedido + "&nome=../web.config"));
             Assert.Empty(WFlow.WF.DevolveAnexos(pedido));

@@ -1,6 +1,6 @@
 <%@ Page Language="C#" %>
 <script runat="server">
-    // Test-only page (copied into the site by WorkflowTests): the workflow calls that need the
+    // Test-only page (copied into the site by scripts/test.sh): the workflow calls that need the
     // site's paths (~/Bin/WFAccoes.dll, ~/Upload/), for the session user idu. Writes "ok" or the
     // exception's type name. Query: idu, pedido, para (transition) or nome (attach from ~/Upload/).
     protected void Page_Load(object sender, EventArgs e)
