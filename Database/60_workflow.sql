@@ -389,13 +389,7 @@ BEGIN
                            Final = IFNULL(p_Final, 0), Activo = IFNULL(p_Activo, 1)
         WHERE IDPasso = v_IDPasso AND IDProcesso = p_IDProcesso;
     END IF;
-
-    IF p_TimeoutMinutos IS NULL THEN
-        DELETE FROM WFPassoTimeout WHERE IDPasso = v_IDPasso;
-    ELSE
-        INSERT INTO WFPassoTimeout (IDPasso, TimeoutMins, IDPassoTimeout) VALUES (v_IDPasso, p_TimeoutMinutos, p_IDPassoTimeout)
-        ON DUPLICATE KEY UPDATE TimeoutMins = p_TimeoutMinutos, IDPassoTimeout = p_IDPassoTimeout;
-    END IF;
+    CALL WF_PassoSetTimeout(v_IDPasso, p_TimeoutMinutos, p_IDPassoTimeout);
 END //
 
 -- 100: passo inexistente; 200: tem pedidos; 300: tem transições; 400: é o passo inicial.

@@ -38,171 +38,103 @@ DELIMITER //
 -- 3 actualizar, 4 eliminar; as alterações ficam em ReferenciaAlteracoes com o @UserID.
 -- ---------------------------------------------------------------------------------------------
 
-DROP PROCEDURE IF EXISTS REP_GerirChamadas //
-CREATE PROCEDURE REP_GerirChamadas(IN p_TipoAccao INT, IN p_IDChamada INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
+-- Adicionar (2), actualizar (3) ou eliminar (4) uma linha da lista TipoDados de DropDowns, registada em
+-- ReferenciaAlteracoes com o nome da tabela; serve os REP_Gerir* das listas simples abaixo.
+DROP PROCEDURE IF EXISTS REP_GerirDropDown //
+CREATE PROCEDURE REP_GerirDropDown(IN p_TipoDados SMALLINT, IN p_Tabela VARCHAR(50), IN p_TipoAccao INT, IN p_ID INT,
+                                   IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDChamada;
-    IF p_TipoAccao = 1 THEN
-        SELECT ID AS IDChamada, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 14 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 14);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (14, v_ID, p_Descricao, IFNULL(p_Estado, 1));
+    DECLARE v_ID INT DEFAULT p_ID;
+    IF p_TipoAccao = 2 THEN
+        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = p_TipoDados);
+        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (p_TipoDados, v_ID, p_Descricao, IFNULL(p_Estado, 1));
     ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 14 AND ID = p_IDChamada;
+        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = p_TipoDados AND ID = p_ID;
     ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 14 AND ID = p_IDChamada;
+        DELETE FROM DropDowns WHERE TipoDados = p_TipoDados AND ID = p_ID;
     ELSE
         SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
     END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('Chamadas', v_ID, p_TipoAccao, p_UserID, NOW());
+    INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES (p_Tabela, v_ID, p_TipoAccao, p_UserID, NOW());
+END //
+
+DROP PROCEDURE IF EXISTS REP_GerirChamadas //
+CREATE PROCEDURE REP_GerirChamadas(IN p_TipoAccao INT, IN p_IDChamada INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
+BEGIN
+    IF p_TipoAccao = 1 THEN
+        SELECT ID AS IDChamada, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 14 ORDER BY ID;
+    ELSE
+        CALL REP_GerirDropDown(14, 'Chamadas', p_TipoAccao, p_IDChamada, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
 DROP PROCEDURE IF EXISTS REP_GerirEpocas //
 CREATE PROCEDURE REP_GerirEpocas(IN p_TipoAccao INT, IN p_IDEpoca INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDEpoca;
     IF p_TipoAccao = 1 THEN
         SELECT ID AS IDEpoca, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 13 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 13);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (13, v_ID, p_Descricao, IFNULL(p_Estado, 1));
-    ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 13 AND ID = p_IDEpoca;
-    ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 13 AND ID = p_IDEpoca;
     ELSE
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
-    END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('Epocas', v_ID, p_TipoAccao, p_UserID, NOW());
+        CALL REP_GerirDropDown(13, 'Epocas', p_TipoAccao, p_IDEpoca, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
 DROP PROCEDURE IF EXISTS REP_GerirFases //
 CREATE PROCEDURE REP_GerirFases(IN p_TipoAccao INT, IN p_IDFase INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDFase;
     IF p_TipoAccao = 1 THEN
         SELECT ID AS IDFase, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 8 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 8);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (8, v_ID, p_Descricao, IFNULL(p_Estado, 1));
-    ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 8 AND ID = p_IDFase;
-    ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 8 AND ID = p_IDFase;
     ELSE
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
-    END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('Fases', v_ID, p_TipoAccao, p_UserID, NOW());
+        CALL REP_GerirDropDown(8, 'Fases', p_TipoAccao, p_IDFase, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
 DROP PROCEDURE IF EXISTS REP_GerirModoPagamento //
 CREATE PROCEDURE REP_GerirModoPagamento(IN p_TipoAccao INT, IN p_IDModoPagamento INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDModoPagamento;
     IF p_TipoAccao = 1 THEN
         SELECT ID AS IDModoPagamento, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 10 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 10);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (10, v_ID, p_Descricao, IFNULL(p_Estado, 1));
-    ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 10 AND ID = p_IDModoPagamento;
-    ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 10 AND ID = p_IDModoPagamento;
     ELSE
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
-    END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('ModoPagamento', v_ID, p_TipoAccao, p_UserID, NOW());
+        CALL REP_GerirDropDown(10, 'ModoPagamento', p_TipoAccao, p_IDModoPagamento, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
 DROP PROCEDURE IF EXISTS REP_GerirMotivoGuia //
 CREATE PROCEDURE REP_GerirMotivoGuia(IN p_TipoAccao INT, IN p_IDMotivoGuia INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDMotivoGuia;
     IF p_TipoAccao = 1 THEN
         SELECT ID AS IDMotivoGuia, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 11 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 11);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (11, v_ID, p_Descricao, IFNULL(p_Estado, 1));
-    ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 11 AND ID = p_IDMotivoGuia;
-    ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 11 AND ID = p_IDMotivoGuia;
     ELSE
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
-    END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('MotivosGuia', v_ID, p_TipoAccao, p_UserID, NOW());
+        CALL REP_GerirDropDown(11, 'MotivosGuia', p_TipoAccao, p_IDMotivoGuia, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
 DROP PROCEDURE IF EXISTS REP_GerirMotivoAlteracaoEntidade //
 CREATE PROCEDURE REP_GerirMotivoAlteracaoEntidade(IN p_TipoAccao INT, IN p_IDMotivoAlteracao INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDMotivoAlteracao;
     IF p_TipoAccao = 1 THEN
         SELECT ID AS IDMotivoAlteracao, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 19 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 19);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (19, v_ID, p_Descricao, IFNULL(p_Estado, 1));
-    ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 19 AND ID = p_IDMotivoAlteracao;
-    ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 19 AND ID = p_IDMotivoAlteracao;
     ELSE
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
-    END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('MotivosModificacao', v_ID, p_TipoAccao, p_UserID, NOW());
+        CALL REP_GerirDropDown(19, 'MotivosModificacao', p_TipoAccao, p_IDMotivoAlteracao, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
 DROP PROCEDURE IF EXISTS REP_GerirProdutosServicosGrupos //
 CREATE PROCEDURE REP_GerirProdutosServicosGrupos(IN p_TipoAccao INT, IN p_IDGrupoProdutos INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDGrupoProdutos;
     IF p_TipoAccao = 1 THEN
         SELECT ID AS IDGrupoProdutos, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 29 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 29);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (29, v_ID, p_Descricao, IFNULL(p_Estado, 1));
-    ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 29 AND ID = p_IDGrupoProdutos;
-    ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 29 AND ID = p_IDGrupoProdutos;
     ELSE
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
-    END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('ProdutosServicosGrupos', v_ID, p_TipoAccao, p_UserID, NOW());
+        CALL REP_GerirDropDown(29, 'ProdutosServicosGrupos', p_TipoAccao, p_IDGrupoProdutos, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
 DROP PROCEDURE IF EXISTS REP_GerirProdutosServicosTipos //
 CREATE PROCEDURE REP_GerirProdutosServicosTipos(IN p_TipoAccao INT, IN p_IDTipoProdutos INT, IN p_Descricao VARCHAR(200), IN p_Estado INT, IN p_UserID BIGINT)
 BEGIN
-    DECLARE v_ID INT DEFAULT p_IDTipoProdutos;
     IF p_TipoAccao = 1 THEN
         SELECT ID AS IDTipoProdutos, Texto AS Descricao, Estado FROM DropDowns WHERE TipoDados = 30 ORDER BY ID;
-    ELSEIF p_TipoAccao = 2 THEN
-        SET v_ID = (SELECT IFNULL(MAX(ID), 0) + 1 FROM DropDowns WHERE TipoDados = 30);
-        INSERT INTO DropDowns (TipoDados, ID, Texto, Estado) VALUES (30, v_ID, p_Descricao, IFNULL(p_Estado, 1));
-    ELSEIF p_TipoAccao = 3 THEN
-        UPDATE DropDowns SET Texto = p_Descricao, Estado = IFNULL(p_Estado, Estado) WHERE TipoDados = 30 AND ID = p_IDTipoProdutos;
-    ELSEIF p_TipoAccao = 4 THEN
-        DELETE FROM DropDowns WHERE TipoDados = 30 AND ID = p_IDTipoProdutos;
     ELSE
-        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'TipoAccao desconhecido: 1 consultar, 2 adicionar, 3 actualizar, 4 eliminar.';
-    END IF;
-    IF p_TipoAccao > 1 THEN
-        INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('ProdutosServicosTipos', v_ID, p_TipoAccao, p_UserID, NOW());
+        CALL REP_GerirDropDown(30, 'ProdutosServicosTipos', p_TipoAccao, p_IDTipoProdutos, p_Descricao, p_Estado, p_UserID);
     END IF;
 END //
 
@@ -755,15 +687,7 @@ END //
 DROP PROCEDURE IF EXISTS EX_GEC_ListaDeJuris //
 CREATE PROCEDURE EX_GEC_ListaDeJuris(IN p_IDPlanoExame INT, IN p_NSessao INT)
 BEGIN
-    SELECT j.IDPlanoExameJuri, j.IDPlanoExame, j.NomeJuri, j.IDEntidadeRepresentante, j.EntidadeRepresentante, j.Presidente, j.Presente,
-           pe.NumeroSessao, pe.LocalExame, pe.DataHoraExame
-    FROM PlanoExame p0
-    JOIN PlanoExame pe ON pe.Ano = p0.Ano AND pe.IDEpoca = p0.IDEpoca AND pe.IDChamada = p0.IDChamada AND pe.IDTipoExame = p0.IDTipoExame
-                      AND pe.IDTipoProva = p0.IDTipoProva AND pe.IDDistrito = p0.IDDistrito
-                      AND (CASE WHEN IFNULL(p_NSessao, 0) <= 0 THEN pe.IDPlanoExame = p0.IDPlanoExame ELSE pe.NumeroSessao = p_NSessao END)
-    JOIN PlanosExamesInscricoesJuri j ON j.IDPlanoExame = pe.IDPlanoExame
-    WHERE p0.IDPlanoExame = p_IDPlanoExame
-    ORDER BY j.Presidente DESC, j.NomeJuri;
+    CALL GEC_ListaDeJuris(p_IDPlanoExame, p_NSessao);
 END //
 
 -- Comprovativo de exame de uma inscrição: as sessões, com o resultado de cada uma.
