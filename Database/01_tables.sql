@@ -2,7 +2,7 @@
 -- Pode ser carregado mais de uma vez: não apaga nem duplica dados.
 CREATE DATABASE IF NOT EXISTS inscricoes CHARACTER SET utf8mb4 COLLATE utf8mb4_unicode_ci;
 USE inscricoes;
-SET NAMES utf8mb4;
+SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 -- ---------------------------------------------------------------------------------------------
 -- Segurança LorsaNia (SQL de 003, 004 e 006)
@@ -248,7 +248,7 @@ INSERT IGNORE INTO ValoresDefault (NomeDefault, ValorDefault) VALUES
     ('IDENTIDADEINTERNA', '1'),
     ('TipoDocumentoBI', '1'),
     ('IDPRODUTOINSCRICAO', '1'),
-    ('PaisPortugal', '620'),
+    ('PaisPortugal', '1'),
     ('NrLinhasExtraPauta', '5'),
     ('ID1CHAMADA', '1'),
     ('IDTIPOMOEDA', '1'),
@@ -263,7 +263,7 @@ INSERT IGNORE INTO ValoresDefault (NomeDefault, ValorDefault) VALUES
     ('ConnectionStringCPSys', ''),
     ('EmailSMTPPorta', '25'),
     ('EmailSmtpSSL', 'false'),
-    ('PortugalID', '620'),
+    ('PortugalID', '1'),
     ('TAXABILHETE', '2'),
     ('IDUtilizadorSistema', '1');
 
@@ -298,8 +298,8 @@ INSERT IGNORE INTO DropDowns (TipoDados, ID, Texto, IDPai) VALUES
     (10, 1, 'Dinheiro', NULL), (10, 2, 'Multibanco', NULL), (10, 3, 'Cheque', NULL), (10, 4, 'Transferência bancária', NULL),
     -- 11 MotivosGuia
     (11, 1, 'Inscrição em exame', NULL), (11, 2, 'Emissão de carta de caçador', NULL), (11, 3, 'Renovação de carta de caçador', NULL),
-    -- 12 Paises (código numérico ISO 3166)
-    (12, 620, 'Portugal', NULL), (12, 724, 'Espanha', NULL), (12, 250, 'França', NULL), (12, 276, 'Alemanha', NULL),
+    -- 12 Paises (Portugal 1; os outros pelo código numérico ISO 3166)
+    (12, 1, 'Portugal', NULL), (12, 724, 'Espanha', NULL), (12, 250, 'França', NULL), (12, 276, 'Alemanha', NULL),
     (12, 826, 'Reino Unido', NULL), (12, 76, 'Brasil', NULL), (12, 24, 'Angola', NULL), (12, 132, 'Cabo Verde', NULL),
     (12, 508, 'Moçambique', NULL),
     -- 13 Epocas
@@ -313,7 +313,7 @@ INSERT IGNORE INTO DropDowns (TipoDados, ID, Texto, IDPai) VALUES
     -- 19 MotivosModificacao
     (19, 1, 'Nova entidade', NULL), (19, 2, 'Alteração de morada', NULL), (19, 3, 'Correcção de dados pessoais', NULL),
     -- 20 Nacionalidades
-    (20, 620, 'Portuguesa', NULL), (20, 724, 'Espanhola', NULL), (20, 250, 'Francesa', NULL), (20, 76, 'Brasileira', NULL),
+    (20, 1, 'Portuguesa', NULL), (20, 724, 'Espanhola', NULL), (20, 250, 'Francesa', NULL), (20, 76, 'Brasileira', NULL),
     (20, 24, 'Angolana', NULL), (20, 132, 'Cabo-verdiana', NULL),
     -- 21 Concelhos (IDPai = distrito)
     (21, 105, 'Aveiro', 1), (21, 205, 'Beja', 2), (21, 303, 'Braga', 3), (21, 603, 'Coimbra', 6), (21, 705, 'Évora', 7),
@@ -613,7 +613,7 @@ CREATE TABLE IF NOT EXISTS AdminAccountExtras (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_unicode_ci;
 
 INSERT IGNORE INTO Paises (IDPais, Pais, Nacionalidade) VALUES
-    (620, 'Portugal', 'Portuguesa'), (724, 'Espanha', 'Espanhola'), (250, 'França', 'Francesa'),
+    (1, 'Portugal', 'Portuguesa'), (724, 'Espanha', 'Espanhola'), (250, 'França', 'Francesa'),
     (276, 'Alemanha', 'Alemã'), (826, 'Reino Unido', 'Britânica'), (76, 'Brasil', 'Brasileira'),
     (24, 'Angola', 'Angolana'), (132, 'Cabo Verde', 'Cabo-verdiana'), (508, 'Moçambique', 'Moçambicana');
 
@@ -655,15 +655,15 @@ INSERT IGNORE INTO TiposEntidade (IDTiposEntidade, Descricao, Singular) VALUES
 INSERT IGNORE INTO Entidades (IDEntidade, NomeEntidade, NContribuinte, IDDI, NDocDI, BICheckDigit, DtEmissaoDI, LocalEmissaoDI,
     DtValidadeDI, DtNascimento, Sexo, IDPaisNacionalidade, IDServicoNucleo, MoradaP, LocalidadeP, IDCodigoPostalP, IDPaisMoradaP, IDDA,
     MoradaA, LocalidadeA, IDCodigoPostalA, IDPaisMoradaA, IDDA2, Telefone1, NomeContacto1, Email, IdEmpresa) VALUES
-    (1, 'ICNF - Instituto da Conservação da Natureza e das Florestas', '510342647', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 620, 1,
-     'Avenida da República, 16', 'Lisboa', 1, 620, 110605, NULL, NULL, NULL, NULL, NULL, '213507900', NULL, 'icnf@localhost', 1),
-    (2, 'GNR - Guarda Nacional Republicana', '600008878', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 620, 1,
-     'Largo do Carmo', 'Lisboa', 1, 620, 110605, NULL, NULL, NULL, NULL, NULL, '213217000', NULL, 'gnr@localhost', 1),
-    (101, 'Manuel Joaquim Ferreira', '123456789', 1, '10234567', '4', '2019-03-12', 'Lisboa', '2029-03-12', '1980-05-17', 'M', 620, 1,
-     'Rua da Junqueira, 12, 2º Esq.', 'Lisboa', 4, 620, 110607, 'Rua do Bonjardim, 100', 'Porto', 6, 620, 131201,
+    (1, 'ICNF - Instituto da Conservação da Natureza e das Florestas', '510342647', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 1, 1,
+     'Avenida da República, 16', 'Lisboa', 1, 1, 110605, NULL, NULL, NULL, NULL, NULL, '213507900', NULL, 'icnf@localhost', 1),
+    (2, 'GNR - Guarda Nacional Republicana', '600008878', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 1, 1,
+     'Largo do Carmo', 'Lisboa', 1, 1, 110605, NULL, NULL, NULL, NULL, NULL, '213217000', NULL, 'gnr@localhost', 1),
+    (101, 'Manuel Joaquim Ferreira', '123456789', 1, '10234567', '4', '2019-03-12', 'Lisboa', '2029-03-12', '1980-05-17', 'M', 1, 1,
+     'Rua da Junqueira, 12, 2º Esq.', 'Lisboa', 4, 1, 110607, 'Rua do Bonjardim, 100', 'Porto', 6, 1, 131201,
      '912345678', 'Manuel Ferreira', 'manuel.ferreira@localhost', 1),
-    (102, 'Ana Sofia Martins', '234567899', 2, '13579246', NULL, NULL, NULL, NULL, NULL, 'F', 620, 1,
-     'Rua de Santa Catarina, 45', 'Porto', 7, 620, 131203, NULL, NULL, NULL, NULL, NULL,
+    (102, 'Ana Sofia Martins', '234567899', 2, '13579246', NULL, NULL, NULL, NULL, NULL, 'F', 1, 1,
+     'Rua de Santa Catarina, 45', 'Porto', 7, 1, 131203, NULL, NULL, NULL, NULL, NULL,
      '934567890', NULL, 'ana.martins@localhost', 1);
 
 INSERT IGNORE INTO EntidadesTipoRelacao (IDEntidade, IDTiposEntidade) VALUES (1, 3), (1, 4), (2, 3), (101, 1), (101, 2), (102, 1);
@@ -920,8 +920,8 @@ SELECT 1, 1, 13, 1, 53.00, 1, 102 FROM Inscricoes WHERE IDInscricao = 1;
 -- Candidato 901 (conta 901), sem carta, para as provas das inscrições.
 INSERT IGNORE INTO Entidades (IDEntidade, NomeEntidade, NContribuinte, IDDI, NDocDI, DtValidadeDI, DtNascimento, Sexo,
     IDPaisNacionalidade, IDServicoNucleo, MoradaP, LocalidadeP, IDCodigoPostalP, IDPaisMoradaP, IDDA, Email, IdEmpresa)
-VALUES (901, 'Rui Candidato Exames', '245678901', 2, '14725836', '2030-06-30', '1990-02-20', 'M', 620, 1,
-    'Rua Augusta, 20', 'Lisboa', 1, 620, 110605, 'rui.exames@localhost', 1);
+VALUES (901, 'Rui Candidato Exames', '245678901', 2, '14725836', '2030-06-30', '1990-02-20', 'M', 1, 1,
+    'Rua Augusta, 20', 'Lisboa', 1, 1, 110605, 'rui.exames@localhost', 1);
 INSERT IGNORE INTO EntidadesTipoRelacao (IDEntidade, IDTiposEntidade) VALUES (901, 1);
 INSERT IGNORE INTO AdminAccount (IDAccount, Account, Description, Password, IsGroup, Email, Desactivado, IDEmpresaDefault, IDFilialDefault, DataPassword)
 VALUES (901, 'rui.exames@localhost', 'Rui Candidato Exames', '', 0, 'rui.exames@localhost', 0, 1, 1, NOW());
@@ -2041,7 +2041,7 @@ INSERT IGNORE INTO INF_Decisoes (IDDecisao, Descricao, Categoria, Suspensao, Ini
 
 -- Infractor dos processos de exemplo (entidade da secção 07).
 INSERT IGNORE INTO Entidades (IDEntidade, NomeEntidade, NContribuinte, IDDI, NDocDI, DtNascimento, Sexo, IDPaisNacionalidade, MoradaP, LocalidadeP)
-VALUES (1301, 'Joaquim Infractor Sousa', '345678901', 2, '13456789', '1975-03-02', 'M', 620, 'Rua do Campo, 3', 'Évora');
+VALUES (1301, 'Joaquim Infractor Sousa', '345678901', 2, '13456789', '1975-03-02', 'M', 1, 'Rua do Campo, 3', 'Évora');
 
 -- Dois autos do mesmo infractor: um processo de contra-ordenação e um processo crime.
 INSERT IGNORE INTO INF_Autos (IDAuto, NumAuto, DataAuto, IDTipoInfraccao, IDEntidadeAutuante, IDConcelho, Local, Descricao) VALUES

@@ -1,7 +1,7 @@
 -- Procedimentos da navegação: menus permitidos ao utilizador (Layout.aspx), navegação e permissões dos grupos,
 -- direito de deferir um requerimento e parâmetros da aplicação.
 USE inscricoes;
-SET NAMES utf8mb4;
+SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 DELIMITER //
 

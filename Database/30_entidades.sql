@@ -688,7 +688,7 @@ END //
 DROP PROCEDURE IF EXISTS ENT_CodigoPostal //
 CREATE PROCEDURE ENT_CodigoPostal(IN p_CPostal1 VARCHAR(4), IN p_CPostal2 VARCHAR(3), INOUT p_IDCodigoPostal BIGINT)
 BEGIN
-    IF p_IDCodigoPostal IS NULL AND p_CPostal1 IS NOT NULL THEN
+    IF p_CPostal1 IS NOT NULL THEN
         SET p_IDCodigoPostal = (SELECT IDCodigoPostal FROM CodigosPostais WHERE CPostal1 = p_CPostal1 AND CPostal2 = IFNULL(p_CPostal2, ''));
         IF p_IDCodigoPostal IS NULL THEN
             SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Código Postal não encontrado!';

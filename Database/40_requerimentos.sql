@@ -1,6 +1,6 @@
 -- Procedimentos de requerimentos, cartas de caçador e ofícios.
 USE inscricoes;
-SET NAMES utf8mb4;
+SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 DELIMITER //
 
@@ -238,7 +238,8 @@ BEGIN
 END //
 
 -- Põe em vigor os estados da lista (ids separados por vírgulas) e termina os outros; o estado
--- principal da carta passa a ser o maior da lista.
+-- principal da carta passa a ser o maior da lista e a sua inibição a maior dos estados em vigor
+-- (o estado 1, Válida, não inibe).
 DROP PROCEDURE IF EXISTS GCC_AlteraEstadoCarta //
 CREATE PROCEDURE GCC_AlteraEstadoCarta(IN p_IDCartaCacador BIGINT, IN p_IDEstadosSTR VARCHAR(200), IN p_DataInibicao DATETIME,
                                        IN p_Observacoes TEXT, IN p_IDAccount BIGINT)
@@ -255,14 +256,14 @@ BEGIN
     UPDATE CartaCacadorEstados SET Activo = 0, DataFim = NOW()
     WHERE IDCartaCacador = p_IDCartaCacador AND Activo = 1 AND INSTR(v_Lista, CONCAT(',', IDStatus, ',')) = 0;
     INSERT INTO CartaCacadorEstados (IDCartaCacador, IDStatus, DataInicio, DataInibicao, Observacoes, Activo, IDAccount)
-    SELECT p_IDCartaCacador, e.IDStatus, NOW(), p_DataInibicao, p_Observacoes, 1, p_IDAccount
+    SELECT p_IDCartaCacador, e.IDStatus, NOW(), IF(e.IDStatus = 1, NULL, p_DataInibicao), p_Observacoes, 1, p_IDAccount
     FROM EstadosCarta e
     WHERE INSTR(v_Lista, CONCAT(',', e.IDStatus, ',')) > 0
       AND NOT EXISTS (SELECT 1 FROM CartaCacadorEstados ce WHERE ce.IDCartaCacador = p_IDCartaCacador AND ce.IDStatus = e.IDStatus AND ce.Activo = 1);
     UPDATE CartasCacador
     SET IDStatus = (SELECT MAX(IDStatus) FROM EstadosCarta WHERE INSTR(v_Lista, CONCAT(',', IDStatus, ',')) > 0),
         DataSituacao = NOW(),
-        DataInibicao = IFNULL(p_DataInibicao, DataInibicao),
+        DataInibicao = (SELECT MAX(DataInibicao) FROM CartaCacadorEstados WHERE IDCartaCacador = p_IDCartaCacador AND Activo = 1),
         Observacoes = IFNULL(p_Observacoes, Observacoes)
     WHERE IDCartaCacador = p_IDCartaCacador;
 END //

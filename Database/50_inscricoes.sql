@@ -1,6 +1,6 @@
 -- Procedimentos de inscrições em exames e pagamentos.
 USE inscricoes;
-SET NAMES utf8mb4;
+SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 -- Vistas para a ficha da entidade (EX_DevolveDadosEntidade, issue 7): inscrições e sessões.
 CREATE OR REPLACE VIEW V_EntidadeInscricoes AS
@@ -86,6 +86,13 @@ BEGIN
     RETURN STR_TO_DATE(LEFT(REPLACE(p_Texto, 'T', ' '), 19), '%Y-%m-%d %H:%i:%s');
 END //
 
+-- O i-ésimo valor (ids, sem espaços) dos elementos do caminho em todo o documento, seja qual for a forma:
+-- elementos irmãos ou um por linha (<ItemsExame> de DataSet.GetXml()).
+DROP FUNCTION IF EXISTS INS_XmlItem //
+CREATE FUNCTION INS_XmlItem(p_XML LONGTEXT, p_Caminho VARCHAR(100), p_i INT) RETURNS VARCHAR(100)
+DETERMINISTIC
+RETURN NULLIF(SUBSTRING_INDEX(SUBSTRING_INDEX(TRIM(ExtractValue(p_XML, p_Caminho)), ' ', p_i), ' ', -1), '') //
+
 -- Lugares livres de uma sessão: vagas menos as inscrições não canceladas.
 DROP FUNCTION IF EXISTS INS_VagasLivres //
 CREATE FUNCTION INS_VagasLivres(p_IDPlanoExame INT) RETURNS INT
@@ -123,7 +130,7 @@ BEGIN
     SET v_n = ExtractValue(p_XML, 'count(//IDPlanoExame)');
     SET v_i = 1;
     WHILE v_i <= v_n DO
-        SET v_Plano = ExtractValue(p_XML, CONCAT('//IDPlanoExame[', v_i, ']'));
+        SET v_Plano = INS_XmlItem(p_XML, '//IDPlanoExame', v_i);
         IF NOT EXISTS (SELECT 1 FROM PlanoExame WHERE IDPlanoExame = v_Plano AND Status = 1) THEN
             SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = '300 - A sessão de exame não está aberta a inscrições.';
         END IF;
@@ -141,7 +148,7 @@ BEGIN
         END IF;
         SET v_i = v_i + 1;
     END WHILE;
-    SET v_Plano = NULLIF(ExtractValue(p_XML, '//IDPlanoExame[1]'), '');
+    SET v_Plano = INS_XmlItem(p_XML, '//IDPlanoExame', 1);
 
     IF IFNULL(p_IDInscricao, 0) > 0 THEN
         UPDATE Inscricoes SET IDEntidadeRecepcao = IFNULL(p_IDEntidadeRecepcao, IDEntidadeRecepcao),
@@ -169,7 +176,7 @@ BEGIN
 
     SET v_i = 1;
     WHILE v_i <= v_n DO
-        SET v_Plano = ExtractValue(p_XML, CONCAT('//IDPlanoExame[', v_i, ']'));
+        SET v_Plano = INS_XmlItem(p_XML, '//IDPlanoExame', v_i);
         INSERT INTO InscricoesItems (IDInscricao, IDPlanoExame, IDProduto, Valor, IDStatus, IDUser)
         SELECT p_Novo, v_Plano, te.IDProduto, INS_PrecoSessao(v_Plano, NULL), IFNULL(NULLIF(p_IDStatusItem, 0), 1), p_IDUser
         FROM PlanoExame pe LEFT JOIN TiposExame te ON te.IDTipoExame = pe.IDTipoExame
@@ -307,14 +314,14 @@ BEGIN
         p_PrestServDataRecebimento, p_PrestServIDModoPagamento, p_PrestServNumeroDocPagamento, p_PrestServBancoCheques,
         p_PrestServIDZonaInterbanc, p_PrestServNIB, (SELECT Texto FROM DropDowns WHERE TipoDados = 6 ORDER BY ID LIMIT 1),
         IFNULL(NULLIF(p_IDStatus, 0), 1), p_IDUser
-    FROM Inscricoes WHERE IDInscricao = ExtractValue(p_XML, '//IDInscricao[1]');
+    FROM Inscricoes WHERE IDInscricao = INS_XmlItem(p_XML, '//IDInscricao', 1);
     IF ROW_COUNT() = 0 THEN
         SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Inscrição inexistente.';
     END IF;
     SET v_OL = LAST_INSERT_ID();
     SET v_i = 1;
     WHILE v_i <= v_n DO
-        SET v_Insc = ExtractValue(p_XML, CONCAT('//IDInscricao[', v_i, ']'));
+        SET v_Insc = INS_XmlItem(p_XML, '//IDInscricao', v_i);
         INSERT INTO OrdensLiquidacaoItems (IDNLiquidacao, IDProduto, Descricao, Quantidade, Valor, Taxa, ValorImposto)
         SELECT v_OL, ii.IDProduto, CONCAT('Inscrição ', i.RefInscricaoNum, ' - sessão ', ii.IDPlanoExame), 1, ii.Valor, v_Taxa,
                ROUND(ii.Valor * v_Taxa / 100, 2)
@@ -414,7 +421,7 @@ BEGIN
     END IF;
     SET v_i = 1;
     WHILE v_i <= v_n DO
-        SET v_Plano = ExtractValue(p_XML, CONCAT('//IDPlanoExame[', v_i, ']'));
+        SET v_Plano = INS_XmlItem(p_XML, '//IDPlanoExame', v_i);
         IF NOT EXISTS (SELECT 1 FROM InscricoesItems ii JOIN Inscricoes i ON i.IDInscricao = ii.IDInscricao
                        WHERE ii.IDPlanoExame = v_Plano AND i.IDEntidadeUtente = p_IdEntidade AND i.IDStatus IN (1, 2, 3) AND ii.IDStatus <> 5) THEN
             SET p_ValorPagar = p_ValorPagar + INS_PrecoSessao(v_Plano, p_IDProduto)
@@ -964,19 +971,21 @@ CREATE PROCEDURE GEC_UPDATE_StatusDocumentos_StatusInscricao(IN p_StatusInscrica
 BEGIN
     DECLARE v_n, v_i INT;
     DECLARE v_Val VARCHAR(10);
+    DECLARE v_Doc VARCHAR(100);
     SET v_n = ExtractValue(p_XmlDocumentos, 'count(//IDDocumento)');
     DROP TEMPORARY TABLE IF EXISTS tmp_ins_docs;
     CREATE TEMPORARY TABLE tmp_ins_docs (IDInscricao BIGINT PRIMARY KEY);
     SET v_i = 1;
     WHILE v_i <= v_n DO
-        SET v_Val = LOWER(ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/Validado')));
+        SET v_Doc = INS_XmlItem(p_XmlDocumentos, '//IDDocumento', v_i);
+        SET v_Val = LOWER(ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento=', v_Doc, ']/Validado')));
         UPDATE InscricoesDocumentos
         SET Validado = IF(v_Val = '', p_StatusInscricao, v_Val IN ('1', 'true')),
-            Observacoes = NULLIF(ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/Observacoes')), ''),
+            Observacoes = NULLIF(ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento=', v_Doc, ']/Observacoes')), ''),
             IDUserValidacao = p_IDUser, DataValidacao = NOW()
-        WHERE IDDocumento = ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/IDDocumento'));
+        WHERE IDDocumento = v_Doc;
         INSERT IGNORE INTO tmp_ins_docs SELECT IDInscricao FROM InscricoesDocumentos
-        WHERE IDDocumento = ExtractValue(p_XmlDocumentos, CONCAT('//*[IDDocumento][', v_i, ']/IDDocumento')) AND IDInscricao IS NOT NULL;
+        WHERE IDDocumento = v_Doc AND IDInscricao IS NOT NULL;
         SET v_i = v_i + 1;
     END WHILE;
     UPDATE Inscricoes i JOIN tmp_ins_docs t ON t.IDInscricao = i.IDInscricao
@@ -1000,7 +1009,7 @@ BEGIN
             i.IDEntidadeRecepcao = IFNULL(p_IDEntidadeRecepcao, i.IDEntidadeRecepcao), i.DataRecolhaDados = IFNULL(p_DataRegisto, i.DataRecolhaDados),
             i.SabeLer = IFNULL(p_SabeLer, i.SabeLer), i.DataAlteracao = NOW()
         WHERE i.IDEntidadeUtente = p_IDEntidade AND i.IDStatus = 2 AND ii.IDStatus <> 5
-          AND ii.IDPlanoExame = ExtractValue(p_XmlIDPlano, CONCAT('//IDPlanoExame[', v_i, ']'));
+          AND ii.IDPlanoExame = INS_XmlItem(p_XmlIDPlano, '//IDPlanoExame', v_i);
         SET v_Total = v_Total + ROW_COUNT();
         SET v_i = v_i + 1;
     END WHILE;

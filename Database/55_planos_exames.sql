@@ -1,6 +1,6 @@
 -- Procedimentos de planos de exames, fases, sessões, júris, regras e resultados.
 USE inscricoes;
-SET NAMES utf8mb4;
+SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 -- Fases com as descrições das listas (DropDowns 13 épocas, 14 chamadas, 8 fases).
 CREATE OR REPLACE VIEW V_PlanosNacionaisExames AS

@@ -1,6 +1,6 @@
 -- Procedimentos de workflow e tickets.
 USE inscricoes;
-SET NAMES utf8mb4;
+SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 DELIMITER //
 

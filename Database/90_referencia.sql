@@ -1,6 +1,6 @@
 -- Procedimentos de tabelas de referência, listas, valores por omissão, relatórios e listagens.
 USE inscricoes;
-SET NAMES utf8mb4;
+SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 -- Candidatos por sessão de exame (uma linha por inscrição numa sessão), com a residência (freguesia ->
 -- concelho -> distrito), a sessão e o resultado: base dos relatórios e listagens abaixo.

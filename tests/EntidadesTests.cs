@@ -186,6 +186,29 @@ namespace Tests
         }
 
         [Fact]
+        public void Portuguese_address_updates_send_the_postal_code_and_parish()
+        {
+            InProcess.NewSession(102);
+            Entidade entidade = Entidade.EX_LoadDados(102);
+            Assert.Equal(1, entidade.dados_entidade.IDPaisMoradaP);
+            try
+            {
+                entidade.dados_entidade.MoradaP = "Rua de Faro, 1";
+                entidade.dados_entidade.CPostalP = "8000-001";
+                entidade.dados_entidade.IDFreguesiaP = 80501;
+                Entidade.ActualizaMoradaResidencia(102, entidade.dados_entidade);
+                Entidade.ActualizaMoradaContactos(102, new Entidade.Contactos { IDPaisMoradaA = 1, MoradaA = "Rua de Faro, 2", CPostalA = "8000-001", IDFreguesiaA = 80501, IDCodigoPostalA = 7 });
+                Assert.Equal("Rua de Faro, 1|8|80501|Rua de Faro, 2|8|80501", Database.Scalar(
+                    "SELECT CONCAT_WS('|', MoradaP, IDCodigoPostalP, IDDA, MoradaA, IDCodigoPostalA, IDDA2) FROM Entidades WHERE IDEntidade = 102"));
+            }
+            finally
+            {
+                Database.Scalar("UPDATE Entidades SET MoradaP = 'Rua de Santa Catarina, 45', CPostalP = NULL, IDCodigoPostalP = 7, IDDA = 131203, " +
+                    "MoradaA = NULL, CPostalA = NULL, IDCodigoPostalA = NULL, IDPaisMoradaA = NULL, IDDA2 = NULL WHERE IDEntidade = 102");
+            }
+        }
+
+        [Fact]
         public void Document_checks_leave_out_the_entity_itself_and_match_the_check_digit()
         {
             InProcess.NewSession(101);

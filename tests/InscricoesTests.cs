@@ -68,6 +68,15 @@ namespace Tests
         }
 
         [Fact]
+        public void Sessions_sent_as_one_row_each_are_all_priced()
+        {
+            InProcess.NewSession(101, 101);
+            Func<string, double> valor = linhas => InscricoesFactory.CalculaValorItems("<NewDataSet>" + linhas + "</NewDataSet>", 1, 101);
+            string linha3 = "<ItemsExame><IDPlanoExame>3</IDPlanoExame></ItemsExame>", linha13 = "<ItemsExame><IDPlanoExame>13</IDPlanoExame></ItemsExame>";
+            Assert.Equal(valor(linha3) + valor(linha13), valor(linha3 + linha13), 2);
+        }
+
+        [Fact]
         public void A_pending_enrolment_is_cancelled_from_the_screen()
         {
             Limpar();

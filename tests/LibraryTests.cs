@@ -71,7 +71,7 @@ namespace Tests
         public void Defaults_reads_a_value_through_the_session_connection()
         {
             InProcess.NewSession();
-            Assert.Equal("620", PriraTec.DAO.Defaults.get(PriraTec.DAO.ValoresDefault.PortugalID));
+            Assert.Equal("1", PriraTec.DAO.Defaults.get(PriraTec.DAO.ValoresDefault.PortugalID));
         }
     }
 }

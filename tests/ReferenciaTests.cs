@@ -107,7 +107,7 @@ namespace Tests
         public void ListBox_and_FormBuilder_render_their_items()
         {
             SiteClient site = Controlos();
-            Assert.Contains("620", Opcoes(site.Html, "lbPaises"));
+            Assert.Contains("724", Opcoes(site.Html, "lbPaises"));
             Assert.Equal(12, Opcoes(site.Html, "lbMeses").Length);
             Assert.Contains("Ficha do candidato<fieldset><legend>Dados do candidato</legend><label for=\"fbFicha_txtNome\">Nome *</label>", site.Html);
             Assert.Matches("<label for=\"fbFicha_chkSabeLer\">Sabe ler</label><input id=\"fbFicha_chkSabeLer\" type=\"checkbox\"", site.Html);
@@ -162,6 +162,15 @@ namespace Tests
             Assert.All(pauta.Rows.Cast<DataRow>().Skip(1), r => Assert.Equal(DBNull.Value, r["NomeEntidade"]));
             Assert.Equal(2 + extra, ReportsFactory.EX_DevolvePauta(11, ano, 11, 1, plano, 1, true).Rows.Count);
             Assert.Equal(27, ReportsFactory.EX_DevolvePauta(11, ano, 11, 1, cheio, 1, true).Rows.Count);
+        }
+
+        [Fact]
+        public void Convocation_is_found_by_the_enrolment_reference()
+        {
+            InProcess.NewSession(1, 1201);
+            DataRow convocatoria = ReportsFactory.DevolveConvocatoriaEspecifica((string)Database.Scalar("SELECT RefInscricaoNum FROM Inscricoes WHERE IDInscricao = 1"), 1201).Rows.Cast<DataRow>().Single();
+            Assert.Equal("Ana Sofia Martins", convocatoria["NomeEntidade"]);
+            Assert.Equal(1L, Convert.ToInt64(ReportsFactory.DevolveConvocatoriaEspecifica("1", 1201).Rows[0]["IDInscricao"]));
         }
 
         [Fact]

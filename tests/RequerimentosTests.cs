@@ -78,6 +78,26 @@ namespace Tests
         }
 
         [Fact]
+        public void Lifting_a_licence_state_lifts_its_inhibition()
+        {
+            InProcess.NewSession(101, 1201);
+            string carta = Convert.ToString(Database.Scalar("SELECT IDCartaCacador FROM CartasCacador WHERE NCarta = '1105400'"));
+            try
+            {
+                CartaCacador.ActualizaEstadosCarta(carta, "1,5", DateTime.Today.AddDays(30), "Apreendida pela GNR");
+                Assert.True(Entidade.CartaInibida(101));
+                CartaCacador.ActualizaEstadosCarta(carta, "1", null, "");
+                Assert.False(Entidade.CartaInibida(101));
+                Assert.Equal(DBNull.Value, Database.Scalar("SELECT DataInibicao FROM CartasCacador WHERE IDCartaCacador = @p0", carta));
+            }
+            finally
+            {
+                Database.Scalar("DELETE FROM CartaCacadorEstados WHERE IDCartaCacador = @p0 AND IDStatus <> 1", carta);
+                Database.Scalar("UPDATE CartasCacador SET IDStatus = 1, DataInibicao = NULL WHERE IDCartaCacador = @p0", carta);
+            }
+        }
+
+        [Fact]
         public void An_entity_with_no_licence_is_offered_only_first_licence_reasons()
         {
             InProcess.NewSession(102);
