@@ -34,9 +34,12 @@ namespace Tests
             return site;
         }
 
-        private static long NovoRequerimento()
+        /// <summary>A request of the entity saved as the request screen saves it; the data change screen is opened inside it.</summary>
+        private static long NovoRequerimento(int ide)
         {
-            return 900000000L + new Random().Next(1, 99999999);
+            InProcess.NewSession(ide, ide);
+            return ModelRequerimento.Save(new ModelRequerimento { IdEntidade = ide, IdTipoRequerimento = 1, IdProduto = 1, ValorLiquidar = 30m, Observacoes = "Alteração de dados." },
+                new ListDocumentosRequerimento(), "");
         }
 
         private static string Alterar(SiteClient site, string caixa, string campo, string valor)
@@ -109,7 +112,7 @@ namespace Tests
         [Fact]
         public void Entity_data_change_is_saved_as_the_request_snapshot()
         {
-            long idr = NovoRequerimento();
+            long idr = NovoRequerimento(102);
             SiteClient site = AlteracaoDados(102, idr);
             Assert.Contains("Ana Sofia Martins", site.Html);
             Assert.Contains("4200-001", site.Html);
@@ -131,7 +134,7 @@ namespace Tests
         [Fact]
         public void Entity_data_change_rejects_an_invalid_NIF()
         {
-            SiteClient site = AlteracaoDados(101, NovoRequerimento());
+            SiteClient site = AlteracaoDados(101, NovoRequerimento(101));
             Alterar(site, "ckNIF", "txtNIF", "123456780");
             Assert.Contains("ERRO: Número contribuinte errado", site.Html);
         }
@@ -139,7 +142,7 @@ namespace Tests
         [Fact]
         public void Entity_data_change_rejects_a_NIF_held_by_another_entity()
         {
-            SiteClient site = AlteracaoDados(101, NovoRequerimento());
+            SiteClient site = AlteracaoDados(101, NovoRequerimento(101));
             Alterar(site, "ckNIF", "txtNIF", "234567899");
             Assert.Contains("ERRO: Esse número de contribuinte já se encontra associado", site.Html);
         }
@@ -147,7 +150,7 @@ namespace Tests
         [Fact]
         public void Entity_data_change_rejects_a_postal_code_that_does_not_exist()
         {
-            SiteClient site = AlteracaoDados(101, NovoRequerimento());
+            SiteClient site = AlteracaoDados(101, NovoRequerimento(101));
             Alterar(site, "ckCodigoPostal", "txtCodigoPostal", "9999-999");
             Assert.Contains("Código Postal não encontrado!", site.Html);
             Assert.DoesNotContain("SUCESSO", site.Html);
@@ -156,7 +159,7 @@ namespace Tests
         [Fact]
         public void Postal_code_lookup_fills_the_place_and_the_divisions()
         {
-            SiteClient site = AlteracaoDados(102, NovoRequerimento());
+            SiteClient site = AlteracaoDados(102, NovoRequerimento(102));
             site.Post(new Dictionary<string, string> { { "ckCodigoPostal", "on" } }, "ckCodigoPostal");
             site.Post(new Dictionary<string, string> { { "ckCodigoPostal", "on" }, { "txtCodigoPostal", "1400-206" } }, "btnVerLugarCP");
             Assert.Matches("value=\"LISBOA\"[^>]*txtLugarCP", site.Html);

@@ -144,6 +144,21 @@ namespace Tests
         }
 
         [Fact]
+        public void Turning_the_exam_page_clears_the_chosen_exam()
+        {
+            Limpar();
+            try
+            {
+                SiteClient site = Preparar();
+                site.Post(null, "GridViewExames", "Page$2");
+                site.Post(null, "btnGuardarInscricao", null);
+                Assert.Contains("Tem de selecionar o exame pretendido!", site.Html);
+                Assert.Equal(0L, Pendente(901));
+            }
+            finally { Limpar(); }
+        }
+
+        [Fact]
         public void A_criminal_record_older_than_three_months_is_refused()
         {
             SiteClient site = SiteClient.NewSession("ide=901&idu=901&ctrl=" + Ecra);

@@ -31,7 +31,7 @@ namespace Tests
             site.Post(new Dictionary<string, string> { { "txtObservacoes", "Primeira carta." } }, "btnFinalizar", null);
             Assert.Contains("Requerimento Gravado com Sucesso", site.Html);
 
-            long id = Convert.ToInt64(Database.Scalar("SELECT MAX(IDRequerimento) FROM Requerimentos WHERE IDEntidade = 102"));
+            long id = Convert.ToInt64(Database.Scalar("SELECT MAX(IDRequerimento) FROM Requerimentos WHERE IDEntidade = 102 AND Observacoes = 'Primeira carta.'"));
             Assert.Equal(3L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM RequerimentoDocumentos WHERE IDRequerimento = @p0", id)));
             Assert.Equal("segunda versão", Encoding.UTF8.GetString((byte[])Database.Scalar(
                 "SELECT Ficheiro FROM RequerimentoDocumentos WHERE IDRequerimento = @p0 AND IDTipoDocumento = 1", id)));
@@ -58,11 +58,24 @@ namespace Tests
         }
 
         [Fact]
-        public void A_document_issued_in_the_future_is_refused()
+        public void A_document_issued_in_the_future_or_a_certificate_older_than_three_months_is_refused()
         {
             SiteClient site = NovoRequerimento(102, "1");
-            Anexar(site, "Atestado médico", DateTime.Today.AddDays(1), "atestado");
+            Anexar(site, "Certificado de aprovação em exame", DateTime.Today.AddDays(1), "certificado");
             Assert.Contains("Inserir data válida e depois o Documento", site.Html);
+            site = NovoRequerimento(102, "1");
+            Anexar(site, "Atestado médico", new DateTime(2023, 5, 10), "atestado");
+            Assert.Contains("Inserir data válida e depois o Documento", site.Html);
+            Anexar(site, "Certificado de aprovação em exame", new DateTime(2023, 5, 10), "certificado");
+            Assert.DoesNotContain(Id(site, "Certificado de aprovação em exame", "fileUpload") + "\"", site.Html);
+        }
+
+        [Fact]
+        public void The_issue_date_field_shows_only_for_documents_that_ask_one()
+        {
+            SiteClient site = NovoRequerimento(102, "1");
+            Assert.DoesNotContain(Id(site, "Documento de identificação", "txtDataEmissao") + "\"", site.Html);
+            Assert.Contains(Id(site, "Atestado médico", "txtDataEmissao") + "\"", site.Html);
         }
 
         [Fact]

@@ -11,9 +11,16 @@ public static class Validacoes
         return numero >= 100000000 && numero <= 999999999 && VELRIVEXUtils.Utilidades.ValidarDocumento((int)numero);
     }
 
-    /// <summary>Um documento do requerimento não pode ter sido emitido depois de hoje.</summary>
+    /// <summary>
+    /// Um documento do requerimento não pode ter sido emitido depois de hoje; o atestado médico (tipo 2)
+    /// e o registo criminal (tipo 3) seguem a sua regra dos três meses.
+    /// </summary>
     public static bool ValidaDataEmissaoDocumentoRequerimento(DateTime data, string idTipoDoc)
     {
+        if (idTipoDoc == "2")
+            return ValidaDataEmissaoAtestadoMedico(data);
+        if (idTipoDoc == "3")
+            return ValidaDataEmissaoRegistoCriminal(data);
         return data.Date <= DateTime.Today;
     }
 

@@ -644,7 +644,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
 
         CheckBox cb = sender as CheckBox;
 
-        // Unchecking brings back the upload controls and clears the date. The box stays hidden and
+        // Unchecking brings back the upload controls (the date where the row asks one) and clears the date. The box stays hidden and
         // unchecked, so the required-document check fails until a new upload.
         if (!cb.Checked)
         {
@@ -655,11 +655,12 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
             HtmlInputText txtDatadoDoc = (HtmlInputText)ri.FindControl("txtDataEmissao");
             HtmlImage imgCalender = (HtmlImage)ri.FindControl("imgCalendar");
 
-            lblDatatype.Visible = true;
+            bool pedeData = Convert.ToBoolean(((Label)ri.FindControl("lblDatahidden")).Text);
+            lblDatatype.Visible = pedeData;
             fu.Visible = true;
-            txtDatadoDoc.Visible = true;
+            txtDatadoDoc.Visible = pedeData;
             txtDatadoDoc.Value = string.Empty;
-            imgCalender.Visible = true;
+            imgCalender.Visible = pedeData;
             cb.Visible = false;
         }
     }

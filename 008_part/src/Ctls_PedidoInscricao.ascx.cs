@@ -296,6 +296,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         try
         {
             GridViewExames.PageIndex = e.NewPageIndex;
+            GridViewExames.SelectedIndex = -1;
             GridViewExames.DataSource = (DataTable)Session["ListaExames"];
             GridViewExames.DataBind();
         }

@@ -85,9 +85,9 @@
                                 <asp:Label ID="FileName" runat="server" Text='<%# Eval("Nome") %>'></asp:Label>
                             </td>
                             <td>
-                                <asp:Label ID="lblTitleData" runat="server" Text="Data de emissão"></asp:Label>
-                                <input type="text" id="txtDataEmissao" runat="server" />
-                                <img id="imgCalendar" runat="server" alt="" />
+                                <asp:Label ID="lblTitleData" runat="server" Text="Data de emissão" Visible='<%# Eval("PedeData") %>'></asp:Label>
+                                <input type="text" id="txtDataEmissao" runat="server" visible='<%# Eval("PedeData") %>' />
+                                <img id="imgCalendar" runat="server" alt="" visible='<%# Eval("PedeData") %>' />
                                 <asp:FileUpload ID="fileUpload" runat="server" />
                                 <asp:Button ID="btnHidenFU" runat="server" Text="Anexar" OnClick="btnHidenFU_click" />
                                 <asp:CheckBox ID="ckfileUpload" runat="server" Visible="false" AutoPostBack="true" OnCheckedChanged="ckfileUpload_OnCheckedChanged" />
@@ -108,9 +108,9 @@
                                 <asp:Label ID="FileName" runat="server" Text='<%# Eval("Nome") %>'></asp:Label>
                             </td>
                             <td>
-                                <asp:Label ID="lblTitleData" runat="server" Text="Data de emissão"></asp:Label>
-                                <input type="text" id="txtDataEmissao" runat="server" />
-                                <img id="imgCalendar" runat="server" alt="" />
+                                <asp:Label ID="lblTitleData" runat="server" Text="Data de emissão" Visible='<%# Eval("PedeData") %>'></asp:Label>
+                                <input type="text" id="txtDataEmissao" runat="server" visible='<%# Eval("PedeData") %>' />
+                                <img id="imgCalendar" runat="server" alt="" visible='<%# Eval("PedeData") %>' />
                                 <asp:FileUpload ID="fileUpload" runat="server" />
                                 <asp:Button ID="btnHidenFU" runat="server" Text="Anexar" OnClick="btnHidenFU_click" />
                                 <asp:CheckBox ID="ckfileUpload" runat="server" Visible="false" AutoPostBack="true" OnCheckedChanged="ckfileUpload_OnCheckedChanged" />
