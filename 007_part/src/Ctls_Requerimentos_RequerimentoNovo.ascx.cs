@@ -644,8 +644,9 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
 
         CheckBox cb = sender as CheckBox;
 
-        // Unchecking brings back the upload controls (the date where the row asks one) and clears the date. The box stays hidden and
-        // unchecked, so the required-document check fails until a new upload.
+        // Unchecking brings back the upload controls (the date only where the row asks one) and
+        // clears the date. The box stays hidden and unchecked, so the required-document check fails
+        // until a new upload.
         if (!cb.Checked)
         {
             RepeaterItem ri = (RepeaterItem)cb.NamingContainer;
