@@ -6,6 +6,9 @@ using System.Runtime.Serialization;
 using System.Web;
 using System.Web.SessionState;
 
+// The test classes share one database: run them one after another, so their writes never deadlock.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>

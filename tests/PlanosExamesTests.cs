@@ -139,11 +139,8 @@ namespace Tests
         /// <summary>A paid enrolment of the entity in the session (as the enrolment screen leaves it); returns its item id.</summary>
         private static long Inscreve(int plano, int entidade)
         {
-            string marca = Guid.NewGuid().ToString("N");
-            Database.Scalar("INSERT INTO Inscricoes (IDEntidadeUtente, Ano, IDEpoca, SabeLer, IDDistrito, IDStatus, Observacoes) VALUES (@p0, @p1, 1, 1, 6, 2, @p2)", entidade, Ano, marca);
-            Database.Scalar("INSERT INTO InscricoesItems (IDInscricao, IDPlanoExame, IDProduto, Valor, IDStatus) " +
-                "SELECT IDInscricao, @p1, 1, 40, 1 FROM Inscricoes WHERE Observacoes = @p0", marca, plano);
-            return Convert.ToInt64(Database.Scalar("SELECT MAX(IDInscricaoExames) FROM InscricoesItems WHERE IDPlanoExame = @p0", plano));
+            return Convert.ToInt64(Database.Scalar("INSERT INTO Inscricoes (IDEntidadeUtente, Ano, IDEpoca, SabeLer, IDDistrito, IDStatus) VALUES (@p0, @p1, 1, 1, 6, 2); " +
+                "INSERT INTO InscricoesItems (IDInscricao, IDPlanoExame, IDProduto, Valor, IDStatus) VALUES (LAST_INSERT_ID(), @p2, 1, 40, 1); SELECT LAST_INSERT_ID()", entidade, Ano, plano));
         }
 
         private static string[] Nomes(DataTable t)
