@@ -298,10 +298,9 @@ public class Infraccoes1
         }
         catch (Exception)
         {
-            // Any exception, including a failed Open, ends up here as an empty DataTable with no
-            // columns. An empty result from this method can therefore mean either a failed save or
-            // a save that returned no rows.
-            return new DataTable();
+            // Any exception, including a failed Open, is passed on to the caller, so an empty
+            // result from this method means a save that returned no rows.
+            throw;
         }
         finally
         {
@@ -423,7 +422,7 @@ public class Infraccoes1
     }
     /// <summary>
     /// Sends the same parameter names as SAVE_CrimeCaca_ProcessosDecisoes but to a different
-    /// procedure. Errors propagate here instead of becoming an empty table.
+    /// procedure. Errors propagate to the caller.
     /// </summary>
     public static void PCrime_GravaDadosSuspensao(long idprocesso, int idDecisao, DateTime dtDecisao, DateTime dtInicioSuspensao, DateTime dtFimSuspensao, bool inibidoCacar, string observacoes)
     {
