@@ -163,7 +163,7 @@ public class Utils
 
     public static void LogError(Exception ex, HttpContext context)
     {
-        Data mData = (Data)HttpContext.Current.Session["myData"];
+        Data mData = HttpContext.Current.Session != null ? (Data)HttpContext.Current.Session["myData"] : null;
 
         try
         {
