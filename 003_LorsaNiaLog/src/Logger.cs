@@ -62,12 +62,12 @@ namespace LorsaNia.Log
 				cmd.Parameters.Add("@IDEmpresa", System.Data.SqlDbType.Int).Value = user.IDEmpresa;
 				cmd.Parameters.Add("@IDFilial", System.Data.SqlDbType.Int).Value = user.IDFilial;
 				cmd.Parameters.Add("@IDAccount", System.Data.SqlDbType.Int).Value = user.IDUser;
-				cmd.Parameters.Add("@LoginWindows", System.Data.SqlDbType.NVarChar).Value = WindowsLogin;
-				cmd.Parameters.Add("@MachineName", System.Data.SqlDbType.NVarChar).Value = MachineName;
-				cmd.Parameters.Add("@OSVersion", System.Data.SqlDbType.NVarChar).Value = osVersion;
-				cmd.Parameters.Add("@Browser", System.Data.SqlDbType.NVarChar).Value = browser;
-				cmd.Parameters.Add("@IP", System.Data.SqlDbType.NVarChar).Value = ip;
-				cmd.Parameters.Add("@Observacoes", System.Data.SqlDbType.NText).Value = observacoes;
+				cmd.Parameters.Add("@LoginWindows", System.Data.SqlDbType.NVarChar).Value = (object)WindowsLogin ?? DBNull.Value;
+				cmd.Parameters.Add("@MachineName", System.Data.SqlDbType.NVarChar).Value = (object)MachineName ?? DBNull.Value;
+				cmd.Parameters.Add("@OSVersion", System.Data.SqlDbType.NVarChar).Value = (object)osVersion ?? DBNull.Value;
+				cmd.Parameters.Add("@Browser", System.Data.SqlDbType.NVarChar).Value = (object)browser ?? DBNull.Value;
+				cmd.Parameters.Add("@IP", System.Data.SqlDbType.NVarChar).Value = (object)ip ?? DBNull.Value;
+				cmd.Parameters.Add("@Observacoes", System.Data.SqlDbType.NText).Value = (object)observacoes ?? DBNull.Value;
 				cmd.Parameters.Add("@CodLogType", System.Data.SqlDbType.NVarChar).Value = "LOG";
 
 				data.ExecuteCommand(cmd);
@@ -134,7 +134,7 @@ namespace LorsaNia.Log
 				
 				SqlCommand cmd = new SqlCommand(sql);
 
-				cmd.Parameters.Add("@Observacoes", System.Data.SqlDbType.NVarChar).Value = observacoes;
+				cmd.Parameters.Add("@Observacoes", System.Data.SqlDbType.NVarChar).Value = (object)observacoes ?? DBNull.Value;
 				cmd.Parameters.Add("@IDLog", System.Data.SqlDbType.BigInt).Value = idLog;
 
 				data.ExecuteCommand(cmd);
