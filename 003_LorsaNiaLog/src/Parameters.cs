@@ -81,11 +81,13 @@ namespace LorsaNia.Log
 				}
 
 				if (objData.GetValue(strSQL) != null) { 
-					// The update matches on CodParameter alone, so it changes every row with that
-					// code, whatever its IDApplication.
+					// The update matches on CodParameter and, unless IDApplication is "NA", on
+					// IDApplication too.
 					strSQL = "UPDATE AdminParameter SET " + 
 						"ParameterValue = '" + Quote(ParameterValue) + "'" + 
 						"WHERE CodParameter = '" + Quote(CodParameter) +"'";
+					if (IDApplication != "NA")
+						strSQL = strSQL + " AND IDApplication = " + int.Parse(IDApplication);
 					objData.ExecuteCommand(strSQL);					
 				}
 				else
