@@ -457,7 +457,8 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
 
         DataTable table = EntidadesActualizacaoFactory.ValidarCodigoPostal(this.txtCodigoPostal.Text);
-        if (table.Rows.Count <= 0 && cbPais.SelectedValue == Defaults.get(ValoresDefault.PortugalID))
+        bool isPortugal = ckPais.Checked ? cbPais.SelectedValue == Defaults.get(ValoresDefault.PortugalID) : lblPais.Text.Trim().ToLower() == "portugal";
+        if (table.Rows.Count <= 0 && isPortugal)
             return "Código Postal não encontrado!";
 
         if (txtNIF.Text != "")
@@ -500,7 +501,8 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
 
     private string ValidaContribuinte()
     {
-        if (lblPais.Text.Trim().ToUpper() == "PORTUGAL" && !Validacoes.validaNumeroContribuinte(Convert.ToInt64(txtNIF.Text.Trim())))
+        long nif;
+        if (lblPais.Text.Trim().ToUpper() == "PORTUGAL" && (!long.TryParse(txtNIF.Text.Trim(), out nif) || !Validacoes.validaNumeroContribuinte(nif)))
         {
             return "Número contribuinte errado";
         }
@@ -530,8 +532,16 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
 
         DataTable table = EntidadesActualizacaoFactory.ValidarCodigoPostal(this.txtCodigoPostal.Text);
-        if (table.Rows.Count <= 0 && cbPais.SelectedValue == Defaults.get(ValoresDefault.PortugalID))
+        bool isPortugal = ckPais.Checked ? cbPais.SelectedValue == Defaults.get(ValoresDefault.PortugalID) : lblPais.Text.Trim().ToLower() == "portugal";
+        if (table.Rows.Count <= 0 && isPortugal)
             return "Código Postal não encontrado!";
+
+        if (ckNIF.Checked && txtNIF.Text != "")
+        {
+            string validaContribuinte = ValidaContribuinte();
+            if (validaContribuinte != null)
+                return validaContribuinte;
+        }
         
 
         if (Session["IdRequerimento"] == null)
