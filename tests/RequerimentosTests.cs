@@ -66,6 +66,9 @@ namespace Tests
             site = NovoRequerimento(102, "1");
             Anexar(site, "Atestado médico", new DateTime(2023, 5, 10), "atestado");
             Assert.Contains("Inserir data válida e depois o Documento", site.Html);
+            site.Post(new Dictionary<string, string> { { Id(site, "Atestado médico", "txtDataEmissao"), "31-31-2026" } },
+                      Id(site, "Atestado médico", "btnHidenFU"), null, Id(site, "Atestado médico", "fileUpload"));
+            Assert.Contains("Inserir data válida e depois o Documento", site.Html);
             Anexar(site, "Certificado de aprovação em exame", new DateTime(2023, 5, 10), "certificado");
             Assert.DoesNotContain(Id(site, "Certificado de aprovação em exame", "fileUpload") + "\"", site.Html);
         }
@@ -76,6 +79,18 @@ namespace Tests
             SiteClient site = NovoRequerimento(102, "1");
             Assert.DoesNotContain(Id(site, "Documento de identificação", "txtDataEmissao") + "\"", site.Html);
             Assert.Contains(Id(site, "Atestado médico", "txtDataEmissao") + "\"", site.Html);
+        }
+
+        [Fact]
+        public void Changing_the_reason_drops_the_sub_reason_chosen_before()
+        {
+            SiteClient site = NovoRequerimento(101, "2");
+            site.Post(new Dictionary<string, string> { { "rbMotivo2Via", "Extravio" } }, "rbMotivo2Via", "");
+            Assert.Contains("7,50 €", site.Html);
+            site.Post(new Dictionary<string, string> { { "cbMotivoRequerimento", "3" } }, "cbMotivoRequerimento", "");
+            site.Post(new Dictionary<string, string> { { "rbMotivoRenovacao", "N" } }, "rbMotivoRenovacao", "");
+            Assert.Contains("25,00 €", site.Html);
+            Assert.DoesNotContain("7,50 €", site.Html);
         }
 
         [Fact]

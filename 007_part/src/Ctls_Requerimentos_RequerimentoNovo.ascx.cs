@@ -64,12 +64,13 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         if (!IsPostBack)
         {
             // State from an earlier request is cleared before loading, so stale fees, files or ids
-            // are not carried over.
+            // are not carried over. The entity id set by another page is read first.
+            object idEntidadeSessao = Session["IDEntidade"];
             ClearVariavelSession();
 
-            if (Session["IDEntidade"] != null)
+            if (idEntidadeSessao != null)
             {
-                LoadVariavelSession(Convert.ToInt64(Session["IDEntidade"]));            
+                LoadVariavelSession(Convert.ToInt64(idEntidadeSessao));            
             }
             else
             {
@@ -461,9 +462,11 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         trEditarDadosEntidade_InfoPagamento.Visible = false;
 
         rbMotivo2Via.Visible = false;
+        rbMotivo2Via.SelectedIndex = -1;
 
         lblMotivoRenovacao.Visible = false;
         rbMotivoRenovacao.Visible = false;
+        rbMotivoRenovacao.SelectedIndex = -1;
     }
 
     /// <summary>
@@ -576,9 +579,10 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
             }
             else
             {
-                // Convert.ToDateTime parses with the current culture and throws FormatException on
-                // text that is not a date.
-                if (!Validacoes.ValidaDataEmissaoDocumentoRequerimento(Convert.ToDateTime(txtDatadoDoc.Value), lblIDdoc.Text))
+                // DateTime.TryParse parses with the current culture; text that is not a date is
+                // rejected like an invalid date.
+                DateTime dataDoc;
+                if (!DateTime.TryParse(txtDatadoDoc.Value, out dataDoc) || !Validacoes.ValidaDataEmissaoDocumentoRequerimento(dataDoc, lblIDdoc.Text))
                 {
                     Message.ShowMessageGeral("Inserir data válida e depois o Documento ", -1);
                     return;
