@@ -27,7 +27,7 @@ public class Ctls_EditarDadosUtilizador : System.Web.UI.UserControl
 
             dt = Admin.GetUsers(idUser);
 
-            if (dt.Rows.Count > 0)
+            if (!IsPostBack && dt.Rows.Count > 0)
             {
                 txtLogin.Text = dt.Rows[0]["Account"].ToString();
                 txtNome.Text = dt.Rows[0]["description"].ToString();
