@@ -9,13 +9,16 @@ public class Ctls_Help : System.Web.UI.UserControl
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        string strTipo = Request.QueryString["Tipo"].ToString();
+        string strTipo = Request.QueryString["Tipo"] ?? "";
 
         if (strTipo != "")
         {
             DataTable dtHelper = InscricoesFactory.EX_GetHelperContext(strTipo, null);
-            string strHelperTxt = dtHelper.Rows[0]["HelperHTML"].ToString();
-            IDdivHelp.InnerHtml = strHelperTxt;
+            if (dtHelper.Rows.Count > 0)
+            {
+                string strHelperTxt = dtHelper.Rows[0]["HelperHTML"].ToString();
+                IDdivHelp.InnerHtml = strHelperTxt;
+            }
         }
 
     }
