@@ -332,6 +332,8 @@ namespace LorsaNia.Data
                 comando.Connection = objConnection;
 
                 comando.CommandType = CommandType.Text;
+				if (blnInTransaction && blnConnected)
+					comando.Transaction = objTransaction;
 				// Kept in objDataReader so CloseDataReader can close it. Opening another reader
 				// replaces the reference without closing the previous one.
 				objDataReader = comando.ExecuteReader();
@@ -350,6 +352,8 @@ namespace LorsaNia.Data
 			Command.Connection = objConnection;
 			//Define o Timeout se for preciso
 			SetCommandTimeout(ref Command);
+			if (blnInTransaction && blnConnected)
+				Command.Transaction = objTransaction;
 			// The caller's command is changed in place: its connection is replaced and its timeout
 			// may be changed. Only the last reader is tracked.
 			objDataReader = Command.ExecuteReader();
