@@ -461,6 +461,7 @@ namespace LorsaNia.Data
 				objCommand.CommandText = SqlString;
 				objCommand.Connection = objConnection;
 				objCommand.CommandType = CommandType.Text;
+				if (blnInTransaction && blnConnected) objCommand.Transaction = objTransaction;
 				// The reader is kept in objDataReader so CloseDataReader can close it later.
 				objDataReader = objCommand.ExecuteReader();
 				return objDataReader;
@@ -475,6 +476,7 @@ namespace LorsaNia.Data
 			// The caller's command is rebound to this object's connection, replacing any
 			// connection it carried.
 			Command.Connection = objConnection;
+			if (blnInTransaction && blnConnected) Command.Transaction = objTransaction;
 			objDataReader = Command.ExecuteReader();
 			return objDataReader;
 		}
