@@ -259,6 +259,7 @@ namespace LorsaNia.Data
 				objCommand.CommandType = CommandType.Text;
 				// The statement must return XML, such as a FOR XML query, and the XmlReader keeps
 				// the connection busy until it is closed.
+				if (blnInTransaction && blnConnected) objCommand.Transaction = objTransaction;
 				objXMLReader = objCommand.ExecuteXmlReader();
 				return objXMLReader;
 			}
@@ -405,6 +406,7 @@ namespace LorsaNia.Data
 				// The reader is kept so CloseDataReader can close it. Unless the connection string
 				// enables MARS, SqlClient allows one open reader per connection, so other commands
 				// must wait until it is closed.
+				if (blnInTransaction && blnConnected) objCommand.Transaction = objTransaction;
 				objDataReader = objCommand.ExecuteReader();
 				return objDataReader;
 			}
@@ -419,6 +421,7 @@ namespace LorsaNia.Data
 			// The timeout is applied after binding and before execution. It reads CommandType and
 			// CommandText, which the caller must set beforehand.
 			SetCommandTimeout(ref Command);
+			if (blnInTransaction && blnConnected) Command.Transaction = objTransaction;
 			objDataReader = Command.ExecuteReader();
 			return objDataReader;
 		}
@@ -430,6 +433,7 @@ namespace LorsaNia.Data
 		{
 			Command.Connection = objConnection;
 			SetCommandTimeout(ref Command);
+			if (blnInTransaction && blnConnected) Command.Transaction = objTransaction;
 			objXMLReader = Command.ExecuteXmlReader();
 			return objXMLReader;
 		}
