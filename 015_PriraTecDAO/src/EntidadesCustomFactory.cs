@@ -203,10 +203,10 @@ namespace PriraTec.DAO
 
                 
 
-                cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Time, "@DtNascimento", DtNascimento.ToShortDateString()));
-                cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Time, "@DtEmissaoDI", DtEmissaoDI.ToShortDateString()));
+                cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.DateTime, "@DtNascimento", DtNascimento));
+                cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.DateTime, "@DtEmissaoDI", DtEmissaoDI));
                 cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@LocalEmissaoDI", LocalEmissaoDI));
-                cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Time, "@DtValidadeDI", DtValidadeDI.ToShortDateString()));
+                cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.DateTime, "@DtValidadeDI", DtValidadeDI));
                 cmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IDPaisNacionalidade", IDPaisNacionalidade));
 
 
