@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 
 public partial class Ctls_BarraMenu : System.Web.UI.UserControl
 {
-    public static ButtonMenu[] bm;
+    public ButtonMenu[] bm;
   
     protected void Page_Load(object sender, EventArgs e)
     {
