@@ -7,6 +7,8 @@ public partial class Ctls_Requerimentos_Observacoes : System.Web.UI.UserControl
 {
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (IsPostBack)
+            return;
         long id = 0;
         if (Request.QueryString["id"] != null)
             id = Convert.ToInt64(Request.QueryString["id"]);
