@@ -499,11 +499,10 @@ namespace VELRIVEXUtils
 
         public static void SetControlTitles(System.Web.UI.Control ctrl)
         {
-            // SetTitles is invoked on a new instance of the control's type, not on ctrl itself.
-            // The type needs a public parameterless constructor and a public parameterless
+            // SetTitles is invoked on ctrl itself. The type needs a public parameterless
             // SetTitles, or this throws.
             System.Reflection.MethodInfo metodo = ctrl.GetType().GetMethod("SetTitles");
-            metodo.Invoke(Activator.CreateInstance(ctrl.GetType()), null);
+            metodo.Invoke(ctrl, null);
         }
 
         /// <summary>
