@@ -40,6 +40,8 @@ namespace Tests
             SiteClient site = SiteClient.NewSession();
             site.Get("Registo.aspx?ctrl=~/Ctls/NaoExiste.ascx");
             Assert.Contains("Em Construção", site.Html);
+            site.Get("Registo.aspx?ctrl=~/Ctls/EditarDadosUtilizador.ascx");
+            Assert.DoesNotContain("txtNome", site.Html);
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Web;
+using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -20,7 +22,7 @@ public partial class Registo : Page
         try
         {
             string usrCtrl = Request.QueryString["ctrl"];
-            if (usrCtrl != null)
+            if (usrCtrl != null && UrlAuthorizationModule.CheckUrlAccessForPrincipal(VirtualPathUtility.ToAbsolute(VirtualPathUtility.Combine(AppRelativeTemplateSourceDirectory, usrCtrl)), User, Request.HttpMethod))
             {
                 ViewState.Clear();
                 Control ctrl = LoadControl(usrCtrl);
