@@ -666,8 +666,7 @@ public class Utils
         MethodInfo met;
 
         met = ctrl.GetType().GetMethod("SetTitles");
-        // SetTitles is invoked with no arguments on a new instance, not on ctrl.
-        met.Invoke(System.Activator.CreateInstance(ctrl.GetType()), null);
+        met.Invoke(ctrl, null);
     }
 
     public static void Exportar(string FileName, ReportDocument rep)
