@@ -165,6 +165,8 @@ namespace Tests
             site.Post(new Dictionary<string, string> { { "txtDataEmissaoRC", DateTime.Today.AddMonths(-4).ToString("yyyy-MM-dd") } }, "btnAnexarRC", null, "FileRegistoCriminal");
             Assert.Contains("Data do Registo Criminal Invalida!", site.Html);
             Assert.Contains("FileRegistoCriminal", site.Html);
+            site.Post(new Dictionary<string, string> { { "txtDataEmissaoRC", "31-31-2026" } }, "btnAnexarRC", null, "FileRegistoCriminal");
+            Assert.Contains("Data do Registo Criminal Invalida!", site.Html);
         }
 
         [Fact]

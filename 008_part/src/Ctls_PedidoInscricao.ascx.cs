@@ -390,7 +390,8 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         }
         // The date must be entered and valid for the chosen document type before the file is
         // accepted. An invalid date is cleared so it must be typed again.
-        if(!Validacoes.ValidaDataValidadeDocumentoIdentificacao(Convert.ToDateTime(txtDataValidadeCC.Value),Convert.ToInt32(cbDocumentosDocIdentificacao.SelectedValue)))
+        DateTime data;
+        if(!DateTime.TryParse(txtDataValidadeCC.Value, out data) || !Validacoes.ValidaDataValidadeDocumentoIdentificacao(data,Convert.ToInt32(cbDocumentosDocIdentificacao.SelectedValue)))
         {
             Message.ShowMessageGeral("Data do Documento de identificação Invalida!", -1);
             txtDataValidadeCC.Value = "";
@@ -439,7 +440,8 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
             return;
         }
         // Same order as the identity document: date first, then file. An invalid date is cleared.
-        if(!Validacoes.ValidaDataEmissaoRegistoCriminal(Convert.ToDateTime(txtDataEmissaoRC.Value)))
+        DateTime data;
+        if(!DateTime.TryParse(txtDataEmissaoRC.Value, out data) || !Validacoes.ValidaDataEmissaoRegistoCriminal(data))
         {
             Message.ShowMessageGeral("Data do Registo Criminal Invalida!", -1);
             txtDataEmissaoRC.Value = "";
@@ -480,7 +482,8 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
             return;
         }
         // Same order as the identity document: date first, then file. An invalid date is cleared.
-        if(!Validacoes.ValidaDataEmissaoAtestadoMedico(Convert.ToDateTime(txtDataEmissaoAM.Value)))
+        DateTime data;
+        if(!DateTime.TryParse(txtDataEmissaoAM.Value, out data) || !Validacoes.ValidaDataEmissaoAtestadoMedico(data))
         {
             Message.ShowMessageGeral("Data do Atestado Médico Invalida!", -1);
             txtDataEmissaoAM.Value = "";
