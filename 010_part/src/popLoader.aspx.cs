@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Web.Security;
 using System.Web.UI;
 using System.Web.SessionState;
 
@@ -11,7 +12,9 @@ public class Ctls_PopupLoader : System.Web.UI.Page, IRequiresSessionState
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        divLoad.Controls.Add(LoadControl(Request.QueryString["ctrl"]));
+        string usrCtrl = Request.QueryString["ctrl"];
+        if (UrlAuthorizationModule.CheckUrlAccessForPrincipal(VirtualPathUtility.ToAbsolute(VirtualPathUtility.Combine(AppRelativeTemplateSourceDirectory, usrCtrl)), User, Request.HttpMethod))
+            divLoad.Controls.Add(LoadControl(usrCtrl));
     }
 
 }
