@@ -5,7 +5,7 @@ USE inscricoes;
 SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
 -- ---------------------------------------------------------------------------------------------
--- Segurança LorsaNia (SQL de 003, 004 e 006)
+-- Segurança LorsaNia (SQL de LorsaNia.Log, LorsaNia.Administration.Library e LorsaNia.User)
 -- ---------------------------------------------------------------------------------------------
 
 CREATE TABLE IF NOT EXISTS AdminEmpresa (

@@ -115,13 +115,13 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("024")]
-        [InlineData("002")]
+        [InlineData("VELRIVEXUtils")]
+        [InlineData("WFlow")]
         public void Report_is_exported_to_a_PDF_that_names_its_values(string biblioteca)
         {
             SiteClient site = Controlos();
-            if (biblioteca == "002")
-                site.Get(Pagina + "?utils=002");
+            if (biblioteca == "WFlow")
+                site.Get(Pagina + "?utils=WFlow");
             site.Post(new Dictionary<string, string> { { "txtParametro", "Infraccao 36" } }, "btnRelatorio");
             Match pdf = Regex.Match(site.Html, "window.open\\('(Upload/Reports/Infractores\\d+\\.pdf)'");
             Assert.True(pdf.Success, site.Html);

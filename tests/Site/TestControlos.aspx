@@ -3,8 +3,8 @@
 <%@ Register Assembly="CustomComponents" Namespace="CustomComponents" TagPrefix="cc" %>
 <script runat="server">
     // Test-only page, copied into the site by tests/ReferenciaTests.cs (never shipped): the custom
-    // controls of 020 on one form (a district combo with its municipality combo, months, a list box,
-    // a form builder) and a report exported to PDF by 024's Utilidades and 002's Utils.
+    // controls of CustomComponents on one form (a district combo with its municipality combo, months, a list box,
+    // a form builder) and a report exported to PDF by VELRIVEXUtils' Utilidades and WFlow's Utils.
     protected void Page_Load(object sender, EventArgs e)
     {
         VELRIVEXUtils.UtilsDB.GetConnection();
@@ -20,7 +20,7 @@
     {
         VELRIVEXReports.rptListaInfractoresPorInfraccao rep = new VELRIVEXReports.rptListaInfractoresPorInfraccao();
         rep.SetParameterValue(0, txtParametro.Text);
-        if (Request["utils"] == "002")
+        if (Request["utils"] == "WFlow")
             Utils.WebReportResponse(this, "Infractores", rep);
         else
             VELRIVEXUtils.Utilidades.WebReportResponse(this, "Infractores", rep);
