@@ -1,167 +1,225 @@
-using System;
 using System.Collections.Generic;
-using System.Xml;
-
+using System.Data;
+using System.Data.SqlClient;
+using System.Web;
+using VELRIVEXUtils;
 
 /// <summary>
-/// Builds the menu bar from App_Data/BarraMenu.xml. The current user comes from Session["User"].
+/// Every method opens the connection kept in Session["conn"] and closes it in finally, so that
+/// shared connection is closed again even when the call throws.
 /// </summary>
-public class BarraMenu
+public class Aplicacao
 {
-    public ButtonMenu[] Menus;
-    public List<int> UserPermissions;
-    public BarraMenu() {}
-
-    public void LoadUserPermissions()
+    /// Obtem o menu da app pelas areas principais, pelos grupos, e pelos itens
+    /// <summary>
+    /// Obtem os menus de navegacao toda da aplicacao
+    /// </summary>
+    /// <returns></returns>
+    public static DataTable APP_GetTodaNavegacao()
     {
-        // Session["User"] must hold a LorsaNia.User.User. If it is absent, reading IDUser throws
-        // NullReferenceException.
-        UserPermissions = Aplicacao.APP_GetUserNavigation(((LorsaNia.User.User)System.Web.HttpContext.Current.Session["User"]).IDUser);
+        // No @TipoMenu is sent here, unlike the level methods below that call the same procedure.
+        try
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "APP_GetNavegacao");
+            cmd.CommandType = CommandType.StoredProcedure;
+            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+        }
+        finally
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
+        }
     }
 
-    public void LoadBarraMenu()
+    /// <summary>
+    /// Obtem a mesma lista de acessos de menu que aparece no predados
+    /// </summary>
+    /// <returns></returns>
+    public static DataTable APP_GetAcessosNavegacao()
     {
-        // Menus acts as a cache: once filled, later calls return without rereading the file. Set
-        // Menus to null to force a reload.
-        if (Menus != null)
+        try
         {
-            return;
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "APP_GetNavegacaoPermissoes");
+            cmd.CommandType = CommandType.StoredProcedure;
+            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
         }
-
-        // Permissions are only fetched when unset, so a list assigned beforehand is kept.
-        if (UserPermissions == null)
+        finally
         {
-            LoadUserPermissions();
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
         }
+    }
 
-
-        XmlDocument xml = new XmlDocument();
-        // A null resolver stops the loader from fetching external DTDs or entities.
-        xml.XmlResolver = null;
-        // A "./" path is mapped from the current request's folder, so the page's location decides
-        // which file is read.
-        xml.Load(System.Web.HttpContext.Current.Server.MapPath("./App_Data/BarraMenu.xml"));
-
-        XmlNodeList nodes = xml.SelectNodes("/root/menus/menu");
-        int count = nodes.Count;
-
-        Menus = new ButtonMenu[count];
-        
-        for (int i = 0; i < count; i++)
+    /// <summary>
+    /// Obtem os menus de navegacao da aplicacao pelo nivel maior, areas principais
+    /// </summary>
+    /// <returns></returns>
+    public static DataTable APP_GetAreasPrincipais()
+    {
+        try
         {
-            XmlNode node = nodes[i];
-
-            Menus[i] = new ButtonMenu();
-            // Fields are read by position: the first attribute, then child nodes 0 to 3. A comment
-            // node inside a menu shifts them. A non-numeric Perms value throws FormatException.
-            Menus[i].Nome = node.Attributes[0].InnerText;
-            Menus[i].Alt = node.ChildNodes[0].InnerText;
-            Menus[i].Nome_SubMenu = node.ChildNodes[1].InnerText;
-            Menus[i].Perms = Convert.ToInt32(node.ChildNodes[2].InnerText);
-            
-            int UserVisible = Convert.ToInt32(node.ChildNodes[3].InnerText);
-            try
-            {
-                Menus[i].Visible = UserVisible == 1 && UserPermissions.Contains(Menus[i].Perms);
-            }
-            catch (Exception)
-            {
-                Menus[i].Visible = false;
-            }
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "APP_GetNavegacao");
+            cmd.CommandType = CommandType.StoredProcedure;
+            // TipoMenu 1 asks for the top level, the main areas, and needs no parent.
+            cmd.Parameters.Add("@TipoMenu", SqlDbType.Int).Value = 1;
+            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+        }
+        finally
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
         }
     }
 
 
     /// <summary>
-    /// Returns a fresh array on every call and never touches any instance cache.
+    /// Obtem os menus de navegacao da aplicacao pelo segundo nivel, grupos de menus
     /// </summary>
-    public static ButtonMenu[] LoadBarraMenuTodas()
+    /// <returns></returns>
+    public static DataTable APP_GetGruposPorAreaPrincipal(int id_area)
     {
-        ButtonMenu[] Menus = null;
-
-        XmlDocument xml = new XmlDocument();
-        xml.XmlResolver = null;
-        xml.Load(System.Web.HttpContext.Current.Server.MapPath("./App_Data/BarraMenu.xml"));
-
-        XmlNodeList nodes = xml.SelectNodes("/root/menus/menu");
-        int count = nodes.Count;
-
-        Menus = new ButtonMenu[count];
-
-        for (int i = 0; i < count; i++)
+        try
         {
-            XmlNode node = nodes[i];
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "APP_GetNavegacao");
+            cmd.CommandType = CommandType.StoredProcedure;
+            // TipoMenu 2 asks for the menu groups under the area given in @ParentID.
+            cmd.Parameters.Add("@TipoMenu", SqlDbType.Int).Value = 2;
+            cmd.Parameters.Add("@ParentID", SqlDbType.Int).Value = id_area;
+            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+        }
+        finally
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
+        }
+    }
 
-            Menus[i] = new ButtonMenu();
-            Menus[i].Nome = node.Attributes[0].InnerText;
-            Menus[i].Alt = node.ChildNodes[0].InnerText;
-            Menus[i].Nome_SubMenu = node.ChildNodes[1].InnerText;
-            Menus[i].Perms = Convert.ToInt32(node.ChildNodes[2].InnerText);
+    /// <summary>
+    /// Obtem os menus de navegacao da aplicacao pelo terceiro nivel, itens no menu
+    /// </summary>
+    /// <returns></returns>
+    public static DataTable APP_GetItemsPorGrupoMenu(int id_grupo_menu)
+    {
+        try
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "APP_GetNavegacao");
+            cmd.CommandType = CommandType.StoredProcedure;
+            // TipoMenu 3 asks for the menu items under the menu group given in @ParentID.
+            cmd.Parameters.Add("@TipoMenu", SqlDbType.Int).Value = 3;
+            cmd.Parameters.Add("@ParentID", SqlDbType.Int).Value = id_grupo_menu;
+            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+        }
+        finally
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
+        }
+    }
 
-            int UserVisible = Convert.ToInt32(node.ChildNodes[3].InnerText);
-            try
+    /// <summary>
+    /// Escreve as permissoes do grupo seleccionado
+    /// </summary>
+    /// <param name="perms"></param>
+    public static void APP_EscrevePermissoesGrupo(List<Permissoes> perms)
+    {
+        try
+        {
+            // The XML is built before the connection is opened, so it stays closed while the list
+            // is walked. For IDGrupo 5, Perms 12 and Acesso true, the result is
+            // "<ROOT><PS><G>5</G><P>12</P><A>1</A></PS></ROOT>". An empty list gives
+            // "<ROOT></ROOT>", and the procedure is still called with it.
+            string xml = string.Empty;
+            xml += "<ROOT>";
+            foreach (Permissoes p in perms)
             {
-                LorsaNia.User.User user = (LorsaNia.User.User)System.Web.HttpContext.Current.Session["User"];
-
-                // Only a flag of exactly 1 shows the menu. Any other number hides it.
-                if (UserVisible == 1)
-                {
-                    Menus[i].Visible = true;
-                }
+                xml += "<PS>";
+                xml += "<G>" + p.IDGrupo.ToString() + "</G>";
+                xml += "<P>" + p.Perms.ToString() + "</P>";
+                // Acesso is written as 1 or 0, never as true/false.
+                if (p.Acesso)
+                    xml += "<A>1</A>";
                 else
-                {
-                    Menus[i].Visible = false;
-                }
+                    xml += "<A>0</A>";
+                xml += "</PS>";
             }
-            catch (Exception)
+            xml += "</ROOT>";
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "ATD_EscrevePermissoesGrupo");
+            cmd.CommandType = CommandType.StoredProcedure;
+            // The whole batch goes in one parameter and one call, so every entry is saved by a
+            // single procedure execution.
+            cmd.Parameters.Add("@Xml", SqlDbType.NText).Value = xml;
+            cmd.ExecuteNonQuery();
+        }
+        finally
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
+        }
+    }
+
+
+    /// <summary>
+    /// Obtem as permissoes no menu para um dado grupo
+    /// </summary>
+    /// <param name="id_grupo"></param>
+    /// <returns></returns>
+    public static List<int> APP_GetGroupNavigation(int id_grupo)
+    {
+        try
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd =
+            (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "ATD_GetGroupNavigation");
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@IDGrupo", SqlDbType.Int).Value = id_grupo;
+            DataTable dt = (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            // A null or empty result gives an empty list, so callers never receive null.
+            if (dt == null || dt.Rows.Count == 0)
+                return new List<int>();
+            else
             {
-                Menus[i].Visible = false;
+                List<int> list = new List<int>(dt.Rows.Count);
+                foreach (DataRow row in dt.Rows)
+                    list.Add(System.Convert.ToInt32(row["P"]));
+                return list;
             }
         }
-
-        return Menus;
+        finally
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
+        }
     }
-}
 
-public class ButtonMenu
-{
-    private string _Nome;
-    private string _Alt;
-    private string _Nome_SubMenu;
-    private int _Perms;
-    private bool _Visible;
-
-
-    public ButtonMenu()
-    { }
-
-    public string Nome
+    /// <summary>
+    /// Obtem as permissoes na navegacao para o utilizador dado
+    /// </summary>
+    /// <param name="idaccount"></param>
+    /// <returns></returns>
+    internal static List<int> APP_GetUserNavigation(long idaccount)
     {
-        get { return _Nome; }
-        set { _Nome = value; }
+        try
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
+            SqlCommand cmd =
+            (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "ATD_GetUserNavigation");
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@IDAccount", SqlDbType.Int).Value = idaccount;
+            DataTable dt = (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            // Same rule as the group lookup: no rows gives an empty list, never null.
+            if (dt == null || dt.Rows.Count == 0)
+                return new List<int>();
+            else
+            {
+                List<int> list = new List<int>(dt.Rows.Count);
+                foreach (DataRow row in dt.Rows)
+                    list.Add(System.Convert.ToInt32(row["P"]));
+                return list;
+            }
+        }
+        finally
+        {
+            ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Close();
+        }
     }
 
-    public string Alt
-    {
-        get { return _Alt; }
-        set { _Alt = value; }
-    }
-
-    public string Nome_SubMenu
-    {
-        get { return _Nome_SubMenu; }
-        set { _Nome_SubMenu = value; }
-    }
-      
-    public int Perms
-    {
-        get { return _Perms; }
-        set { _Perms = value; }
-    }
-
-    public bool Visible
-    {
-        get { return _Visible; }
-        set { _Visible = value; }
-    }
 }
