@@ -1367,7 +1367,7 @@ public class Entidade
         StringBuilder estado = new StringBuilder();
         // Only table 2 of this data set is read, so its column names DescricaoAbreviada and
         // IDStatus must stay in that position.
-        DataSet ds = Infraccoes1.CarregaDadosEntidade(idEntidade);
+        DataSet ds = Infraccoes.CarregaDadosEntidade(idEntidade);
 
         // No rows, or only rows with a DBNull description, give an empty string. Descriptions "A",
         // DBNull and "B" give "A / B".

@@ -107,19 +107,19 @@ namespace Tests
         {
             InProcess.NewSession(1, 101);
             long idAuto = NovoAuto();
-            long idProcesso = Infraccoes1.ProcessoGravaDadosGerais(idAuto, 2, 1301, new DateTime(2025, 10, 12, 8, 30, 0), null);
+            long idProcesso = Infraccoes.ProcessoGravaDadosGerais(idAuto, 2, 1301, new DateTime(2025, 10, 12, 8, 30, 0), null);
             long idPedido = WFlow.WF.AttatchToProcess("Processo de Infracção", idProcesso);
-            Infraccoes1.ProcessoGravaPropriedades(idPedido, "<ROOT><P><N>Tribunal</N><V>Tribunal Judicial da Comarca de Évora</V></P><P><N>NUIPC</N><V>123/25.0GBEVR</V></P></ROOT>");
+            Infraccoes.ProcessoGravaPropriedades(idPedido, "<ROOT><P><N>Tribunal</N><V>Tribunal Judicial da Comarca de Évora</V></P><P><N>NUIPC</N><V>123/25.0GBEVR</V></P></ROOT>");
 
-            Hashtable propriedades = Infraccoes1.ProcessoLePropriedades(idPedido);
+            Hashtable propriedades = Infraccoes.ProcessoLePropriedades(idPedido);
             Assert.Equal("Tribunal Judicial da Comarca de Évora", propriedades["Tribunal"]);
             Assert.Equal("123/25.0GBEVR", propriedades["NUIPC"]);
-            Assert.Equal(idProcesso, Infraccoes1.GetIDProcessoPorPedido(idPedido));
-            string numero = Infraccoes1.GetNumProcessoPorPedido(idPedido);
+            Assert.Equal(idProcesso, Infraccoes.GetIDProcessoPorPedido(idPedido));
+            string numero = Infraccoes.GetNumProcessoPorPedido(idPedido);
             DataRow listado = PriraTec.DAO.InfraccoesFactory.PesquisaAutos().Rows.Cast<DataRow>().Single(r => (long)r["IDProcesso"] == idProcesso);
             Assert.Equal(numero, listado["NProcesso"]);
             Assert.Equal("Processo-crime", listado["tipoProcesso"]);
-            Assert.Contains(Infraccoes1.CarregaDadosAuto(idAuto).Tables[1].Rows.Cast<DataRow>(), r => Convert.ToInt64(r["IDProcesso"]) == idProcesso);
+            Assert.Contains(Infraccoes.CarregaDadosAuto(idAuto).Tables[1].Rows.Cast<DataRow>(), r => Convert.ToInt64(r["IDProcesso"]) == idProcesso);
         }
 
         [Fact]
@@ -127,19 +127,19 @@ namespace Tests
         {
             InProcess.NewSession(1, 101);
             long idPedido = WFlow.WF.AttatchToProcess("Processo de Infracção", 1);
-            Exception erro = Assert.ThrowsAny<Exception>(() => Infraccoes1.ProcessoGravaPropriedades(idPedido, "<ROOT><P><N>Tribunal</N><V>X</V></P></ROOT>"));
+            Exception erro = Assert.ThrowsAny<Exception>(() => Infraccoes.ProcessoGravaPropriedades(idPedido, "<ROOT><P><N>Tribunal</N><V>X</V></P></ROOT>"));
             Assert.Contains("Propriedade não definida", erro.Message);
-            Assert.Equal("250.00", Infraccoes1.ProcessoLePropriedades(idPedido)["ValorCoima"]);
+            Assert.Equal("250.00", Infraccoes.ProcessoLePropriedades(idPedido)["ValorCoima"]);
         }
 
         [Fact]
         public void Crime_decisions_close_the_case_and_inhibit_the_offender()
         {
             InProcess.NewSession(1, 101);
-            long idProcesso = Infraccoes1.ProcessoGravaDadosGerais(NovoAuto(), 2, 1301, new DateTime(2025, 11, 3), null);
-            Infraccoes1.ProcessoCrime_GravaDecisoes(idProcesso, new List<int> { 1, 6 }, new DateTime(2025, 12, 1), new DateTime(2025, 12, 1), null, "Espingarda", null);
-            Assert.Equal(new[] { 1, 6 }, Infraccoes1.GetDecisoesActivasPorProcesso(idProcesso).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["IDDecisao"])));
-            Assert.True(Infraccoes1.ProcessoVerificaInibicao(idProcesso));
+            long idProcesso = Infraccoes.ProcessoGravaDadosGerais(NovoAuto(), 2, 1301, new DateTime(2025, 11, 3), null);
+            Infraccoes.ProcessoCrime_GravaDecisoes(idProcesso, new List<int> { 1, 6 }, new DateTime(2025, 12, 1), new DateTime(2025, 12, 1), null, "Espingarda", null);
+            Assert.Equal(new[] { 1, 6 }, Infraccoes.GetDecisoesActivasPorProcesso(idProcesso).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["IDDecisao"])));
+            Assert.True(Infraccoes.ProcessoVerificaInibicao(idProcesso));
             Assert.Equal("Transitado em julgado", PriraTec.DAO.InfraccoesFactory.PesquisaAutos().Rows.Cast<DataRow>().Single(r => (long)r["IDProcesso"] == idProcesso)["situacao"]);
         }
 
@@ -148,12 +148,12 @@ namespace Tests
         {
             InProcess.NewSession();
             string nome = "Seguradora " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Assert.True(Infraccoes1.AdicionarSeguradora(2, nome, 101));
-            DataRow nova = Infraccoes1.GetSeguradoras(1, 101).Rows.Cast<DataRow>().Single(r => (string)r["Descricao"] == nome);
-            Assert.Throws<System.Data.SqlClient.SqlException>(() => Infraccoes1.AdicionarSeguradora(2, nome, 101));
+            Assert.True(Infraccoes.AdicionarSeguradora(2, nome, 101));
+            DataRow nova = Infraccoes.GetSeguradoras(1, 101).Rows.Cast<DataRow>().Single(r => (string)r["Descricao"] == nome);
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => Infraccoes.AdicionarSeguradora(2, nome, 101));
 
-            Assert.True(Infraccoes1.EliminarSeguradoras(4, Convert.ToInt32(nova["IDSeguradora"]), 101));
-            Assert.DoesNotContain(Infraccoes1.GetSeguradoras(1, 101).Rows.Cast<DataRow>(), r => (string)r["Descricao"] == nome);
+            Assert.True(Infraccoes.EliminarSeguradoras(4, Convert.ToInt32(nova["IDSeguradora"]), 101));
+            Assert.DoesNotContain(Infraccoes.GetSeguradoras(1, 101).Rows.Cast<DataRow>(), r => (string)r["Descricao"] == nome);
         }
 
         [Fact]

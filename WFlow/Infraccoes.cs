@@ -13,10 +13,10 @@ using System.Collections;
 /// Opening a connection that is already open throws, so no method here may be called while another
 /// still holds it open, for example from inside a loop over a reader.
 /// </summary>
-public class Infraccoes1
+public class Infraccoes
 {
 
-	public Infraccoes1()
+	public Infraccoes()
 	{
 		
 	}
