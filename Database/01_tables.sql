@@ -450,7 +450,7 @@ INSERT IGNORE INTO DropDowns (TipoDados, ID, Texto, IDPai) VALUES
     (72, 1, 'Submetido', NULL), (72, 2, 'Em análise', NULL), (72, 3, 'Concluído', NULL);
 
 -- ---------------------------------------------------------------------------------------------
--- Entidades e divisões administrativas (issue 7)
+-- Entidades e divisões administrativas
 -- ---------------------------------------------------------------------------------------------
 -- Países (IDPais = código numérico ISO 3166; Portugal = ValoresDefault PortugalID).
 CREATE TABLE IF NOT EXISTS Paises (
@@ -676,10 +676,9 @@ INSERT IGNORE INTO AdminAccountGroup (IDAccount, IDGroup) VALUES (101, 17), (102
 INSERT IGNORE INTO AdminAccountEmpresaFilial (IDAccount, IDEmpresa, IDFilial) VALUES (101, 1, 1), (102, 1, 1);
 INSERT IGNORE INTO AccountEntidade (IDAccount, IDEntidade) VALUES (101, 101), (102, 102);
 INSERT IGNORE INTO AdminAccountExtras (IDAccount, PermissaoForaData) VALUES (101, 0), (102, 0);
--- fim da secção 07
 
 -- ---------------------------------------------------------------------------------------------
--- Exames, planos, sessões, inscrições, ordens de pagamento, produtos e taxas (issue 9)
+-- Exames, planos, sessões, inscrições, ordens de pagamento, produtos e taxas
 -- ---------------------------------------------------------------------------------------------
 -- Impostos (taxa em %) e produtos/serviços cobrados (Valor sem imposto).
 CREATE TABLE IF NOT EXISTS Impostos (
@@ -721,7 +720,7 @@ CREATE TABLE IF NOT EXISTS TiposProva (
 
 -- Planos de exame = sessões: local, data, vagas e distrito; inscrições abertas de DataInscricaoInicio
 -- (DataExameSup) até à véspera de DataInscricaoFim (DataExameInf). Valor: preço da sessão sem imposto
--- (NULL = preço do produto do tipo de exame). IDPlanoNacionalExames: fase (issue 10).
+-- (NULL = preço do produto do tipo de exame). IDPlanoNacionalExames: fase.
 -- Status: 1 planeado, 2 realizado, 3 resultados confirmados, 0 anulado.
 CREATE TABLE IF NOT EXISTS PlanoExame (
     IDPlanoExame INT NOT NULL AUTO_INCREMENT,
@@ -930,10 +929,9 @@ INSERT IGNORE INTO AccountEntidade (IDAccount, IDEntidade) VALUES (901, 901);
 INSERT IGNORE INTO Helper (HelperName, HelperHTML) VALUES
     ('Nova Inscrição', '<h3>Nova inscrição</h3><p>Escolha o distrito e o exame, anexe o documento de identificação, o registo criminal e o atestado médico (com as suas datas) e carregue em <b>Guardar Inscrição</b>.</p><p>Uma inscrição por validar pode ser cancelada neste ecrã.</p>'),
     ('Pagamentos Pendentes', '<h3>Pagamentos pendentes</h3><p>Lista as referências Multibanco das suas inscrições por pagar, com o valor e a data limite.</p>');
--- fim da secção 09
 
 -- ---------------------------------------------------------------------------------------------
--- Fases, épocas, chamadas, júris, regras de permissão e resultados (issue 10)
+-- Fases, épocas, chamadas, júris, regras de permissão e resultados
 -- ---------------------------------------------------------------------------------------------
 -- Épocas, chamadas e fases são as listas DropDowns 13, 14 e 8.
 -- Fases (planos nacionais de exames): período de inscrições de um ano, época e chamada; IDFase conta as
@@ -1061,10 +1059,9 @@ SELECT i.IDInscricao, pe.IDPlanoExame, 1, 40.00, IF(i.IDEntidadeUtente = 101, 2,
 FROM PlanoExame pe JOIN Inscricoes i ON i.RefInscricaoNum IN (CONCAT(pe.Ano, '/900001'), CONCAT(pe.Ano, '/900002'))
 WHERE pe.IDPlanoExame = (SELECT MIN(IDPlanoExame) FROM PlanoExame WHERE IDPlanoNacionalExames = 3)
   AND NOT EXISTS (SELECT 1 FROM InscricoesItems x WHERE x.IDInscricao = i.IDInscricao);
--- fim da secção 10
 
 -- ---------------------------------------------------------------------------------------------
--- Requerimentos, documentos, motivos, cartas de caçador e caixa de saída de mails (issue 8)
+-- Requerimentos, documentos, motivos, cartas de caçador e caixa de saída de mails
 -- ---------------------------------------------------------------------------------------------
 -- Motivos de requerimento (DropDowns 24): IDProduto é o produto da taxa (TaxasLicenca); Condicao diz a
 -- quem o motivo é oferecido: 'SEMCARTA' (sem carta válida), 'COMCARTA' (com carta), 'RENOVACAO' (carta
@@ -1392,10 +1389,9 @@ INSERT IGNORE INTO CartaCacadorImpressoes (IDImpressao, IDCartaCacador, NCarta, 
 INSERT IGNORE INTO Helper (HelperName, HelperHTML) VALUES
     ('Novo Requerimento', '<h3>Novo requerimento</h3><p>Escolha o motivo (e, na 2ª via ou na renovação, o sub-motivo), confira os dados e os valores, anexe os documentos obrigatórios (com a data de emissão quando é pedida), descreva o motivo nas observações e carregue em <b>Finalizar</b>.</p><p>Receberá um e-mail com a confirmação.</p>'),
     ('Impressão do Requerimento', '<h3>Impressão do requerimento</h3><p>Abre o requerimento em PDF para imprimir.</p>');
--- fim da secção 08
 
 -- ---------------------------------------------------------------------------------------------
--- Workflow: processos, passos, transições, acções, condições, pedidos e tickets (issue 11)
+-- Workflow: processos, passos, transições, acções, condições, pedidos e tickets
 -- ---------------------------------------------------------------------------------------------
 -- Processos (KeyProcesso: chave de GetIDProcesso / HD_SelectIDProcessoFromKey).
 CREATE TABLE IF NOT EXISTS WFProcesso (
@@ -1605,10 +1601,9 @@ INSERT IGNORE INTO WFTipoEntidade (IDTipoEntidade, Descricao, SPSelect, IDProces
     (1, 'Inscrição Exame', NULL, 1), (2, 'Requerimento Carta', NULL, 2), (3, 'Carta de Caçador', NULL, 3);
 INSERT IGNORE INTO WFPassoPermissao (IDPasso, IDAccount, Ler, Escrever) VALUES
     (1, 17, 1, 0), (2, 17, 1, 0), (3, 17, 1, 0), (5, 17, 1, 0);
--- fim da secção 11
 
 -- ---------------------------------------------------------------------------------------------
--- Backoffice: grupos, filas, séries, agências, postos, núcleos, centros de custo (issue 12)
+-- Backoffice: grupos, filas, séries, agências, postos, núcleos, centros de custo
 -- ---------------------------------------------------------------------------------------------
 -- Filiais das delegações (as agências, postos, núcleos e centros de custo pertencem a uma filial).
 INSERT IGNORE INTO AdminFilial (IDEmpresa, IDFilial, Filial, Morada, Contacto) VALUES
@@ -1783,7 +1778,7 @@ CREATE TABLE IF NOT EXISTS HD_TiposTickets (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_unicode_ci;
 
 -- Permissões de uma conta (ou grupo) sobre as transições do workflow (as dos passos estão em
--- WFPassoPermissao, secção 11).
+-- WFPassoPermissao, na parte do workflow).
 CREATE TABLE IF NOT EXISTS WFTransicaoPermissao (
     IDAccount INT NOT NULL,
     IDPassoDe INT NOT NULL,
@@ -1838,10 +1833,9 @@ JOIN (SELECT 'LOG' AS Cod, 'Entrada no backoffice' AS Message UNION ALL SELECT '
       UNION ALL SELECT 'INF', 'Série INSC de 2026 actualizada') v ON v.Cod = t.CodLogType
 WHERE NOT EXISTS (SELECT 1 FROM AdminLog l WHERE l.Source = 'Admin' AND l.Message = v.Message);
 
--- fim da secção 12
 
 -- ---------------------------------------------------------------------------------------------
--- Navegação, acessos, áreas, autos de infracção e seguradoras (issue 13)
+-- Navegação, acessos, áreas, autos de infracção e seguradoras
 -- ---------------------------------------------------------------------------------------------
 -- Navegação da aplicação: áreas (TipoMenu 1, botões de BarraMenu.xml), grupos (2, grupos dos
 -- ficheiros de menu) e itens (3, ecrãs). ID é o código de permissão (AdminNavigationGranted.P).
@@ -2039,7 +2033,7 @@ INSERT IGNORE INTO INF_Decisoes (IDDecisao, Descricao, Categoria, Suspensao, Ini
     (4, 'Suspensão provisória do processo', 'Suspensão', 1, 0), (5, 'Suspensão com injunção de não caçar', 'Suspensão', 1, 1),
     (6, 'Perda de instrumentos a favor do Estado', 'Acessória', 0, 0), (7, 'Interdição do direito de caçar', 'Acessória', 0, 1);
 
--- Infractor dos processos de exemplo (entidade da secção 07).
+-- Infractor dos processos de exemplo (uma entidade como as de cima).
 INSERT IGNORE INTO Entidades (IDEntidade, NomeEntidade, NContribuinte, IDDI, NDocDI, DtNascimento, Sexo, IDPaisNacionalidade, MoradaP, LocalidadeP)
 VALUES (1301, 'Joaquim Infractor Sousa', '345678901', 2, '13456789', '1975-03-02', 'M', 1, 'Rua do Campo, 3', 'Évora');
 
@@ -2052,7 +2046,7 @@ INSERT IGNORE INTO INF_Processos (IDProcesso, NumProcesso, IDAuto, IDTipoProcess
     (2, 20250002, 2, 2, 1301, '2025-11-03 16:00:00', 4, '2025-11-04');
 INSERT IGNORE INTO INF_ProcessosPropriedades (IDProcesso, Propriedade, Valor) VALUES (1, 'ValorCoima', '250.00'), (2, 'Tribunal', 'Tribunal Judicial da Comarca do Porto');
 
--- Workflow dos processos de infracção (tabelas da secção 11): o pedido de cada processo.
+-- Workflow dos processos de infracção (tabelas do workflow): o pedido de cada processo.
 INSERT IGNORE INTO WFProcesso (IDProcesso, Descricao, KeyProcesso, Activo) VALUES (13, 'Processo de Infracção', 'ProcessoInfraccao', 1);
 INSERT IGNORE INTO WFPasso (IDPasso, IDProcesso, Descricao, Pergunta, Inicial, Final, Activo) VALUES
     (131, 13, 'Processo instaurado', 'Processo decidido?', 1, 0, 1), (132, 13, 'Processo decidido', NULL, 0, 1, 1);
@@ -2062,10 +2056,9 @@ INSERT INTO WFPedido (IDTipoEntidade, IDEntidade, IDProcesso, IDPassoActual)
 SELECT 13, p.IDProcesso, 13, 131 FROM INF_Processos p
 WHERE p.IDProcesso IN (1, 2) AND NOT EXISTS (SELECT 1 FROM WFPedido w WHERE w.IDTipoEntidade = 13 AND w.IDEntidade = p.IDProcesso);
 UPDATE WFPedido SET NumTicket = CONCAT(YEAR(DataCriacao), '/', LPAD(IDPedido, 6, '0')) WHERE IDTipoEntidade = 13 AND NumTicket IS NULL;
--- fim da secção 13
 
 -- ---------------------------------------------------------------------------------------------
--- Tabelas de referência, modelos de mail automático e preferências (issue 14)
+-- Tabelas de referência, modelos de mail automático e preferências
 -- ---------------------------------------------------------------------------------------------
 -- Estado (1 activo, 0 inactivo) das listas e tabelas de referência mantidas por REP_Gerir*: as combos só
 -- mostram as activas. As listas simples (épocas 13, chamadas 14, fases 8, modos de pagamento 10, motivos de
@@ -2168,4 +2161,3 @@ UPDATE AdminParameter SET AllowChange = 1, Descricao = 'Prioridade dos pedidos n
 INSERT INTO AdminParameter (CodParameter, ParameterValue, IDApplication, Descricao, AllowChange)
 SELECT 'EmailSuporte', 'suporte@localhost', 1, 'E-mail de apoio mostrado aos candidatos', 1 FROM DUAL
 WHERE NOT EXISTS (SELECT 1 FROM AdminParameter WHERE CodParameter = 'EmailSuporte');
--- fim da secção 14

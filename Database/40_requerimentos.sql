@@ -566,7 +566,7 @@ BEGIN
 
     INSERT INTO RequerimentoHistorico (IDRequerimento, Data, IDStatus, IDPasso, Descricao, IDAccount)
     VALUES (v_ID, NOW(), 1, 1, CONCAT('Requerimento submetido com ', v_N, ' documento(s).'), p_IdUser);
-    -- A alteração de dados da entidade fica registada com o requerimento (issue 7: EntidadesAlteracaoDados).
+    -- A alteração de dados da entidade fica registada com o requerimento (EntidadesAlteracaoDados).
     IF NULLIF(p_XmlChangeEntidade, '') IS NOT NULL THEN
         CALL sph_UPSERT_DadosEntidade(p_XmlChangeEntidade, v_ID, p_IdUser, v_rv);
     END IF;

@@ -2,7 +2,7 @@
 USE inscricoes;
 SET NAMES utf8mb4 COLLATE utf8mb4_unicode_ci;
 
--- Vistas para a ficha da entidade (EX_DevolveDadosEntidade, issue 7): inscrições e sessões.
+-- Vistas para a ficha da entidade (EX_DevolveDadosEntidade): inscrições e sessões.
 CREATE OR REPLACE VIEW V_EntidadeInscricoes AS
 SELECT i.IDInscricao, i.IDEntidadeUtente AS IDEntidade, i.RefInscricaoNum AS RefInscricao, i.DataRecepcao,
        i.IDEntidadeRecepcao, er.NomeEntidade AS EntidadeRecepcao, i.DataInscricao, i.SabeLer, i.Ano, i.IDEpoca,
@@ -1025,8 +1025,8 @@ END //
 
 DELIMITER ;
 
--- Dados do workflow de que as inscrições dependem (as tabelas WF* são da secção 11, que carrega depois
--- da 09): o passo final "Cancelada" do processo 1 "Inscrição Exame" e o pedido da inscrição pendente
+-- Dados do workflow de que as inscrições dependem (as tabelas WF* estão na parte do workflow de
+-- 01_tables.sql, que carrega depois da das inscrições): o passo final "Cancelada" do processo 1 "Inscrição Exame" e o pedido da inscrição pendente
 -- semeada (1, entidade 102).
 INSERT IGNORE INTO WFPasso (IDProcesso, Descricao, Inicial, Final, Activo)
 SELECT IDProcesso, 'Cancelada', 0, 1, 1 FROM WFTipoEntidade WHERE Descricao = 'Inscrição Exame';

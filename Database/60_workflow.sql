@@ -15,7 +15,7 @@ BEGIN
 END //
 
 -- =============================================================================================
--- L2: tipos de entidade, pedidos, transições, anexos, histórico, permissões
+-- Tipos de entidade, pedidos, transições, anexos, histórico, permissões
 -- =============================================================================================
 
 -- Abre um pedido para a entidade no passo inicial do processo do tipo de entidade (por descrição
@@ -269,7 +269,7 @@ BEGIN
 END //
 
 -- =============================================================================================
--- L1: definição de processos, passos, timeouts, transições, acções, condições, trabalhos
+-- Definição de processos, passos, timeouts, transições, acções, condições, trabalhos
 -- =============================================================================================
 
 DROP PROCEDURE IF EXISTS WF_GetProcessos //
@@ -870,7 +870,7 @@ BEGIN
 END //
 
 -- =============================================================================================
--- L3: tickets do helpdesk (os pedidos do workflow)
+-- Tickets do helpdesk (os pedidos do workflow)
 -- =============================================================================================
 
 -- Tickets (com processo, passo e entidade), o seu histórico e os anexos, filtrados.

@@ -345,7 +345,7 @@ BEGIN
     END IF;
 END //
 
--- Motivos de requerimento (TiposRequerimento, issue 8): um motivo novo fica sem produto de taxa (0) e
+-- Motivos de requerimento (TiposRequerimento): um motivo novo fica sem produto de taxa (0) e
 -- sem condição, isto é, não é oferecido a ninguém até lhe serem dados.
 DROP PROCEDURE IF EXISTS REP_GerirTiposRequerimentos //
 CREATE PROCEDURE REP_GerirTiposRequerimentos(IN p_TipoAccao INT, IN p_IDTipoRequerimento INT, IN p_Descricao VARCHAR(200), IN p_AuxFilter CHAR(1),
@@ -373,7 +373,7 @@ BEGIN
     END IF;
 END //
 
--- Códigos postais (CodigosPostais, issue 7): @CodigoPostal = 4 dígitos, @CodigoAux = 3 dígitos. Na consulta
+-- Códigos postais (CodigosPostais): @CodigoPostal = 4 dígitos, @CodigoAux = 3 dígitos. Na consulta
 -- os três textos filtram (início do código, designação contida); um código novo fica na freguesia dos
 -- códigos com os mesmos 4 dígitos.
 DROP PROCEDURE IF EXISTS REP_GerirCodigosPostais //
@@ -849,7 +849,7 @@ BEGIN
     INSERT INTO ReferenciaAlteracoes (Tabela, IDRegisto, TipoAccao, UserID, DataAlteracao) VALUES ('InscricoesItems.Falta', p_IDInscricaoExames, 3, p_IDUser, NOW());
 END //
 
--- Configuração de permissões de um exame (ConfigExamePermissao, issue 10) com as descrições.
+-- Configuração de permissões de um exame (ConfigExamePermissao) com as descrições.
 DROP PROCEDURE IF EXISTS GEC_SELECT_ConfigExame //
 CREATE PROCEDURE GEC_SELECT_ConfigExame(IN p_IDEpoca INT, IN p_IDTipoProva INT, IN p_IDChamada INT, IN p_IDTipoExame INT)
 BEGIN

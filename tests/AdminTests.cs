@@ -7,8 +7,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// L12 back office (Admin): each job in-process on the seeded rows of section 12 (collaborators
-    /// 1201-1203, clients 1204-1205, helpdesk groups, queues, series, posts).
+    /// Back office (Admin), in-process, on the seeded back-office rows (collaborators 1201-1203,
+    /// clients 1204-1205, helpdesk groups, queues, series, posts).
     /// </summary>
     public class AdminTests
     {

@@ -7,8 +7,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The entity card (S10), the user's own data (S11), the entity data change (S14) over HTTP, and
-    /// the entity and account libraries (L4, L5) in-process, on the seeded entities 101 (with a
+    /// The entity card, the user's own data and the entity data change over HTTP, and the entity
+    /// and account libraries in-process, on the seeded entities 101 (with a
     /// second document number and dates) and 102 (without).
     /// </summary>
     public class EntidadesTests

@@ -12,7 +12,7 @@ using System.Web.SessionState;
 namespace Tests
 {
     /// <summary>
-    /// Library jobs in-process: an HttpContext with a session, as the site has, holding the
+    /// Library calls in-process: an HttpContext with a session, as the site has, holding the
     /// connection that UtilsDB keeps in Session["conn"]. Outside a hosted site Mono's configuration
     /// reads no web.config, so the session starts with the site's connection already in it.
     /// </summary>

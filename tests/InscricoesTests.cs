@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Exam enrolment (S15), pending payments (S16) and the enrolment library calls (L9).</summary>
+    /// <summary>Exam enrolment, pending payments and the enrolment library calls.</summary>
     public class InscricoesTests
     {
         const string Ecra = "~/Ctls/PedidoInscricao.ascx";

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Exam phases, sessions, juries and the confirmation of results (L8, L10), in-process. Each test
+    /// Exam phases, sessions, juries and the confirmation of results, in-process. Each test
     /// makes its own session in Coimbra (district 6) of this year's seeded phase and enrols the seeded
     /// entities 101 (Manuel), 102 (Ana) and 2 (GNR) in it.
     /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Licence requests (S12 new request, S13 its print, L7) and hunting licences (L6). Seeds:
+    /// Licence requests (the new request and its print) and hunting licences. Seeds:
     /// Manuel (entity 101) holds licence 1105400, in its last 12 months; Ana (entity 102) has none.
     /// </summary>
     public class RequerimentosTests

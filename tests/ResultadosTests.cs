@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// L8/L10 in-process: exam results, session juries and exam permission rules, on a session copied
+    /// In-process: exam results, session juries and exam permission rules, on a session copied
     /// from the seeded session 16 (Faro) with one enrolment of candidate 101; all removed afterwards.
     /// </summary>
     public class ResultadosTests
