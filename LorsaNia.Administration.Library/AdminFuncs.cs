@@ -42,16 +42,14 @@ namespace LorsaNia.Administration.Library
         {
             SqlCommand adaptCmd = new SqlCommand("SELECT [IDEmpresa], [Empresa], [Morada], [Contacto]   FROM  [AdminEmpresa] ORDER BY Empresa");
             adaptCmd.Connection = new SqlConnection(sql);
-            SqlDataAdapter Empresas = new SqlDataAdapter(adaptCmd);
-            return Empresas;
+            return new SqlDataAdapter(adaptCmd);
 
         }
         public static SqlDataAdapter GetEmpresasFiliais(string sql)
         {
             SqlCommand adaptCmd = new SqlCommand("SELECT [AdminEmpresa].[IDEmpresa], [Empresa], [AdminEmpresa].[Morada], [AdminEmpresa].[Contacto],[AdminFilial].[Morada], [AdminFilial].[Contacto] FROM  [AdminEmpresa] INNER JOIN [AdminFilial] ON [AdminEmpresa].[IDEmpresa] = [AdminFilial].[IDEmpresa]");
             adaptCmd.Connection = new SqlConnection(sql);
-            SqlDataAdapter Empresas = new SqlDataAdapter(adaptCmd);
-            return Empresas;
+            return new SqlDataAdapter(adaptCmd);
 
         }
 
@@ -87,8 +85,7 @@ namespace LorsaNia.Administration.Library
             SqlCommand adaptCmd = new SqlCommand("SELECT [IDEmpresa], [IDFilial], [Filial], [Morada], [Contacto]   FROM  [AdminFilial]  WITH(NOLOCK) WHERE [IDEmpresa] = @IDEmpresa ORDER BY Filial");
             adaptCmd.Parameters.Add("@IDEmpresa", System.Data.SqlDbType.Int).Value = idEmpresa;
             adaptCmd.Connection = new SqlConnection(sql);
-            SqlDataAdapter Filiais = new SqlDataAdapter(adaptCmd);
-            return Filiais;
+            return new SqlDataAdapter(adaptCmd);
 
         }
 
@@ -158,9 +155,7 @@ namespace LorsaNia.Administration.Library
                     "SELECT [AdminAccount].[IDAccount], [Account], [Description], [Password], [IsGroup], [Email], [Desactivado], [IDParent]   FROM  [AdminAccount] WITH(NOLOCK) INNER JOIN AdminAccountGroup ON AdminAccountGroup.IDAccount = AdminAccount.IDAccount   WHERE AdminAccountGroup.IDGroup = @IDGroup AND AdminAccount.Desactivado = 0 ORDER BY Description");
                 comm.Parameters.Add("@IDGroup", System.Data.SqlDbType.Int).Value = GroupID;
 
-                DataTable dataTable = ObjData.GetDataTable(comm);
-
-                return dataTable;
+                return ObjData.GetDataTable(comm);
             }
             catch (Exception ex)
             {
@@ -186,9 +181,7 @@ namespace LorsaNia.Administration.Library
                     "SELECT [IDAccount], [Account], [Description], [Password], [IsGroup], [Email], [Desactivado], [IDParent]   FROM  [AdminAccount]  WITH(NOLOCK) WHERE IDAccount NOT IN (SELECT IDAccount   FROM  AdminAccountGroup  WITH(NOLOCK) WHERE IDGroup =@IDGroup) AND ISGroup = 0 AND Desactivado = 0 ORDER BY Description");
                 comm.Parameters.Add("@IDGroup", System.Data.SqlDbType.Int).Value = GroupID;
 
-                DataTable dataTable = ObjData.GetDataTable(comm);
-
-                return dataTable;
+                return ObjData.GetDataTable(comm);
             }
             catch (Exception ex)
             {
@@ -224,9 +217,7 @@ namespace LorsaNia.Administration.Library
                 comm.Parameters.Add("@IDApplication", System.Data.SqlDbType.Int).Value = IDApplication;
                 comm.Parameters.Add("@IsGroup", System.Data.SqlDbType.Int).Value = (group == true ? 1 : 0);
 
-                DataTable dataTable = ObjData.GetDataTable(comm);
-
-                return dataTable;
+                return ObjData.GetDataTable(comm);
 
             }
             catch (Exception ex)
@@ -261,9 +252,7 @@ namespace LorsaNia.Administration.Library
                 comm.Parameters.Add("@IDApplication", System.Data.SqlDbType.Int).Value = IDApplication;
                 comm.Parameters.Add("@IsGroup", System.Data.SqlDbType.Int).Value = (group == true ? 1 : 0);
 
-                DataTable dataTable = ObjData.GetDataTable(comm);
-
-                return dataTable;
+                return ObjData.GetDataTable(comm);
 
             }
             catch (Exception ex)
@@ -322,9 +311,7 @@ namespace LorsaNia.Administration.Library
                     "SELECT [AdminAccount].[IDAccount], [Account], [Description], [Password], [IsGroup], [Email], [Desactivado], [IDParent]   FROM  [AdminAccount]  WITH(NOLOCK) WHERE IDAccount IN (SELECT IDGroup   FROM  AdminAccountGroup  WITH(NOLOCK) WHERE IDAccount = @UserID) AND ISGroup = 1  ORDER BY Description");
                 comm.Parameters.Add("@UserID", System.Data.SqlDbType.Int).Value = UserID;
 
-                DataTable dataTable = ObjData.GetDataTable(comm);
-
-                return dataTable;
+                return ObjData.GetDataTable(comm);
             }
             catch (Exception ex)
             {
@@ -349,9 +336,7 @@ namespace LorsaNia.Administration.Library
                     "SELECT DISTINCT [AdminAccount].[IDAccount], [Account], [Description], [Password], [IsGroup], [Email], [Desactivado], [IDParent]   FROM  [AdminAccount]  WITH(NOLOCK) WHERE IDAccount NOT IN (SELECT IDGroup   FROM  AdminAccountGroup  WITH(NOLOCK) WHERE IDAccount =@UserID) AND ISGroup = 1 ORDER BY Description");
                 comm.Parameters.Add("@UserID", System.Data.SqlDbType.Int).Value = UserID;
 
-                DataTable dataTable = ObjData.GetDataTable(comm);
-
-                return dataTable;
+                return ObjData.GetDataTable(comm);
 
             }
             catch (Exception ex)
@@ -1133,9 +1118,7 @@ namespace LorsaNia.Administration.Library
 
                 if (!jaEstavaLigado) { ObjData.LogOn(); }
 
-                DataTable dt = ObjData.GetDataTable(cmdExpert);
-
-                return dt;
+                return ObjData.GetDataTable(cmdExpert);
             }
             catch (Exception ex)
             {
@@ -1158,9 +1141,7 @@ namespace LorsaNia.Administration.Library
 
                 if (!jaEstavaLigado) { ObjData.LogOn(); }
 
-                DataTable dt = ObjData.GetDataTable(cmdExpert);
-
-                return dt;
+                return ObjData.GetDataTable(cmdExpert);
             }
             catch (Exception ex)
             {

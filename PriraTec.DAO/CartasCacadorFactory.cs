@@ -192,13 +192,13 @@ namespace PriraTec.DAO
             {
                 ((DbConnection)HttpContext.Current.Session["conn"]).Open();
                 DbCommand command = VELRIVEXUtils.UtilsDB.GetCommand((DbConnection)HttpContext.Current.Session["conn"], "GetListaCartasPorEmitir");
-                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.Int32, "@NumTicket", (Object)NTicket));
-                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.Int32, "@Ncarta", (Object)Ncarta));
-                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.DateTime, "@DataInicio", (Object)DataInicio));
-                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.DateTime, "@DataFim", (Object)DataFim));
-                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.Int32, "@IDDI", (Object)IDDI));
-                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.String, "@NumDoc", (Object)NumDoc));
-                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.String, "@NomeEntidade", (Object)NomeEntidade));
+                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.Int32, "@NumTicket", NTicket));
+                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.Int32, "@Ncarta", Ncarta));
+                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.DateTime, "@DataInicio", DataInicio));
+                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.DateTime, "@DataFim", DataFim));
+                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.Int32, "@IDDI", IDDI));
+                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.String, "@NumDoc", NumDoc));
+                command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.String, "@NomeEntidade", NomeEntidade));
                 return VELRIVEXUtils.UtilsDB.GetDataTable(command);
             }
             finally
@@ -238,7 +238,7 @@ namespace PriraTec.DAO
                 ((DbConnection)HttpContext.Current.Session["conn"]).Open();
                 DbCommand command = VELRIVEXUtils.UtilsDB.GetCommand((DbConnection)HttpContext.Current.Session["conn"], "GetEntidadesHistoricoImpressaoCartas");
                 if (NomeEntidade != DBNull.Value)
-                    command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.String, "@NomeEntidade", (Object)NomeEntidade));
+                    command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.String, "@NomeEntidade", NomeEntidade));
                 if (Ncarta != DBNull.Value)
                     command.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(System.Data.DbType.String, "@Ncarta", Ncarta));
                 // IDDI is passed to the procedure under the name @TipoDoc.

@@ -537,9 +537,7 @@ namespace PriraTec.DAO
 
                 // This is true only when the update reports at least one affected row; a count of
                 // -1 gives false.
-                bool n = dbCommand.ExecuteNonQuery() > 0;
-
-                return n;
+                return dbCommand.ExecuteNonQuery() > 0;
 
             }
             finally
@@ -613,9 +611,7 @@ namespace PriraTec.DAO
 
                 // This is true only when the update reports at least one affected row; a count of
                 // -1 gives false.
-                bool n = dbCommand.ExecuteNonQuery() > 0;
-
-                return n;
+                return dbCommand.ExecuteNonQuery() > 0;
 
             }
             finally

@@ -24,8 +24,7 @@ namespace PriraTec.DAO
 				dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDTipoProva", IDTipoProva));
 				dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDChamada", IDChamada));
 				dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDTipoExame", IDTipoExame));
-	            DataTable dataReturned = UtilsDB.GetDataTable(dbCommand);
-                return dataReturned;
+	            return UtilsDB.GetDataTable(dbCommand);
             }
             finally
             {

@@ -76,8 +76,7 @@ namespace PriraTec.DAO
                 objCmd.Parameters.Add(UtilsDB.GetParameter(System.Data.DbType.Int32, "@Return", null, ParameterDirection.ReturnValue));
                                 
                 objCmd.ExecuteNonQuery();
-                Int64 Return_Value = Convert.ToInt64(objCmd.Parameters["@Return"].Value);
-                return Return_Value;
+                return Convert.ToInt64(objCmd.Parameters["@Return"].Value);
             }
             finally
             {

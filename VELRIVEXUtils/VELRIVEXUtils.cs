@@ -458,8 +458,7 @@ namespace VELRIVEXUtils
             {
                 // Reads Length bytes from the current position, so the stream must be seekable and
                 // positioned at the start. Closing the reader also closes the stream.
-                byte[] bytes = br.ReadBytes((int)myStream.Length);
-                return bytes;
+                return br.ReadBytes((int)myStream.Length);
             }
             finally
             {

@@ -23,7 +23,7 @@ public class Aplicacao
             ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
             SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "APP_GetNavegacao");
             cmd.CommandType = CommandType.StoredProcedure;
-            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            return UtilsDB.GetDataTable(cmd);
         }
         finally
         {
@@ -42,7 +42,7 @@ public class Aplicacao
             ((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"]).Open();
             SqlCommand cmd = (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "APP_GetNavegacaoPermissoes");
             cmd.CommandType = CommandType.StoredProcedure;
-            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            return UtilsDB.GetDataTable(cmd);
         }
         finally
         {
@@ -63,7 +63,7 @@ public class Aplicacao
             cmd.CommandType = CommandType.StoredProcedure;
             // TipoMenu 1 asks for the top level, the main areas, and needs no parent.
             cmd.Parameters.Add("@TipoMenu", SqlDbType.Int).Value = 1;
-            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            return UtilsDB.GetDataTable(cmd);
         }
         finally
         {
@@ -86,7 +86,7 @@ public class Aplicacao
             // TipoMenu 2 asks for the menu groups under the area given in @ParentID.
             cmd.Parameters.Add("@TipoMenu", SqlDbType.Int).Value = 2;
             cmd.Parameters.Add("@ParentID", SqlDbType.Int).Value = id_area;
-            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            return UtilsDB.GetDataTable(cmd);
         }
         finally
         {
@@ -108,7 +108,7 @@ public class Aplicacao
             // TipoMenu 3 asks for the menu items under the menu group given in @ParentID.
             cmd.Parameters.Add("@TipoMenu", SqlDbType.Int).Value = 3;
             cmd.Parameters.Add("@ParentID", SqlDbType.Int).Value = id_grupo_menu;
-            return (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            return UtilsDB.GetDataTable(cmd);
         }
         finally
         {
@@ -172,7 +172,7 @@ public class Aplicacao
             (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "ATD_GetGroupNavigation");
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@IDGrupo", SqlDbType.Int).Value = id_grupo;
-            DataTable dt = (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            DataTable dt = UtilsDB.GetDataTable(cmd);
             // A null or empty result gives an empty list, so callers never receive null.
             if (dt == null || dt.Rows.Count == 0)
                 return new List<int>();
@@ -204,7 +204,7 @@ public class Aplicacao
             (SqlCommand)UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "ATD_GetUserNavigation");
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.Add("@IDAccount", SqlDbType.Int).Value = idaccount;
-            DataTable dt = (DataTable)UtilsDB.GetDataTable((System.Data.Common.DbCommand)cmd);
+            DataTable dt = UtilsDB.GetDataTable(cmd);
             // Same rule as the group lookup: no rows gives an empty list, never null.
             if (dt == null || dt.Rows.Count == 0)
                 return new List<int>();

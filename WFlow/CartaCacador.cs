@@ -892,8 +892,7 @@ public class ModelRequerimento
             string xmlRequerimento = ModelRequerimento.ConvertInXml(requerimento);
             string xmlFiles = ListDocumentosRequerimento.ConvertInXml(listDocs);
 
-            long idReq = RequerimentoFactory.SaveRequerimento(xmlRequerimento, xmlFiles, xmlEntidade, Convert.ToInt64(Utils.GetIDAccount()));
-            return idReq;
+            return RequerimentoFactory.SaveRequerimento(xmlRequerimento, xmlFiles, xmlEntidade, Convert.ToInt64(Utils.GetIDAccount()));
         }
         catch (Exception exc)
         {

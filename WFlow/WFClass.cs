@@ -42,7 +42,7 @@ namespace WFlow
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@EntityID", entityID));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@DescTipoEntidade", tipoEntidade));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDAccount", Utils.GetIDAccount()));
-                return Convert.ToInt64(VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0][0]);
+                return Convert.ToInt64(VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0][0]);
             }
             finally
             {
@@ -64,7 +64,7 @@ namespace WFlow
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@EntityID", entityID));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@idTipoEntidade", idTipoEntidade));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDAccount", Utils.GetIDAccount()));
-                return Convert.ToInt64(VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0][0]);
+                return Convert.ToInt64(VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0][0]);
             }
             finally
             {
@@ -84,7 +84,7 @@ namespace WFlow
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@SPSelect", SPSelect));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IDProcesso", IDProcesso));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDAccount", IDAccount));
-                return Convert.ToInt32(VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0][0]);
+                return Convert.ToInt32(VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0][0]);
             }
             finally
             {
@@ -109,7 +109,7 @@ namespace WFlow
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@DescricaoProcesso", DescricaoProcesso));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDAccount", IDAccount));
                 
-                return Convert.ToInt32(VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0][0]);
+                return Convert.ToInt32(VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0][0]);
             }
             finally
             {
@@ -201,7 +201,7 @@ namespace WFlow
                 System.Data.Common.DbCommand myCmd = VELRIVEXUtils.UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "WF_TipoEntidade_Select");
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IDTipoEntidade", IDTipoEntidade));
-                return VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                return VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
             }
             finally
             {
@@ -220,7 +220,7 @@ namespace WFlow
 
                 System.Data.Common.DbCommand myCmd = VELRIVEXUtils.UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "WF_TipoEntidade_Select");
 
-                return VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                return VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
             }
             finally
             {
@@ -245,7 +245,7 @@ namespace WFlow
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IDPassoDe", idpassode));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.String, "@Resposta", resposta));
-                return VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                return VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
             }
             finally
             {
@@ -293,7 +293,7 @@ namespace WFlow
                 System.Data.Common.DbCommand myCmd = VELRIVEXUtils.UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "WF_Pedido_DevolveFicheiroAnexo");
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDAnexo", idFicheiro));
-                return (byte[])VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0]["Ficheiro"];
+                return (byte[])VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0]["Ficheiro"];
             }
             finally
             {
@@ -315,7 +315,7 @@ namespace WFlow
                 System.Data.Common.DbCommand myCmd = VELRIVEXUtils.UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "WF_Pedido_DevolveAnexos");
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDPedido", idpedido));
-                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
                 List<WFAnexo> anexos = new List<WFAnexo>();
 
                 if (dt != null && dt.Rows.Count > 0)
@@ -482,7 +482,7 @@ namespace WFlow
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IDPassoDe", idpassode));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int32, "@IDPassoPara", idpassopara));
-                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
 
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -576,7 +576,7 @@ namespace WFlow
                 System.Data.Common.DbCommand myCmd = VELRIVEXUtils.UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "WF_Pedido_GetIDPassoActual");
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDPedido", idpedido));
-                return Convert.ToInt32(VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0][0]);
+                return Convert.ToInt32(VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0][0]);
             }
             finally
             {
@@ -599,7 +599,7 @@ namespace WFlow
                 System.Data.Common.DbCommand myCmd = VELRIVEXUtils.UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "WF_Pedido_GetSituacaoPedido");
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDPedido", idpedido));
-                DataRow dr = VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0];
+                DataRow dr = VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0];
                 situ = new SituacaoPedido();
                 situ.IDPedido = idpedido;
                 situ.IDPassoActual = Convert.ToInt32(dr["IDPassoActual"]);
@@ -634,7 +634,7 @@ namespace WFlow
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDPedido", idPedido));
 
-                DataRow dr = VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd).Rows[0];
+                DataRow dr = VELRIVEXUtils.UtilsDB.GetDataTable(myCmd).Rows[0];
 
                 if (dr["Url"] != DBNull.Value)
                 {
@@ -675,7 +675,7 @@ namespace WFlow
                 System.Data.Common.DbCommand myCmd = VELRIVEXUtils.UtilsDB.GetCommand((System.Data.Common.DbConnection)HttpContext.Current.Session["conn"], "WF_Pedido_GetHistorico");
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDPedido", idpedido));
-                return VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                return VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
             }
             finally
             {
@@ -698,7 +698,7 @@ namespace WFlow
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDPedido", idpedido));
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDAccount", Utils.GetIDAccount()));
 
-                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
 
                 ler = Convert.ToBoolean(dt.Rows[0]["Ler"]);
                 escrever = Convert.ToBoolean(dt.Rows[0]["Escrever"]);
@@ -725,7 +725,7 @@ namespace WFlow
 
                 List<String> lstcontrolos = new List<string>();
 
-                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
 
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -754,7 +754,7 @@ namespace WFlow
 
                 myCmd.Parameters.Add(VELRIVEXUtils.UtilsDB.GetParameter(DbType.Int64, "@IDPedido", idpedido));
 
-                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable((System.Data.Common.DbCommand)myCmd);
+                DataTable dt = VELRIVEXUtils.UtilsDB.GetDataTable(myCmd);
 
                 if (dt.Rows.Count > 0 && dt.Rows[0][0] != DBNull.Value)
                 {
