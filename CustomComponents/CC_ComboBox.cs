@@ -121,10 +121,6 @@ namespace CustomComponents
 
         #region Enumerações
 
-        /// <summary>
-        /// Sim must stay 1, because OnLoad compares the stored integer with 1 to decide whether to
-        /// add the blank item.
-        /// </summary>
         public enum BlankLine
         {
             Sim = 1
@@ -293,7 +289,7 @@ namespace CustomComponents
 
                     // Inserted after DataBind because binding replaces the item list. The blank
                     // entry carries the value "-1". Months and years never get one.
-                    if (this._LinhaBranco == 1)
+                    if (this._LinhaBranco == (int)BlankLine.Sim)
                         this.Items.Insert(0, new ListItem(String.Empty, "-1"));
                 }
                 else

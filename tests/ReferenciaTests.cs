@@ -73,11 +73,11 @@ namespace Tests
             Assert.True(ReportorioFactory.AdicionarEpocas(2, epoca, 1, 101));
             DataRow linha = ReportorioFactory.GetEpocas(1, 101).Select("Descricao = '" + epoca + "'").Single();
             int id = Convert.ToInt32(linha["IDEpoca"]);
-            Assert.Contains(DropDowns.getDropDown(13, null).Rows.Cast<DataRow>(), r => r["Texto"].ToString() == epoca);
+            Assert.Contains(DropDowns.getDropDown((int)CustomComponents.TD.Epocas, null).Rows.Cast<DataRow>(), r => r["Texto"].ToString() == epoca);
 
             ReportorioFactory.ActualizarEpocas(3, id, epoca + " (inactiva)", 0, 101);
             Assert.Equal(0, Convert.ToInt32(ReportorioFactory.GetEpocas(1, 101).Select("IDEpoca = " + id).Single()["Estado"]));
-            Assert.DoesNotContain(DropDowns.getDropDown(13, null).Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ID"]) == id);
+            Assert.DoesNotContain(DropDowns.getDropDown((int)CustomComponents.TD.Epocas, null).Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ID"]) == id);
 
             ReportorioFactory.EliminarEpocas(4, id, 101);
             Assert.Empty(ReportorioFactory.GetEpocas(1, 101).Select("IDEpoca = " + id));

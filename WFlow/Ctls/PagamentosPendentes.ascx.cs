@@ -37,7 +37,7 @@ public partial class Ctls_PagamentosPendentes : System.Web.UI.UserControl
         {
             // Only the log keeps the exception details; the user sees a generic message.
             Utils.LogError(ex, HttpContext.Current);
-            Message.ShowMessageGeral("A carrear informação. Tente mais tarde", -1);
+            Message.ShowMessageGeral("A carrear informação. Tente mais tarde", MessageType_Geral.Erro);
         }
 
     }

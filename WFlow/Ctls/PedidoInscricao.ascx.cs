@@ -303,7 +303,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         catch (Exception ex)
         {
             Utils.LogError(ex);
-            Message.ShowMessageGeral("Ocorreu um erro: " + ex.Message, -1);
+            Message.ShowMessageGeral("Ocorreu um erro: " + ex.Message, MessageType_Geral.Erro);
         }
     }
 
@@ -334,14 +334,14 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
                 // compare today's date with no time of day.
                 if (dataActual.Date < dataExameSuperior)
                 {
-                    Message.ShowMessageGeral("Apenas possivel inscrever no exame seleccionado a partir do dia " + dataExameSuperior.ToShortDateString() + "." ,-1);
+                    Message.ShowMessageGeral("Apenas possivel inscrever no exame seleccionado a partir do dia " + dataExameSuperior.ToShortDateString() + "." , MessageType_Geral.Erro);
                     GridViewExames.SelectedIndex = -1;
                     lblValorPagar.Text = "";
                     return;
                 }
                 else if (dataActual.Date >= dataFecho)
                 {
-                    Message.ShowMessageGeral("Data limite de inscrição no exame pretendido terminou a " + dataFecho.ToShortDateString() + ".", -1);
+                    Message.ShowMessageGeral("Data limite de inscrição no exame pretendido terminou a " + dataFecho.ToShortDateString() + ".", MessageType_Geral.Erro);
                     GridViewExames.SelectedIndex = -1;
                     lblValorPagar.Text = "";
                     return;
@@ -360,7 +360,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         catch (Exception exc)
         {
             Utils.LogError(exc);
-            Message.ShowMessageGeral("Ocorreu um erro: " + exc.Message, -1);
+            Message.ShowMessageGeral("Ocorreu um erro: " + exc.Message, MessageType_Geral.Erro);
         }
     }
 
@@ -385,7 +385,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         //Verificar se a data escrita é valida
         if(txtDataValidadeCC.Value == string.Empty)
         {
-            Message.ShowMessageGeral("Inserir primeiro data de Validade só depois inserir o documento.", -1);
+            Message.ShowMessageGeral("Inserir primeiro data de Validade só depois inserir o documento.", MessageType_Geral.Erro);
             return;
         }
         // The date must be entered and valid for the chosen document type before the file is
@@ -393,7 +393,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         DateTime data;
         if(!DateTime.TryParse(txtDataValidadeCC.Value, out data) || !Validacoes.ValidaDataValidadeDocumentoIdentificacao(data,Convert.ToInt32(cbDocumentosDocIdentificacao.SelectedValue)))
         {
-            Message.ShowMessageGeral("Data do Documento de identificação Invalida!", -1);
+            Message.ShowMessageGeral("Data do Documento de identificação Invalida!", MessageType_Geral.Erro);
             txtDataValidadeCC.Value = "";
             return;
         }
@@ -411,7 +411,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         }
         else
         {
-            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", -1);
+            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", MessageType_Geral.Erro);
             Session["FileDocIdentificacao"] = null;
         }
     }
@@ -443,7 +443,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         DateTime data;
         if(!DateTime.TryParse(txtDataEmissaoRC.Value, out data) || !Validacoes.ValidaDataEmissaoRegistoCriminal(data))
         {
-            Message.ShowMessageGeral("Data do Registo Criminal Invalida!", -1);
+            Message.ShowMessageGeral("Data do Registo Criminal Invalida!", MessageType_Geral.Erro);
             txtDataEmissaoRC.Value = "";
             return;
         }
@@ -458,7 +458,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         }
         else
         {
-            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", -1);
+            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", MessageType_Geral.Erro);
             Session["FileRegistoCriminal"] = null;
         }
     }
@@ -485,7 +485,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         DateTime data;
         if(!DateTime.TryParse(txtDataEmissaoAM.Value, out data) || !Validacoes.ValidaDataEmissaoAtestadoMedico(data))
         {
-            Message.ShowMessageGeral("Data do Atestado Médico Invalida!", -1);
+            Message.ShowMessageGeral("Data do Atestado Médico Invalida!", MessageType_Geral.Erro);
             txtDataEmissaoAM.Value = "";
             return;
         }
@@ -500,7 +500,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         }
         else
         {
-            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", -1);
+            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", MessageType_Geral.Erro);
             Session["FileAtestadoMedico"] = null;
         }
     }
@@ -543,12 +543,12 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
                 }
             case 3: //Cassado, caçador não pode caçar
                 {
-                    Message.ShowMessageGeral("Existem Infrações que impedem a sua inscrição em exame para Carta de Caçador", -1);
+                    Message.ShowMessageGeral("Existem Infrações que impedem a sua inscrição em exame para Carta de Caçador", MessageType_Geral.Erro);
                     break;
                 }
             default:
                 {
-                    Message.ShowMessageGeral("Ocorreu um erro interno, contactar serviços tecnicos", -1);
+                    Message.ShowMessageGeral("Ocorreu um erro interno, contactar serviços tecnicos", MessageType_Geral.Erro);
                     break;
                 }
         }
@@ -598,7 +598,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
             // A non-positive id is the insert's failure signal when it does not throw.
             if (idInscricaoGUID <= 0)
             {
-                Message.ShowMessageGeral("Ocorreu um erro interno, contactar serviços tecnicos", -1);
+                Message.ShowMessageGeral("Ocorreu um erro interno, contactar serviços tecnicos", MessageType_Geral.Erro);
                 return;
             }
 
@@ -611,7 +611,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
             btnGuardarInscricao.Visible = false;
             lblGuardarInscricao.Visible = false;
 
-            Message.ShowMessageGeral("Operação efectuada com sucesso.", 1);
+            Message.ShowMessageGeral("Operação efectuada com sucesso.", MessageType_Geral.Sucesso);
 
             try
             {
@@ -623,7 +623,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
             catch (Exception ex)
             {
                 Utils.LogError(ex, HttpContext.Current);
-                Message.ShowMessageGeral("Ocorreu um erro interno: " + ex.Message, -1);
+                Message.ShowMessageGeral("Ocorreu um erro interno: " + ex.Message, MessageType_Geral.Erro);
                 return;
             }
 
@@ -634,12 +634,12 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
             // message: "100" for already enrolled and "200" for under 16. These two are shown
             // without logging, and anything else is logged.
             if (ex.Message.StartsWith("100"))
-                Message.ShowMessageGeral("O Candidato já está inscrito no exame pretendido.", -1);
+                Message.ShowMessageGeral("O Candidato já está inscrito no exame pretendido.", MessageType_Geral.Erro);
             else if (ex.Message.StartsWith("200"))
-                Message.ShowMessageGeral("Atenção: O Candidato tem menos de 16 anos.", -1);
+                Message.ShowMessageGeral("Atenção: O Candidato tem menos de 16 anos.", MessageType_Geral.Erro);
             else
             {
-                Message.ShowMessageGeral("Ocorreu um erro interno, contacte o suporte.", -1);
+                Message.ShowMessageGeral("Ocorreu um erro interno, contacte o suporte.", MessageType_Geral.Erro);
                 Utils.LogError(ex, HttpContext.Current);
                 return;
             }
@@ -677,31 +677,31 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         // the same entry.
         if (Session["IDEntidade"] == null)
         {
-            Message.ShowMessageGeral("Tem de selecionar a entidade!", -1);
+            Message.ShowMessageGeral("Tem de selecionar a entidade!", MessageType_Geral.Erro);
             return false;
         }
 
         GridViewRow rowSelected = GridViewExames.SelectedRow;
         if (rowSelected == null)
         {
-            Message.ShowMessageGeral("Tem de selecionar o exame pretendido!", -1);
+            Message.ShowMessageGeral("Tem de selecionar o exame pretendido!", MessageType_Geral.Erro);
             return false;
         }
 
         //Verificar se existem ficheiros para adicionar à DB
         if(Session["FileDocIdentificacao"] == null)
         {
-            Message.ShowMessageGeral("Tem de adicionar o documento de identificação!", -1);
+            Message.ShowMessageGeral("Tem de adicionar o documento de identificação!", MessageType_Geral.Erro);
             return false;
         }
         if(Session["FileRegistoCriminal"] == null)
         {
-            Message.ShowMessageGeral("Tem de adicionar o Registo Criminal!", -1);
+            Message.ShowMessageGeral("Tem de adicionar o Registo Criminal!", MessageType_Geral.Erro);
             return false;
         }
         if(Session["FileAtestadoMedico"] == null)
         {
-            Message.ShowMessageGeral("Tem de adicionar o Atestado Médico!", -1);
+            Message.ShowMessageGeral("Tem de adicionar o Atestado Médico!", MessageType_Geral.Erro);
             return false;
         }
 
@@ -714,9 +714,9 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         if (lgMax > 0)
             return true;
         else if (lgPossiveis > 0)
-            Message.ShowMessageGeral("Ocorreu um erro:  Nesta data não existem vagas, porem há inscrições prévias (ainda não pagas). Tente posteriormente.", -1);
+            Message.ShowMessageGeral("Ocorreu um erro:  Nesta data não existem vagas, porem há inscrições prévias (ainda não pagas). Tente posteriormente.", MessageType_Geral.Erro);
         else
-            Message.ShowMessageGeral("Ocorreu um erro: Lamentamos informar, mas não existem vagas disponíveis.", -1);
+            Message.ShowMessageGeral("Ocorreu um erro: Lamentamos informar, mas não existem vagas disponíveis.", MessageType_Geral.Erro);
 
         return false;
     }

@@ -55,11 +55,11 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
     {
         switch (typeMsg)
         {
-            case -1:
+            case MessageType_Geral.Erro:
                 this.lblMsgGeral.ForeColor = Color.Red;
                 msg = "ERRO: " + msg;
                 break;
-            case 1:
+            case MessageType_Geral.Sucesso:
                 this.lblMsgGeral.ForeColor = Color.Green;
                 msg = "SUCESSO: " + msg;
                 break;
@@ -98,7 +98,7 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
         catch (Exception ex)
         {
-            this.ShowMessageChangeEntidade(ex.Message, -1);
+            this.ShowMessageChangeEntidade(ex.Message, MessageType_Geral.Erro);
         }
     }
 
@@ -147,7 +147,7 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
         catch (Exception ex)
         {
-            this.ShowMessageChangeEntidade("A Carregar dados da Entidade", -1);
+            this.ShowMessageChangeEntidade("A Carregar dados da Entidade", MessageType_Geral.Erro);
             Utils.LogError(ex);
         }
     }
@@ -191,7 +191,7 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
         catch (Exception ex)
         {
-            this.ShowMessageChangeEntidade("A Carregar Concelhos", -1);
+            this.ShowMessageChangeEntidade("A Carregar Concelhos", MessageType_Geral.Erro);
             Utils.LogError(ex);
         }
     }
@@ -210,7 +210,7 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
         catch (Exception ex)
         {
-            this.ShowMessageChangeEntidade("A Carregar Freguesias", -1);
+            this.ShowMessageChangeEntidade("A Carregar Freguesias", MessageType_Geral.Erro);
             Utils.LogError(ex);
         }
     }
@@ -399,7 +399,7 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
         catch (Exception ex)
         {
-            this.ShowMessageChangeEntidade("A Carregar data Validade", -1);
+            this.ShowMessageChangeEntidade("A Carregar data Validade", MessageType_Geral.Erro);
             Utils.LogError(ex);
         }
     }
@@ -434,7 +434,7 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
         }
         catch (Exception ex)
         {
-            this.ShowMessageChangeEntidade(ex.Message, -1);
+            this.ShowMessageChangeEntidade(ex.Message, MessageType_Geral.Erro);
             return false;
         }
     }
@@ -481,21 +481,21 @@ public partial class Ctls_Entidades_AlteracaoDadosEntidade : System.Web.UI.UserC
                if(EntidadesCustomFactory.AlteraDadosEntidade(GetDataEntidade(), (long)Session["IdRequerimento"], Convert.ToInt64(Utils.GetIDAccount())))
                {
                    LoadVariavelSession((long)Session["IdEntidade"]);                   
-                   ShowMessageChangeEntidade("Alterações associadas com sucesso!", 1);
+                   ShowMessageChangeEntidade("Alterações associadas com sucesso!", MessageType_Geral.Sucesso);
                    Response.Redirect(Request.RawUrl);
                }
                else
-                   ShowMessageChangeEntidade("Alterações não efectuadas!", -1);
+                   ShowMessageChangeEntidade("Alterações não efectuadas!", MessageType_Geral.Erro);
                    
             }
             else
             {
-                ShowMessageChangeEntidade(msgError, -1);
+                ShowMessageChangeEntidade(msgError, MessageType_Geral.Erro);
             }
         }
         catch (Exception ex)
         {
-            this.ShowMessageChangeEntidade(ex.Message, -1);
+            this.ShowMessageChangeEntidade(ex.Message, MessageType_Geral.Erro);
         }
     }
 

@@ -30,11 +30,11 @@ public class Ctls_Home_MessagesGeral : System.Web.UI.UserControl
     {
         switch (typeMsg)
         {
-            case -1:
+            case MessageType_Geral.Erro:
                 lblMsgGeral.ForeColor = System.Drawing.Color.Red;
                 msg = "ERRO: " + msg;
                 break;
-            case 1:
+            case MessageType_Geral.Sucesso:
                 lblMsgGeral.ForeColor = System.Drawing.Color.Green;
                 msg = "SUCESSO: " + msg;
                 break;

@@ -242,7 +242,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         catch (Exception ex)
         {
             Utils.LogError(ex, System.Web.HttpContext.Current);
-            Message.ShowMessageGeral(ex.Message, -1);
+            Message.ShowMessageGeral(ex.Message, MessageType_Geral.Erro);
         }
     }
 
@@ -297,14 +297,14 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
 
             Session["IDRequerimento"] = id;
 
-            Message.ShowMessageGeral("Requerimento Gravado com Sucesso", 1);
+            Message.ShowMessageGeral("Requerimento Gravado com Sucesso", MessageType_Geral.Sucesso);
 
             return true;
         }
         catch (Exception ex)
         {
             Utils.LogError(ex, System.Web.HttpContext.Current);
-            Message.ShowMessageGeral(ex.Message, -1);
+            Message.ShowMessageGeral(ex.Message, MessageType_Geral.Erro);
             return false;
         }
     }
@@ -331,7 +331,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         }
         catch
         {
-            Message.ShowMessageGeral("Ao Enviar Notificação - Contactar a sede do GARVOTIA", -1);
+            Message.ShowMessageGeral("Ao Enviar Notificação - Contactar a sede do GARVOTIA", MessageType_Geral.Erro);
         }
     }
 
@@ -362,7 +362,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         catch (Exception ex)
         {
             Utils.LogError(ex, System.Web.HttpContext.Current);
-            Message.ShowMessageGeral("Ocorreu um erro interno: " + ex.Message, -1);
+            Message.ShowMessageGeral("Ocorreu um erro interno: " + ex.Message, MessageType_Geral.Erro);
         }
     }
 
@@ -536,7 +536,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         catch (Exception ex)
         {
             Utils.LogError(ex, System.Web.HttpContext.Current);
-            Message.ShowMessageGeral("Ocorreu um erro interno: " + ex.Message, -1);
+            Message.ShowMessageGeral("Ocorreu um erro interno: " + ex.Message, MessageType_Geral.Erro);
         }
     }
 
@@ -574,7 +574,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         {
             if (txtDatadoDoc.Value == string.Empty)
             {
-                Message.ShowMessageGeral("Inserir primeiro uma data só depois o Documento ", -1);
+                Message.ShowMessageGeral("Inserir primeiro uma data só depois o Documento ", MessageType_Geral.Erro);
                 return;
             }
             else
@@ -584,7 +584,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
                 DateTime dataDoc;
                 if (!DateTime.TryParse(txtDatadoDoc.Value, out dataDoc) || !Validacoes.ValidaDataEmissaoDocumentoRequerimento(dataDoc, lblIDdoc.Text))
                 {
-                    Message.ShowMessageGeral("Inserir data válida e depois o Documento ", -1);
+                    Message.ShowMessageGeral("Inserir data válida e depois o Documento ", MessageType_Geral.Erro);
                     return;
                 }
             }
@@ -627,7 +627,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         }
         else
         {
-            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", -1);
+            Message.ShowMessageGeral("FICHEIRO INVALIDO\n Por favor inserir apenas ficheiros com extensão:\n\n gif, png, jpg, jpeg e pdf", MessageType_Geral.Erro);
         }
 
     }
@@ -684,7 +684,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
                 // Checking stops at the first missing document, and only that one is named.
                 if (!cbx.Checked)
                 {
-                    Message.ShowMessageGeral("Falta o Documento " + lblName.Text, -1);
+                    Message.ShowMessageGeral("Falta o Documento " + lblName.Text, MessageType_Geral.Erro);
 
                     return false;
                 }
@@ -720,7 +720,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         // An empty string means the entity data passed validation.
         if (ret != string.Empty)
         {
-            Message.ShowMessageGeral(ret, -1);
+            Message.ShowMessageGeral(ret, MessageType_Geral.Erro);
             return false;
         }
 
@@ -730,7 +730,7 @@ public class Ctls_Requerimentos_RequerimentoNovo : System.Web.UI.UserControl
         // Only an exact empty string is rejected; whitespace-only remarks pass.
         if (obs == string.Empty)
         {
-            Message.ShowMessageGeral("Descreva por breves palavras o motivo do requerimento no campo Observações", -1);
+            Message.ShowMessageGeral("Descreva por breves palavras o motivo do requerimento no campo Observações", MessageType_Geral.Erro);
             return false;
         }
 
