@@ -13,10 +13,10 @@ namespace PriraTec.DAO
             // Records whether the session connection was already open, so get can run inside a
             // caller's open scope. It opens and closes the connection only when it found it
             // closed.
-            bool ConnectionState = conn.State == System.Data.ConnectionState.Open;
+            bool jaEstavaAberta = conn.State == System.Data.ConnectionState.Open;
             try
             {
-                if (!ConnectionState)
+                if (!jaEstavaAberta)
                 {
                     conn.Open();
                 }
@@ -30,7 +30,7 @@ namespace PriraTec.DAO
             }
             finally
             {
-                if (!ConnectionState)
+                if (!jaEstavaAberta)
                 {
                     conn.Close();
                 }

@@ -49,7 +49,7 @@ namespace PriraTec.DAO
 
         #region SETTERS
 
-        public static void setJurisSessoesExames(PlanosExamesInscricoesJuriFactory peij)
+        public static void setJurisSessoesExames(PlanosExamesInscricoesJuriFactory juri)
         {
             // The session connection is opened here and closed in finally, so it is closed again
             // whether the command succeeds or throws.
@@ -60,29 +60,29 @@ namespace PriraTec.DAO
 
                 // A key of 0 or less leaves @IDPlanoExameJuri out of the call altogether, so the
                 // procedure gets no row key for a new jury member.
-                if (peij.IDPlanoExameJuri > 0)
+                if (juri.IDPlanoExameJuri > 0)
                 {
-                    dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDPlanoExameJuri", peij.IDPlanoExameJuri));
+                    dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDPlanoExameJuri", juri.IDPlanoExameJuri));
                 }
 
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDPlanoExame", peij.IDPlanoExame));
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@NomeJuri", peij.NomeJuri, 100));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDPlanoExame", juri.IDPlanoExame));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@NomeJuri", juri.NomeJuri, 100));
 
                 // A representative entity id of 0 or less is sent as database NULL rather than as
                 // 0.
-                if (peij.IDEntidadeRepresentante > 0)
+                if (juri.IDEntidadeRepresentante > 0)
                 {
-                    dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDEntidadeRepresentante", peij.IDEntidadeRepresentante));
+                    dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDEntidadeRepresentante", juri.IDEntidadeRepresentante));
                 }
                 else
                 {
                     dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDEntidadeRepresentante", DBNull.Value));
                 }
 
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@EntidadeRepresentante", peij.EntidadeRepresentante, 100));
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Boolean, "@Presente", peij.Presente));
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Boolean, "@Presidente", peij.Presidente));
-                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDUser", peij.IDUser));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.String, "@EntidadeRepresentante", juri.EntidadeRepresentante, 100));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Boolean, "@Presente", juri.Presente));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Boolean, "@Presidente", juri.Presidente));
+                dbCommand.Parameters.Add(UtilsDB.GetParameter(DbType.Int32, "@IDUser", juri.IDUser));
                 dbCommand.ExecuteNonQuery();
             }
             finally

@@ -159,13 +159,13 @@ namespace VELRIVEXUtils
             XmlNodeList no = doc.SelectNodes("/root/menus/menu");
             foreach (XmlNode nd in no)
             {
-                NavegMenu MN = new NavegMenu();
+                NavegMenu menu = new NavegMenu();
                 // The menu's first attribute is its name and the second its ID, both taken by
                 // position.
-                MN.Nome = nd.Attributes[0].InnerText;
-                MN.ID = Convert.ToInt32(nd.Attributes[1].InnerText);
+                menu.Nome = nd.Attributes[0].InnerText;
+                menu.ID = Convert.ToInt32(nd.Attributes[1].InnerText);
                 XmlNodeList itens = nd.ChildNodes;
-                MN.Items = new List<ItemMenu>();
+                menu.Items = new List<ItemMenu>();
                 // Every child element of a menu is an item. Its first attribute is the ID, and
                 // its first three children are Nome, Tooltip and Controlo.
                 foreach (XmlNode it in itens)
@@ -176,9 +176,9 @@ namespace VELRIVEXUtils
                     item.Nome = it.ChildNodes[0].InnerText;
                     item.Tooltip = it.ChildNodes[1].InnerText;
                     item.Controlo = it.ChildNodes[2].InnerText;
-                    MN.Items.Add(item);
+                    menu.Items.Add(item);
                 }
-                nav.MNS.Add(MN);
+                nav.MNS.Add(menu);
             }
             return nav;
         }
@@ -206,11 +206,11 @@ namespace VELRIVEXUtils
             XmlNodeList no = doc.SelectNodes("/root/menus/menu");
             foreach (XmlNode nd in no)
             {
-                NavegMenu MN = new NavegMenu();
-                MN.Nome = nd.Attributes[0].InnerText;
-                MN.ID = Convert.ToInt32(nd.Attributes[1].InnerText);
+                NavegMenu menu = new NavegMenu();
+                menu.Nome = nd.Attributes[0].InnerText;
+                menu.ID = Convert.ToInt32(nd.Attributes[1].InnerText);
                 XmlNodeList itens = nd.ChildNodes;
-                MN.Items = new List<ItemMenu>();
+                menu.Items = new List<ItemMenu>();
                 foreach (XmlNode it in itens)
                 {
                     if (it.NodeType != XmlNodeType.Element) continue;
@@ -219,9 +219,9 @@ namespace VELRIVEXUtils
                     item.Nome = it.ChildNodes[0].InnerText;
                     item.Tooltip = it.ChildNodes[1].InnerText;
                     item.Controlo = it.ChildNodes[2].InnerText;
-                    MN.Items.Add(item);
+                    menu.Items.Add(item);
                 }
-                nav.MNS.Add(MN);
+                nav.MNS.Add(menu);
             }
             return nav;
         }

@@ -92,34 +92,34 @@ public class AlteracaoDadosEntidade
                 Cmd.Parameters.Add(UtilsDB.GetParameter(DbType.Int64, "@IdRequerimento", IdRequerimento));
             }
 
-            DataSet LOad = UtilsDB.GetDataSet(Cmd);
+            DataSet ds = UtilsDB.GetDataSet(Cmd);
 
-            AlteracaoDadosEntidade altUte = new AlteracaoDadosEntidade();
-            altUte.IdEntidade = Convert.ToInt64(LOad.Tables[0].Rows[0]["IdEntidade"].ToString());
-            altUte.Ncarta = LOad.Tables[0].Rows[0]["Ncarta"].ToString();
-            altUte.NomeEntidade = LOad.Tables[0].Rows[0]["NomeEntidade"].ToString();
-            altUte.Morada = LOad.Tables[0].Rows[0]["Morada"].ToString();
-            altUte.IdPais = LOad.Tables[0].Rows[0]["IdPais"].ToString();
-            altUte.Pais = LOad.Tables[0].Rows[0]["Pais"].ToString();
-            altUte.Localidade = LOad.Tables[0].Rows[0]["Localidade"].ToString();
-            altUte.CodigoPostal = LOad.Tables[0].Rows[0]["CodigoPostal"].ToString();
-            altUte.Lugar = LOad.Tables[0].Rows[0]["Lugar"].ToString();
-            altUte.IdDistrito = LOad.Tables[0].Rows[0]["IdDistrito"].ToString();
-            altUte.Distrito = LOad.Tables[0].Rows[0]["Distrito"].ToString();
-            altUte.IdConcelho = LOad.Tables[0].Rows[0]["IdConcelho"].ToString();
-            altUte.Concelho = LOad.Tables[0].Rows[0]["Concelho"].ToString();
-            altUte.IdFreguesia = LOad.Tables[0].Rows[0]["IdFreguesia"].ToString();
-            altUte.Freguesia = LOad.Tables[0].Rows[0]["Freguesia"].ToString();
+            AlteracaoDadosEntidade alteracao = new AlteracaoDadosEntidade();
+            alteracao.IdEntidade = Convert.ToInt64(ds.Tables[0].Rows[0]["IdEntidade"].ToString());
+            alteracao.Ncarta = ds.Tables[0].Rows[0]["Ncarta"].ToString();
+            alteracao.NomeEntidade = ds.Tables[0].Rows[0]["NomeEntidade"].ToString();
+            alteracao.Morada = ds.Tables[0].Rows[0]["Morada"].ToString();
+            alteracao.IdPais = ds.Tables[0].Rows[0]["IdPais"].ToString();
+            alteracao.Pais = ds.Tables[0].Rows[0]["Pais"].ToString();
+            alteracao.Localidade = ds.Tables[0].Rows[0]["Localidade"].ToString();
+            alteracao.CodigoPostal = ds.Tables[0].Rows[0]["CodigoPostal"].ToString();
+            alteracao.Lugar = ds.Tables[0].Rows[0]["Lugar"].ToString();
+            alteracao.IdDistrito = ds.Tables[0].Rows[0]["IdDistrito"].ToString();
+            alteracao.Distrito = ds.Tables[0].Rows[0]["Distrito"].ToString();
+            alteracao.IdConcelho = ds.Tables[0].Rows[0]["IdConcelho"].ToString();
+            alteracao.Concelho = ds.Tables[0].Rows[0]["Concelho"].ToString();
+            alteracao.IdFreguesia = ds.Tables[0].Rows[0]["IdFreguesia"].ToString();
+            alteracao.Freguesia = ds.Tables[0].Rows[0]["Freguesia"].ToString();
             // The initial value is always overwritten by TryParse. An empty or unparsable date
             // leaves DataNascimento null, so the element is omitted.
             DateTime tempDate = DateTime.Now;
-            if (DateTime.TryParse(LOad.Tables[0].Rows[0]["DataNascimento"].ToString(), out tempDate))
-            altUte.DataNascimento = tempDate; 
-            altUte.DataEmissaoCarta = LOad.Tables[0].Rows[0]["DataEmissaoCarta"].ToString();
-            altUte.DataValidade = LOad.Tables[0].Rows[0]["DataValidade"].ToString();
-            altUte.NIF = LOad.Tables[0].Rows[0]["NIF"].ToString();
+            if (DateTime.TryParse(ds.Tables[0].Rows[0]["DataNascimento"].ToString(), out tempDate))
+            alteracao.DataNascimento = tempDate; 
+            alteracao.DataEmissaoCarta = ds.Tables[0].Rows[0]["DataEmissaoCarta"].ToString();
+            alteracao.DataValidade = ds.Tables[0].Rows[0]["DataValidade"].ToString();
+            alteracao.NIF = ds.Tables[0].Rows[0]["NIF"].ToString();
 
-            return altUte;
+            return alteracao;
         }
         finally
         {

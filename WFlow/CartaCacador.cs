@@ -40,7 +40,7 @@ public class DocumentoRequerimento
     /// count as a double, so a 2048-byte upload gives 2048.0. This overload leaves DataEmissao
     /// null, and XmlSerializer then writes no DataEmissao element.
     /// </summary>
-    public static DocumentoRequerimento GetNewDocRequerimento(long id, int idTipo, string nome, FileUpload file, bool obg)
+    public static DocumentoRequerimento GetNewDocRequerimento(long id, int idTipo, string nome, FileUpload file, bool obrigatorio)
     {
         DocumentoRequerimento model = new DocumentoRequerimento();
         model.IdDocumento = id;
@@ -48,7 +48,7 @@ public class DocumentoRequerimento
         model.Nome = nome;
         model.Ficheiro = file.FileBytes;
         model.NBytes = file.FileBytes.Length;
-        model.Obrigatorio = obg;
+        model.Obrigatorio = obrigatorio;
         // Path.GetExtension keeps the dot and the case, so "licenca.PDF" gives ".PDF". A name with
         // no extension gives an empty string.
         model.FileExtension = Path.GetExtension(file.FileName);
@@ -56,7 +56,7 @@ public class DocumentoRequerimento
         return model;
     }
 
-    public static DocumentoRequerimento GetNewDocRequerimento(long id, int idTipo, string nome, FileUpload file, bool obg, string data)
+    public static DocumentoRequerimento GetNewDocRequerimento(long id, int idTipo, string nome, FileUpload file, bool obrigatorio, string data)
     {
         DocumentoRequerimento model = new DocumentoRequerimento();
         model.IdDocumento = id;
@@ -64,7 +64,7 @@ public class DocumentoRequerimento
         model.Nome = nome;
         model.Ficheiro = file.FileBytes;
         model.NBytes = file.FileBytes.Length;
-        model.Obrigatorio = obg;
+        model.Obrigatorio = obrigatorio;
         model.DataEmissao = data;
         model.FileExtension = Path.GetExtension(file.FileName);
 

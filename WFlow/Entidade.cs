@@ -580,37 +580,37 @@ public class Entidade
                 // Sessions are tied to their inscription only by the IDInscricao filter. A session
                 // row whose id matches no inscription is never read. The id is numeric, so the
                 // filter needs no quoting.
-                SessaoExame sex = new SessaoExame();
+                SessaoExame sessao = new SessaoExame();
                 // The year comes from the inscription, not the session row, so it is 0 when the
                 // inscription's Ano is DBNull.
-                sex.Ano = i.Ano;
-                sex.Chamada = rx["Chamada"].ToString();
-                sex.IDChamada = Convert.ToInt32(rx["IDChamada"]);
+                sessao.Ano = i.Ano;
+                sessao.Chamada = rx["Chamada"].ToString();
+                sessao.IDChamada = Convert.ToInt32(rx["IDChamada"]);
                 // Distrito is only read together with its id; both keep their defaults when
                 // IDDistrito is DBNull.
                 if (rx["IDDistrito"] != DBNull.Value)
                 {
-                    sex.IDDistrito = Convert.ToInt32(rx["IDDistrito"]);
-                    sex.Distrito = rx["Distrito"].ToString();
+                    sessao.IDDistrito = Convert.ToInt32(rx["IDDistrito"]);
+                    sessao.Distrito = rx["Distrito"].ToString();
                 }
 
-                sex.Epoca = rx["Epoca"].ToString();
-                sex.IDEpoca = Convert.ToInt32(rx["IDEpoca"]);
+                sessao.Epoca = rx["Epoca"].ToString();
+                sessao.IDEpoca = Convert.ToInt32(rx["IDEpoca"]);
                 if (rx["IDPlanoNacionalExames"] != DBNull.Value)
                 {
-                    sex.IDPlanoFases =
+                    sessao.IDPlanoFases =
                         Convert.ToInt32(rx["IDPlanoNacionalExames"]);
                 }
-                sex.IDTipoExame = Convert.ToInt32(rx["IDTipoExame"]);
-                sex.IDTipoProva = Convert.ToInt32(rx["IDTipoProva"]);
-                sex.TipoProva = rx["TipoProva"].ToString();
-                sex.TipoExame = rx["TipoExame"].ToString();
-                sex.DataExame = rx["DataExame"].ToString();
-                sex.IDInscricaoExames = Convert.ToInt64(rx["IDInscricaoExames"]);
-                sex.IDPlanoExame = Convert.ToInt32(rx["IDPlanoExame"]);
-                sex.MoradaExame = rx["MoradaExame"].ToString();
-                sex.Estado = rx["Estado"].ToString();
-                i.SessoesExames.Add(sex);
+                sessao.IDTipoExame = Convert.ToInt32(rx["IDTipoExame"]);
+                sessao.IDTipoProva = Convert.ToInt32(rx["IDTipoProva"]);
+                sessao.TipoProva = rx["TipoProva"].ToString();
+                sessao.TipoExame = rx["TipoExame"].ToString();
+                sessao.DataExame = rx["DataExame"].ToString();
+                sessao.IDInscricaoExames = Convert.ToInt64(rx["IDInscricaoExames"]);
+                sessao.IDPlanoExame = Convert.ToInt32(rx["IDPlanoExame"]);
+                sessao.MoradaExame = rx["MoradaExame"].ToString();
+                sessao.Estado = rx["Estado"].ToString();
+                i.SessoesExames.Add(sessao);
             }
 
             e.inscricoes.Add(i);
@@ -897,31 +897,31 @@ public class Entidade
             {
 
                 // Matched by the IDInscricao filter; the year is inherited from the inscription.
-                SessaoExame sex = new SessaoExame();
-                sex.Ano = i.Ano;
-                sex.Chamada = rx["Chamada"].ToString();
-                sex.IDChamada = Convert.ToInt32(rx["IDChamada"]);
+                SessaoExame sessao = new SessaoExame();
+                sessao.Ano = i.Ano;
+                sessao.Chamada = rx["Chamada"].ToString();
+                sessao.IDChamada = Convert.ToInt32(rx["IDChamada"]);
                 if (rx["IDDistrito"] != DBNull.Value)
                 {
-                    sex.IDDistrito = Convert.ToInt32(rx["IDDistrito"]);
-                    sex.Distrito = rx["Distrito"].ToString();
+                    sessao.IDDistrito = Convert.ToInt32(rx["IDDistrito"]);
+                    sessao.Distrito = rx["Distrito"].ToString();
                 }
 
-                sex.Epoca = rx["Epoca"].ToString();
-                sex.IDEpoca = Convert.ToInt32(rx["IDEpoca"]);
+                sessao.Epoca = rx["Epoca"].ToString();
+                sessao.IDEpoca = Convert.ToInt32(rx["IDEpoca"]);
                 if (rx["IDPlanoNacionalExames"] != DBNull.Value)
                 {
-                    sex.IDPlanoFases =
+                    sessao.IDPlanoFases =
                         Convert.ToInt32(rx["IDPlanoNacionalExames"]);
                 }
-                sex.IDTipoExame = Convert.ToInt32(rx["IDTipoExame"]);
-                sex.IDTipoProva = Convert.ToInt32(rx["IDTipoProva"]);
-                sex.TipoProva = rx["TipoProva"].ToString();
-                sex.TipoExame = rx["TipoExame"].ToString();
-                sex.DataExame = rx["DataExame"].ToString();
-                sex.IDInscricaoExames = Convert.ToInt64(rx["IDInscricaoExames"]);
-                sex.IDPlanoExame = Convert.ToInt32(rx["IDPlanoExame"]);
-                i.SessoesExames.Add(sex);
+                sessao.IDTipoExame = Convert.ToInt32(rx["IDTipoExame"]);
+                sessao.IDTipoProva = Convert.ToInt32(rx["IDTipoProva"]);
+                sessao.TipoProva = rx["TipoProva"].ToString();
+                sessao.TipoExame = rx["TipoExame"].ToString();
+                sessao.DataExame = rx["DataExame"].ToString();
+                sessao.IDInscricaoExames = Convert.ToInt64(rx["IDInscricaoExames"]);
+                sessao.IDPlanoExame = Convert.ToInt32(rx["IDPlanoExame"]);
+                i.SessoesExames.Add(sessao);
             }
 
             e.inscricoes.Add(i);

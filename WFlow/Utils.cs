@@ -78,11 +78,11 @@ public class Utils
         // The method runs on ctrl and must return bool; a true result renders ctrl, false renders
         // Erro.ascx. GetMethod throws AmbiguousMatchException if the name is overloaded and returns
         // null if it is absent.
-        bool erro = (bool)met.Invoke(ctrl, parametros);
+        bool sucesso = (bool)met.Invoke(ctrl, parametros);
 
         //Se o invoke para fetchinfo ou para DefaultInputParams der erro envia html de activo inválido
         //Caso contrario envia o html do control
-        if (erro)
+        if (sucesso)
             return WebControlHTML(ctrl);
         else
             //Envia html de AtivoInválido

@@ -10,33 +10,33 @@ namespace PriraTec.MO
     /// </summary>
     public class PreviewPasso
     {
-        private PreviewCondicoesPassos pcp;
-        private List<PreviewAccoesPassos> pap;
+        private PreviewCondicoesPassos condicao;
+        private List<PreviewAccoesPassos> accoes;
 
         public PreviewPasso()
         {
-            pap = new List<PreviewAccoesPassos>();
+            accoes = new List<PreviewAccoesPassos>();
         }
 
         public PreviewCondicoesPassos Condicao
         {
-            get { return pcp; }
-            set { pcp = value; }
+            get { return condicao; }
+            set { condicao = value; }
         }
 
-        public List<PreviewAccoesPassos> Accoes { get { return pap; } }
+        public List<PreviewAccoesPassos> Accoes { get { return accoes; } }
 
         /// <summary>
         /// A single table holds only actions. Otherwise table 0 holds conditions and table 1 holds
         /// actions. With no condition rows, Condicao stays null.
         /// </summary>
-        public static PreviewPasso Fill(DataSet dsPTP)
+        public static PreviewPasso Fill(DataSet dsPreview)
         {
             PreviewPasso pp = new PreviewPasso();
 
-            if (dsPTP.Tables.Count == 1)
+            if (dsPreview.Tables.Count == 1)
             {
-                foreach (DataRow dr in dsPTP.Tables[0].Rows)
+                foreach (DataRow dr in dsPreview.Tables[0].Rows)
                 {
                     pp.Accoes.Add(new PreviewAccoesPassos(dr["DescAccao"].ToString(), dr["Comentarios"].ToString()));
                 }
@@ -44,25 +44,25 @@ namespace PriraTec.MO
             else
             {
                 #region ACCOES
-                foreach (DataRow dr in dsPTP.Tables[1].Rows)
+                foreach (DataRow dr in dsPreview.Tables[1].Rows)
                 {
                     pp.Accoes.Add(new PreviewAccoesPassos(dr["DescAccao"].ToString(), dr["Comentarios"].ToString()));
                 }
                 #endregion
 
                 #region CONDIÇÕES
-                if (dsPTP.Tables[0].Rows.Count > 0)
+                if (dsPreview.Tables[0].Rows.Count > 0)
                 {
                     // The root is the row that is neither a sub-condition nor triggered. If no row
                     // matches, indexing [0] throws. If several match, only the first is used.
-                    DataRow drCondicaoPai = dsPTP.Tables[0].Select(" IDParent IS NULL AND IDCondicaoTriggered IS NULL ")[0];
+                    DataRow drCondicaoPai = dsPreview.Tables[0].Select(" IDParent IS NULL AND IDCondicaoTriggered IS NULL ")[0];
 
                     // Zero stands for "no parent" and "not triggered" on the root.
                     pp.Condicao = new PreviewCondicoesPassos(Convert.ToInt32(drCondicaoPai["IDCondicao"]), drCondicaoPai["DescCondicao"].ToString(), drCondicaoPai["SPName"].ToString(), drCondicaoPai["Ctrl"].ToString(), 0, 0, Convert.ToBoolean(drCondicaoPai["Sucesso"]));
 
                     // Only direct children are loaded. Rows whose parent is itself a sub-condition
                     // are not attached anywhere.
-                    DataRow[] drSubCondicoes = dsPTP.Tables[0].Select(" IDParent = " + drCondicaoPai["IDCondicao"].ToString());
+                    DataRow[] drSubCondicoes = dsPreview.Tables[0].Select(" IDParent = " + drCondicaoPai["IDCondicao"].ToString());
 
                     foreach (DataRow dr in drSubCondicoes)
                     {
@@ -72,7 +72,7 @@ namespace PriraTec.MO
                     // A property cannot be passed by ref, so the node is copied into a local
                     // first.
                     PreviewCondicoesPassos pcpRef = pp.Condicao;
-                    fillRecursive(ref pcpRef, dsPTP.Tables[0], Convert.ToInt32(drCondicaoPai["IDCondicao"]));
+                    fillRecursive(ref pcpRef, dsPreview.Tables[0], Convert.ToInt32(drCondicaoPai["IDCondicao"]));
                 }
                 #endregion
             }
@@ -86,7 +86,7 @@ namespace PriraTec.MO
         /// triggers 8, and 8 triggers 12, giving 5 -&gt; 8 -&gt; 12. Recursion stops at the first
         /// ID that nothing triggers.
         /// </summary>
-        private static void fillRecursive(ref PreviewCondicoesPassos pcp, DataTable dt, int IDCondicao)
+        private static void fillRecursive(ref PreviewCondicoesPassos condicao, DataTable dt, int IDCondicao)
         {
             DataRow[] drCondicaoTriggered = dt.Select(" IDCondicaoTriggered = " + IDCondicao.ToString());
 
@@ -102,16 +102,16 @@ namespace PriraTec.MO
 
                 // The triggered node has no parent reference, so its CondicaoPai is null and its
                 // IDParent is 0.
-                pcp.CondicaoDespoletada = new PreviewCondicoesPassos(Convert.ToInt32(dr["IDCondicao"]), dr["DescCondicao"].ToString(), dr["SPName"].ToString(), dr["Ctrl"].ToString(), 0, IDCondicaoTriggered, Convert.ToBoolean(dr["Sucesso"]));
+                condicao.CondicaoDespoletada = new PreviewCondicoesPassos(Convert.ToInt32(dr["IDCondicao"]), dr["DescCondicao"].ToString(), dr["SPName"].ToString(), dr["Ctrl"].ToString(), 0, IDCondicaoTriggered, Convert.ToBoolean(dr["Sucesso"]));
 
                 DataRow[] drSubCondicoes = dt.Select(" IDParent = " + dr["IDCondicao"].ToString());
 
                 foreach (DataRow drSub in drSubCondicoes)
                 {
-                    pcp.CondicaoDespoletada.SubCondicoes.Add(new PreviewCondicoesPassos(pcp.CondicaoDespoletada, Convert.ToInt32(drSub["IDCondicao"]), drSub["DescCondicao"].ToString(), drSub["SPName"].ToString(), drSub["Ctrl"].ToString(), Convert.ToInt32(drSub["IDParent"]), 0, Convert.ToBoolean(drSub["Sucesso"])));
+                    condicao.CondicaoDespoletada.SubCondicoes.Add(new PreviewCondicoesPassos(condicao.CondicaoDespoletada, Convert.ToInt32(drSub["IDCondicao"]), drSub["DescCondicao"].ToString(), drSub["SPName"].ToString(), drSub["Ctrl"].ToString(), Convert.ToInt32(drSub["IDParent"]), 0, Convert.ToBoolean(drSub["Sucesso"])));
                 }
 
-                PreviewCondicoesPassos pcpRef = pcp.CondicaoDespoletada;
+                PreviewCondicoesPassos pcpRef = condicao.CondicaoDespoletada;
                 fillRecursive(ref pcpRef, dt, Convert.ToInt32(dr["IDCondicao"]));
             }
         }

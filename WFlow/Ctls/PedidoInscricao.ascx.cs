@@ -350,7 +350,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
                 btnGuardarInscricao.Visible = true;
                 lblGuardarInscricao.Visible = true;
                 string morada = Convert.ToString(GridViewExames.DataKeys[index]["Morada"]);
-                string lodalidade = Convert.ToString(GridViewExames.DataKeys[index]["Localidade"]);
+                string localidade = Convert.ToString(GridViewExames.DataKeys[index]["Localidade"]);
                 dataInicio.ToString("d");
                 dataInicio.ToString("HH:mm");
 

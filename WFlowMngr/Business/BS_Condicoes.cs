@@ -165,9 +165,9 @@ namespace WFlowMngr.Business
                 // Linear search of the list built so far decides whether this row merges into an
                 // existing entry or starts a new one.
                 bool exist = false;
-                foreach (MO.CondicoesTransicoes Tct in lst)
+                foreach (MO.CondicoesTransicoes existente in lst)
                 {
-                    if (Tct.IDCondicao == ct.IDCondicao)
+                    if (existente.IDCondicao == ct.IDCondicao)
                     {
                         exist = true;
                         // A field is written only while it is zero or below, so the first positive
@@ -176,24 +176,24 @@ namespace WFlowMngr.Business
                         // and takes IDPassoParaSucesso 12.
                         if (Convert.ToBoolean(dr["Sucesso"]))
                         {
-                            if (Tct.IDCondicaoSucesso <= 0)
+                            if (existente.IDCondicaoSucesso <= 0)
                             {
-                                Tct.IDCondicaoSucesso = Convert.ToInt32(dr["IDCondicaoNext"]);
+                                existente.IDCondicaoSucesso = Convert.ToInt32(dr["IDCondicaoNext"]);
                             }
-                            if (Tct.IDPassoParaSucesso <= 0)
+                            if (existente.IDPassoParaSucesso <= 0)
                             {
-                                Tct.IDPassoParaSucesso = Convert.ToInt32(dr["IDPassoPara"]);
+                                existente.IDPassoParaSucesso = Convert.ToInt32(dr["IDPassoPara"]);
                             }
                         }
                         else
                         {
-                            if (Tct.IDCondicaoInsucesso <= 0)
+                            if (existente.IDCondicaoInsucesso <= 0)
                             {
-                                Tct.IDCondicaoInsucesso = Convert.ToInt32(dr["IDCondicaoNext"]);
+                                existente.IDCondicaoInsucesso = Convert.ToInt32(dr["IDCondicaoNext"]);
                             }
-                            if (Tct.IDPassoParaInsucesso <= 0)
+                            if (existente.IDPassoParaInsucesso <= 0)
                             {
-                                Tct.IDPassoParaInsucesso = Convert.ToInt32(dr["IDPassoPara"]);
+                                existente.IDPassoParaInsucesso = Convert.ToInt32(dr["IDPassoPara"]);
                             }
                         }
                         // IDs in lst are unique, so at most one entry can match and scanning stops

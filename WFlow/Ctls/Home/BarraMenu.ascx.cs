@@ -13,16 +13,16 @@ public class Ctls_BarraMenu : System.Web.UI.UserControl
     protected void Page_Load(object sender, EventArgs e)
     {
         // A BarraMenu already held in the session is reused as is.
-        BarraMenu bmenu = (BarraMenu)HttpContext.Current.Session["BarraMenu"];
+        BarraMenu barraMenu = (BarraMenu)HttpContext.Current.Session["BarraMenu"];
 
-        if (bmenu == null)
+        if (barraMenu == null)
         {
             // Without one, a new menu is built, loaded and kept in the session.
-            bmenu = new BarraMenu();
-            bmenu.LoadBarraMenu();
-            HttpContext.Current.Session["BarraMenu"] = bmenu;
+            barraMenu = new BarraMenu();
+            barraMenu.LoadBarraMenu();
+            HttpContext.Current.Session["BarraMenu"] = barraMenu;
         }
 
-        bm = bmenu.Menus;
+        bm = barraMenu.Menus;
     }
 }
