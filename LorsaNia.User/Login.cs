@@ -38,7 +38,7 @@ namespace LorsaNia.User
 					" AND p.IDEmpresa = " + idEmpresa +
 					" AND p.IDApplication = " + idApplication;
 
-				object userByIDON = null;
+				object idAccount = null;
 				switch(database.Type)
 				{
 					case LorsaNia.Data.DataBaseType.SqlServer:
@@ -46,14 +46,14 @@ namespace LorsaNia.User
 						crtValidateSql.Parameters.Add("@account",      System.Data.SqlDbType.VarChar   ).Value = account;
 						crtValidateSql.Parameters.Add("@password",     System.Data.SqlDbType.VarChar   ).Value = (password == "") ? "" : LorsaNia.Security.Crypt.EncryptTripleDES(password);
 						
-						userByIDON = database.GetValue(crtValidateSql);
+						idAccount = database.GetValue(crtValidateSql);
 						break;
 					case LorsaNia.Data.DataBaseType.Oracle:
 						System.Data.OracleClient.OracleCommand crtValidateSqlOra = new System.Data.OracleClient.OracleCommand(sql);
 						crtValidateSqlOra.Parameters.Add("@account",      System.Data.OracleClient.OracleType.VarChar   ).Value = account;
 						crtValidateSqlOra.Parameters.Add("@password",     System.Data.OracleClient.OracleType.VarChar   ).Value = (password == "") ? "" : LorsaNia.Security.Crypt.EncryptTripleDES(password);
 						
-						userByIDON = database.GetValue(crtValidateSqlOra);
+						idAccount = database.GetValue(crtValidateSqlOra);
 						break;	
 					case LorsaNia.Data.DataBaseType.OleDb:
 						OleDbCommand crtValidate = new OleDbCommand(sql);
@@ -61,13 +61,13 @@ namespace LorsaNia.User
 						crtValidate.Parameters.Add("@account",      OleDbType.VarChar   ).Value = account;
 						crtValidate.Parameters.Add("@password",     OleDbType.VarChar   ).Value = (password == "") ? "" : LorsaNia.Security.Crypt.EncryptTripleDES(password);
 						
-						userByIDON = database.GetValue(crtValidate);
+						idAccount = database.GetValue(crtValidate);
 						break;
 				} 
 				
-				if (userByIDON != null)
+				if (idAccount != null)
 				{
-					return new LorsaNia.User.User(ref database, (int) userByIDON, idApplication, idEmpresa, idFilial, LorsaNia.Security.Crypt.EncryptTripleDES(password));
+					return new LorsaNia.User.User(ref database, (int) idAccount, idApplication, idEmpresa, idFilial, LorsaNia.Security.Crypt.EncryptTripleDES(password));
 				}
 				else
 					return null;
