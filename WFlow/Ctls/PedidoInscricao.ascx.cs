@@ -401,7 +401,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         {
             // Once stored, the upload controls are hidden and the checkbox is shown checked.
             // Unchecking it is the only way to replace the document.
-            ObjectSaveFile file = ObjectSaveFile.getNewObjectSaveFile((long)Session["IdEntidade"], FileDocumentosDocIdentificacao, Convert.ToInt32(cbDocumentosDocIdentificacao.SelectedValue), "DocumentosIdentificacao", Convert.ToDateTime(txtDataValidadeCC.Value));
+            ObjectSaveFile file = ObjectSaveFile.getNewObjectSaveFile((long)Session["IdEntidade"], FileDocumentosDocIdentificacao, Convert.ToInt32(cbDocumentosDocIdentificacao.SelectedValue), "DocumentosIdentificacao", data);
             Session["FileDocIdentificacao"] = file;
             cbDocumentosDocIdentificacao.Visible = false;
             FileDocumentosDocIdentificacao.Visible = false;
@@ -449,7 +449,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         }
         if(FileRegistoCriminal.HasFile)
         {
-            ObjectSaveFile file = ObjectSaveFile.getNewObjectSaveFile((long)Session["IdEntidade"], FileRegistoCriminal, 3, "GCC_DocumentosRequerimento", Convert.ToDateTime(txtDataEmissaoRC.Value));
+            ObjectSaveFile file = ObjectSaveFile.getNewObjectSaveFile((long)Session["IdEntidade"], FileRegistoCriminal, 3, "GCC_DocumentosRequerimento", data);
             Session["FileRegistoCriminal"] = file;
             FileRegistoCriminal.Visible = false;
             divDataRegistoCrimicnal.Visible = false;
@@ -491,7 +491,7 @@ public partial class Ctls_PedidoInscricao : System.Web.UI.UserControl
         }
         if (FileAtestadoMedico.HasFile)
         {
-            ObjectSaveFile file = ObjectSaveFile.getNewObjectSaveFile((long)Session["IdEntidade"], FileAtestadoMedico, 2, "GCC_DocumentosRequerimento", Convert.ToDateTime(txtDataEmissaoAM.Value));
+            ObjectSaveFile file = ObjectSaveFile.getNewObjectSaveFile((long)Session["IdEntidade"], FileAtestadoMedico, 2, "GCC_DocumentosRequerimento", data);
             Session["FileAtestadoMedico"] = file;
             FileAtestadoMedico.Visible = false;
             divDataAtestadoMedico.Visible = false;
