@@ -44,8 +44,8 @@ namespace LorsaNia.Log
 
 				// XACT_ABORT makes a runtime error in the batch roll back the whole transaction,
 				// not just the failing statement. IDLogType comes from AdminLogType through INSERT
-				// ... SELECT, so if no row has CodLogType 'LOG', nothing is inserted and no error
-				// is raised.
+				// ... SELECT, so if no row has CodLogType 'LOG', nothing is inserted, no error is
+				// raised and the id returned is 0.
 				string sql = "SET XACT_ABORT ON " + 
 					"INSERT INTO AdminLog ( " + 
 					"IDLogType, DataInicio, " +
@@ -54,7 +54,8 @@ namespace LorsaNia.Log
 					"Observacoes ) SELECT IDLogType, GETDATE(), " +
 					"@IDApplication, @IDEmpresa, @IDFilial, @IDAccount, " + 
 					"@LoginWindows, @MachineName, @OSVersion, @Browser, @IP, @Observacoes " + 
-					"FROM AdminLogType WHERE CodLogType = @CodLogType ";
+					"FROM AdminLogType WHERE CodLogType = @CodLogType " +
+					"SELECT ISNULL(SCOPE_IDENTITY(), 0)";
 				
 				SqlCommand cmd = new SqlCommand(sql);
 
@@ -70,11 +71,9 @@ namespace LorsaNia.Log
 				cmd.Parameters.Add("@Observacoes", System.Data.SqlDbType.NText).Value = (object)observacoes ?? DBNull.Value;
 				cmd.Parameters.Add("@CodLogType", System.Data.SqlDbType.NVarChar).Value = "LOG";
 
-				data.ExecuteCommand(cmd);
-
-				// This is read inside the same transaction as the insert, before commit. It is
-				// returned as the session id that LogOff takes.
-				long id = Convert.ToInt64(data.GetValue("SELECT MAX(IDLog) FROM AdminLog"));
+				// The id of the row this batch inserted, whatever other sessions insert meanwhile.
+				// It is returned as the session id that LogOff takes.
+				long id = Convert.ToInt64(data.GetValue(cmd));
 
 				if (!HasTransaction)
 				{

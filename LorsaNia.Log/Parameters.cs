@@ -36,7 +36,7 @@ namespace LorsaNia.Log
 					objData.LogOn();
 				}
 
-				return objData.GetValue(strSQL).ToString();
+				return Convert.ToString(objData.GetValue(strSQL));
 			}
 			finally
 			{
